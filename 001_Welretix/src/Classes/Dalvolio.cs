@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using Welretix.UI;
+using System.Runtime.InteropServices;
+using Welretix.ElementData;
+using System.Windows.Forms;
+
+namespace Welretix.Classes
+{
+	class Dalvolio
+	{
+		/// <summary>
+		/// Broadcast flag to the API, must send message to ALL applications in the system
+		/// </summary>
+		private const uint HWND_BROADCAST = 0xFFFF;
+
+		/// <summary>
+		/// Raised with whether the selected tool can be communicated to the Dalvolio application.
+		/// </summary>
+		public event DalvolioExportHandler Handled;
+
+		[DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+		public static extern uint RegisterWindowMessage(string msg);
+
+		[DllImport("user32.dll", SetLastError = true)]
+		public static extern int PostMessage(uint hWnd, uint Msg, uint wParam, long lParam);
+
+		private bool _initialised_Measurement = false;
+		private string _msg_Measurement = "Dalvolio Digi Length";
+		private uint _hwnd_Msg_Measurement;
+
+		private string _msg_Count = "Dalvolio Digi Count";
+		private uint _hwnd_Msg_Count;
+		private bool _initialised_Count = false;
+
+		private Controller m_controller;
+		public Controller Controller
+		{
+			private get
+			{
+				return m_controller;
+			}
+			set
+			{
+				m_controller = value;
+				m_controller.toolChange += new ActiveToolChange(ActiveToolChange);
+			}
+		}
+
+		public void ActiveToolChange(List<UI.IMeasurementTool> tools)
+		{
+			try
+			{
+				if (tools.Count == 1)
+				{
+					foreach (IMeasurementTool tool in tools)
+					{
+						if (Handled != null)
+							Handled((bool)SelectedToolHandled(tool)); // Tells the export list whether the selected tool can be communicated with the Dalvolio application.
+					}
+				}
+				else
+				{
+					// Cant communicate with more than one tool at a time, even if they are measurement.
+					if (Handled != null)
+						Handled(false);
+				}
+			} catch { }
+		}
+
+		private string InitialiseMeasurement()
+		{
+			// Register the message with Windows, returning it's specific ID.
+			_hwnd_Msg_Measurement = RegisterWindowMessage(_msg_Measurement);
+			if (_hwnd_Msg_Measurement != 0)
+				_initialised_Measurement = true;
+			return Marshal.GetLastWin32Error().ToString();
+		}
+
+		private string InitialiseCount()
+		{
+			// Register the message with Windows, returning it's specific ID.
+			_hwnd_Msg_Count = RegisterWindowMessage(_msg_Count);
+			if (_hwnd_Msg_Count != 0)
+				_initialised_Count = true;
+			return Marshal.GetLastWin32Error().ToString();
+		}
+
+		public void SendMeasurement(double measurement, LengthUnits unit, int dimensionality)
+		{
+			long wpUnitType = 1;
+			uint lParamValue = 0;
+			string recddata = String.Empty;
+
+			string sUnitName = unit.Name;
+
+			switch (sUnitName)
+			{
+				case "Metres":
+					lParamValue = (uint)System.Math.Round(measurement * 100, 0);
+					wpUnitType = 4;
+					break;
+				case "millimetres":
+					lParamValue = (uint)System.Math.Round(measurement, 0);
+					wpUnitType = 1;
+					break;
+				case "Centimeters":
+					wpUnitType = 1;
+					if (dimensionality == 1)
+						lParamValue = (uint)System.Math.Ceiling(measurement * 10);
+					else
+						lParamValue = (uint)System.Math.Ceiling(measurement * 100);
+					break;
+				case "Inches":
+					lParamValue = (uint)System.Math.Round(measurement, 0);
+					wpUnitType = 3;
+					break;
+				case "Feet":
+					lParamValue = (uint)System.Math.Round(measurement * 1000, 0);
+					wpUnitType = 2;
+					break;
+			}
+
+			if (!_initialised_Measurement)
+				recddata = InitialiseMeasurement();
+
+			if (_hwnd_Msg_Measurement == 0)
+			{
+				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + recddata);
+				return;
+			}
+
+			PostMessage(HWND_BROADCAST, _hwnd_Msg_Measurement, lParamValue, wpUnitType);
+		}
+
+		public void SendCount(double measurement)
+		{
+			long wpUnitType = 1;
+			uint lParamValue = (uint)System.Math.Round(measurement, 0);
+			string recddata = String.Empty;
+
+			if (!_initialised_Count)
+				recddata = InitialiseCount();
+
+			if (_hwnd_Msg_Count == 0)
+			{
+				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + recddata);
+				return;
+			}
+
+			PostMessage(HWND_BROADCAST, _hwnd_Msg_Count, lParamValue, wpUnitType);
+		}
+
+		public bool SelectedToolHandled(IMeasurementTool tool)
+		{
+			bool result = false;
+			if (tool is CalibrationTool)
+				result = false;
+			else if (tool is PathTool)
+				result = true;
+			else if (tool is AreaTool)
+				result = true;
+			else if (tool is CountTool)
+				result = true;
+
+			return result;
+		}
+
+		public void OnExportSelected(object sender, EventArgs e)
+		{
+		}
+	}
+}

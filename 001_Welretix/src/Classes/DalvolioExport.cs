@@ -1,0 +1,13 @@
+using EDI.Export;
+using System.Windows.Forms;
+using Welretix.ElementData.Interfaces;
+using Welretix.Classes.BusinessObjectExport;
+using Welretix.ElementData.DataCollectors;
+using Welretix.ElementData;
+using DotNetBarExtensions;
+using Welretix.UI;
+
+namespace Welretix.Classes
+{
+   public delegate void DalvolioExportHandler(bool handled);
+}

@@ -1,0 +1,613 @@
+namespace Welretix
+{
+    using System;
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+    using System.Drawing.Printing;
+    using System.Security.Permissions;
+    using System.Threading;
+    using System.Windows.Forms;
+    using System.Xml.Schema;
+    using System.Xml.XPath;
+    using DevComponents.DotNetBar;
+    using Welretix.Classes;
+    using Welretix.ElementData;
+    using Welretix.UI;
+    using TallComponents.Interaction.WinForms.Controls;
+    using TallComponents.PDF.Controls.WinForms;
+    using TallComponents.PDF.Controls.WinForms.Controls;
+
+    internal partial class MainForm : Office2007RibbonForm
+    {
+        #region Private Methods
+
+        private void UpdateRibbonEnabledState()
+        {
+            var nDocument = document.HasDocument;
+            var multiPaged = document.HasDocument && document.Pages.Count > 1;
+            buttonRibbonExport.Enabled = nDocument;
+            buttonExportSummary.Enabled = nDocument;
+            buttonItemExportAll.Enabled = nDocument;
+            buttonItemExportVisible.Enabled = nDocument;
+            buttonItemFileExport.Enabled = nDocument;
+            buttonClose.Enabled = nDocument;
+            buttonItemFileClose.Enabled = nDocument;
+            buttonItemClose.Enabled = nDocument;
+            buttonItemExportPDF.Enabled = nDocument;
+            buttonHomeZoomAll.Enabled = nDocument;
+
+            buttonItemTransform.Enabled = nDocument;
+            comboBoxTransformation.Enabled = nDocument;
+            buttonCalibrateApplyTo.Visible = false;
+            buttonRotateAntiClockwise.Enabled = nDocument;
+            buttonRotateClockwise.Enabled = nDocument;
+            buttonZoomActual.Enabled = nDocument;
+            buttonZoomAll.Enabled = nDocument;
+            buttonZoomArea.Enabled = nDocument;
+            buttonZoomWidth.Enabled = nDocument;
+            sliderPdfAlpha.Enabled = nDocument;
+            ribbonBarShow.Enabled = nDocument;
+            ribbonBarShowElements.Enabled = nDocument;
+            ribbonBarShowMeasurements.Enabled = nDocument;
+            buttonHomeZoomIn.Enabled = nDocument;
+            buttonHomeZoomOut.Enabled = nDocument;
+            buttonZoomOut.Enabled = nDocument;
+            buttonZoomIn.Enabled = nDocument;
+
+            if (_operationMode == eOperationMode.Print)
+            {
+                buttonSave.Visible = false;
+                buttonItemFileSave.Visible = false;
+                buttonItemFileSaveAs.Visible = false;
+                buttonRibbonSave.Visible = false;
+                buttonPearlSaveAs.Visible = false;
+
+                buttonItemManageCategory.Visible = false;
+                buttonItemEditCategory.Visible = false;
+                buttonItemOpenCategory.Visible = false;
+
+                colorCombControlLineColour.Visible = false;
+                colorCombControlAreaColour.Visible = false;
+                colorCombControlPathColour.Visible = false;
+                colorCombControlCount.Visible = false;
+                colorCombControlAnnotation.Visible = false;
+
+                LineWeightInput.Enabled = false;
+                labelLineWidthCaption.Enabled = nDocument;
+                lblMeasurementHeight.Enabled = nDocument;
+                WallHeightInput.Enabled = false;
+
+                itemContainerLineWt.Visible = false;
+
+                buttonPathTool.Visible = false;
+                buttonAreaTool.Visible = false;
+                buttonSingleLineTool.Visible = false;
+                buttonItemCount.Visible = false;
+                buttonAnnotationTool.Visible = false;
+                buttonSelectTool.Enabled = nDocument;
+
+                ribbonBarTools.Text = "Select";
+                
+                buttonSetSquare.Visible = false;
+                buttonMagnet.Visible = false;
+                
+                ribbonBarExtra.Visible = false;
+                ribbonBarDelete.Visible = false;
+
+                labelItemDrawingScale.Enabled = false;
+                comboBoxUnits.Enabled = false;
+                buttonClearAll.Visible = false;
+                ribbonBarEdit.Visible = false;
+                labelItemCalibrationUnits.Enabled = false;
+                buttonCalibrationTool.Visible = false;
+                comboBoxPageScale.Enabled = false;
+                buttonItemHelp.Visible = false;
+                ribbonBarHelp.Text = "About";
+                ribbonBarDalvolio.Visible = false;
+                buttonItemCount.Visible = false;
+                labelItemDisplayCategories.Enabled = nDocument;
+                ucCategoryList1.Enabled = nDocument;
+                ribbonBarShowCategory.Enabled = nDocument;
+                ribbonBarFont.Enabled = nDocument;
+                sliderItemArea.Enabled = nDocument;
+            }
+            else
+            {
+                buttonSave.Enabled = nDocument;
+                buttonItemFileSave.Enabled = nDocument;
+                buttonItemFileSaveAs.Enabled = nDocument;
+                buttonRibbonSave.Enabled = nDocument;
+                buttonPearlSaveAs.Enabled = nDocument;
+
+                
+                buttonPathTool.Enabled = nDocument;
+                buttonAreaTool.Enabled = nDocument;
+                buttonSingleLineTool.Enabled = nDocument;
+                buttonSelectTool.Enabled = nDocument;
+                buttonClearAll.Enabled = nDocument;
+                SetUndoButtons();
+
+                labelItemDrawingScale.Enabled = nDocument;
+                comboBoxUnits.Enabled = nDocument;
+                chkFractionalDisplay.Enabled = nDocument && switchButtonUnits.Value;
+                switchButtonUnits.Enabled = nDocument;
+                labelItemCalibrationUnits.Enabled = nDocument;
+                comboBoxPageScale.Enabled = nDocument;
+                buttonCalibrationTool.Enabled = nDocument;
+
+                ribbonBarDalvolio.Visible = false;
+                buttonItemCount.Visible = false;
+
+                if (_operationMode == eOperationMode.ExportOnly)
+                {
+                    buttonItemExportVisible.Visible = false;
+                    buttonItemFileExportVisible.Visible = false;
+
+                    buttonItemManageCategory.Visible = false;
+                    buttonItemEditCategory.Visible = false;
+                    buttonItemOpenCategory.Visible = false;
+                    buttonItemDownload.Visible = false;
+
+                    buttonAnnotationTool.Visible = false;
+
+                    buttonRibbonExport.Visible = false;
+                    buttonExportSummary.Visible = false;
+                    buttonItemExportAll.Visible = false;
+                    buttonItemExportVisible.Visible = false;
+                    buttonItemFileExport.Visible = false;
+                    buttonItemExportPDF.Visible = false;
+
+                    LineWeightInput.Enabled = false;
+                    labelLineWidthCaption.Visible = false;
+                    lblMeasurementHeight.Visible = false;
+                    WallHeightInput.Enabled = false;
+
+                    itemContainerLineWt.Visible = false;
+                    chkFractionalDisplay.Visible = false;
+                    switchButtonUnits.Visible = false;
+
+                    buttonSetSquare.Visible = false;
+                    buttonMagnet.Visible = false;
+                    ribbonBarExtra.Visible = false;
+
+                    chkShowArea.Visible = false;
+                    chkShowCounts.Visible = false;
+                    chkShowGrid.Visible = false;
+                    chkShowLines.Visible = false;
+                    chkShowMeasurements.Visible = false;
+                    chkShowPaths.Visible = false;
+                    chkShowRulers.Visible = false;
+                    chkShowSummary.Visible = false;
+                    chkShowAnnotations.Visible = false;
+                    chkShowCategory.Visible = false;
+                    ribbonBarShowCategory.Visible = false;
+                    sliderItemArea.Visible = false;
+                    ribbonBarFont.Visible = false;
+                    chkShowAreaMeasurements.Visible = false;
+                    chkShowCountMeasurement.Visible = false;
+                    chkShowLineMeasurements.Visible = false;
+                    chkShowPathMeasurements.Visible = false;
+                    chkShowHeight.Visible = false;
+
+                    ribbonTabScalePrint.Visible = false;
+                    buttonItemFilePrint.Visible = false;
+                    buttonCustomPrint.Visible = false;
+                    buttonPageLayout.Visible = false;
+                    buttonItemPrintToFile.Visible = false;
+                }
+
+                else
+                {
+                    colorCombControlAreaColour.Enabled = nDocument;
+                    colorCombControlPathColour.Enabled = nDocument;
+                    colorCombControlLineColour.Enabled = nDocument;
+
+                    sliderItemArea.Enabled = nDocument;
+                    chkShowArea.Enabled = nDocument;
+                    chkShowDimensions.Enabled = nDocument;
+                    chkShowGrid.Enabled = nDocument;
+                    chkShowLines.Enabled = nDocument;
+                    chkShowMeasurements.Enabled = nDocument;
+                    chkShowPages.Enabled = nDocument;
+                    chkShowPaths.Enabled = nDocument;
+                    chkShowRulers.Enabled = nDocument;
+                    ribbonBarFont.Enabled = nDocument;
+                    buttonItemDownload.Enabled = UserRights.UserIsAdmin();
+                    buttonItemFilePrint.Enabled = nDocument;
+
+                    buttonSetSquare.Enabled = nDocument;
+                    buttonMagnet.Enabled = nDocument;
+
+                    UpdatePrintTab();
+
+                    if (_operationMode == eOperationMode.Calibration)
+                    {
+                        buttonItemManageCategory.Visible = false;
+                        buttonItemEditCategory.Visible = false;
+                        buttonItemOpenCategory.Visible = false;
+
+                        buttonAnnotationTool.Visible = false;
+
+                        LineWeightInput.Enabled = false;
+                        labelLineWidthCaption.Visible = false;
+                        lblMeasurementHeight.Visible = false;
+                        WallHeightInput.Enabled = false;
+                        itemContainerLineWt.Visible = false;
+
+                        chkShowSummary.Visible = false;
+                        chkShowAnnotations.Visible = false;
+                        chkShowCategory.Visible = false;
+
+                        chkShowCounts.Visible = false;
+                        chkShowHeight.Visible = false;
+
+                        ribbonBarShowCategory.Visible = false;
+                        buttonCalibrateApplyTo.Visible = multiPaged;
+                    }
+                    else
+                    {
+                        buttonItemCount.Visible = true;
+                        buttonItemCount.Enabled = nDocument;
+                        colorCombControlCount.Enabled = nDocument;
+                        if (_operationMode == eOperationMode.Repair)
+                        {
+                            ribbonBarDalvolio.Visible = false;
+
+                            buttonItemManageCategory.Visible = false;
+                            buttonItemEditCategory.Visible = false;
+                            buttonItemOpenCategory.Visible = false;
+
+                            chkFractionalDisplay.Visible = false;
+                            switchButtonUnits.Visible = false;
+                            buttonItemExportPDF.Visible = false;
+
+                            LineWeightInput.Enabled = false;
+                            labelLineWidthCaption.Visible = false;
+                            lblMeasurementHeight.Visible = false;
+                            WallHeightInput.Enabled = false;
+
+                            itemContainerLineWt.Visible = false;
+
+                            chkShowSummary.Visible = false;
+                            chkShowAnnotations.Visible = false;
+                            chkShowCategory.Visible = false;
+
+                            ribbonBarShowCategory.Visible = false;
+                            buttonAnnotationTool.Visible = false;
+
+                            chkShowAreaMeasurements.Visible = false;
+                            chkShowCountMeasurement.Visible = false;
+                            chkShowLineMeasurements.Visible = false;
+                            chkShowPathMeasurements.Visible = false;
+                            chkShowHeight.Visible = false;
+
+                            ribbonBarDalvolio.Visible = true;
+                            sliderItemArea.Visible = false;
+                            ribbonBarFont.Visible = false;
+                                                    
+
+                            buttonCustomPrint.Visible = false;
+                            buttonPageLayout.Visible = false;
+
+                            buttonItemPrintToFile.Visible = false;
+                        }
+                        else
+                        {
+                            buttonItemManageCategory.Enabled = nDocument;
+                            buttonItemEditCategory.Enabled = nDocument;
+                            buttonItemOpenCategory.Enabled = nDocument;
+                            buttonCalibrateApplyTo.Visible = multiPaged;
+
+                            buttonAnnotationTool.Enabled = nDocument;
+                            colorCombControlAnnotation.Enabled = nDocument;
+
+                            LineWeightInput.Enabled = nDocument;
+                            labelLineWidthCaption.Enabled = nDocument;
+                            lblMeasurementHeight.Enabled = nDocument;
+                            WallHeightInput.Enabled = nDocument;
+
+                            ucCategoryList1.Enabled = nDocument;
+                        }
+                    }
+                }
+            }
+
+            ribbonBarCalibration.Width = 500;
+            ribbonBarCalibration.RecalcLayout();
+        }
+
+        #endregion
+
+
+        /// <summary>
+        /// Handler for the Click event of the fileOpenMenu control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void fileOpenMenu_Click(object sender, EventArgs e)
+        {
+            OpenFile();
+        }
+
+        /// <summary>
+        /// Handler for the Click event of the fileSaveMenu control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void fileSaveMenu_Click(object sender, EventArgs e)
+        {
+            SaveFile();
+        }
+
+        /// <summary>
+        /// Handler for the Click event of the fileCloseMenu control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void fileCloseMenu_Click(object sender, EventArgs e)
+        {
+            CloseWithConfirmPrompt();
+        }
+
+        /// <summary>
+        /// Handler for the Click event of the fileExit control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void fileExit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        #region Event Handling
+
+        #region Pages Viewer
+
+        /// <summary>
+        /// Pageses the viewer control_ zoom factor changed.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void pagesViewerControl_ZoomFactorChanged(object sender, EventArgs e)
+        {
+            zoomPanel.Text = String.Format("Zoom: {0:f2}%", pagesViewer.ZoomFactor * 100);
+        }
+
+        /// <summary>
+        /// Pageses the viewer control_ display mode changed.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void pagesViewerControl_DisplayModeChanged(object sender, EventArgs e)
+        {
+        }
+
+
+        /// <summary>
+        /// Handles the CursorModeChanged event of the pagesViewerControl control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void pagesViewerControl_CursorModeChanged(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Handles the event when the key is pressed
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.Windows.Forms.KeyEventArgs"/> instance containing the event data.</param>
+        private void MainForm_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (summaryView.Editing)
+            {
+                e.SuppressKeyPress = false;
+                return;
+            }
+
+            switch (e.KeyCode)
+            {
+                case Keys.Delete:
+                    if (buttonDelete.Enabled && _operationMode != eOperationMode.Print)
+                        DeleteTool();
+
+                    e.SuppressKeyPress = true;
+                    break;
+                case Keys.Escape:
+                    if (MainFormData != null)
+                    {
+                        var mode = MainFormData.Controller.CustomMode;
+                        MainFormData.Controller.CompleteShape();
+                        EnterToolMode(mode);
+                    }
+                    break;
+                case Keys.L:
+                    if (e.Control == true)
+                    {
+                        buttonZoomActual_Click(this, new EventArgs());
+                        e.SuppressKeyPress = true;
+                    }
+                    break;
+                    case Keys.Z:
+                    if (e.Control == true)
+                    {
+                        buttonUndo_Click(this, new EventArgs());
+                        e.SuppressKeyPress = true;
+                    }
+                    break;
+                    case Keys.Y:
+                    if (e.Control == true)
+                    {
+                        buttonRedo_Click(this, new EventArgs());
+                        e.SuppressKeyPress = true;
+                    }
+                    break;
+                case Keys.R:
+                    if (e.Control == true && e.Alt == true)
+                    {
+                        ribbonBarRepair.Visible = true;
+                        e.SuppressKeyPress = true;
+                    }
+                    break;
+                case Keys.Add:
+                case Keys.Oemplus:
+                    if (e.Control)
+                    {
+                        var zoomIncreaseEventArgs = new MouseEventArgs(MouseButtons.Right, 0, pagesViewer.Width/2,
+                                                                        pagesViewer.Height/2, 0);
+                        Zoom(true, zoomIncreaseEventArgs);
+                        e.SuppressKeyPress = true;
+                    }
+                    break;
+                case Keys.OemMinus:
+                case Keys.Subtract:
+                    if (e.Control)
+                    {
+                        var zoomDecreaseEventArgs = new MouseEventArgs(MouseButtons.Right, 0, pagesViewer.Width/2,
+                                                                        pagesViewer.Height/2, 0);
+                        Zoom(false, zoomDecreaseEventArgs);
+                        e.SuppressKeyPress = true;
+                    }
+                    break;
+                default:
+                    if (MainFormData != null) MainFormData.Controller.KeyPressed(e);
+                    break;
+            }
+        }
+
+        #endregion
+
+        #region Thumbnail Viewer
+
+        //this is the OnPostPaint for our thumbnails viewer only
+        private void thumbnailViewer_OnPostPaint(PaintEventArgs e)
+        {
+            if (document == null || document.Pages == null || document.Pages.Count == 0) return;
+
+            for (var i = 0; i < document.Pages.Count; i++)
+            {
+                foreach (var tool in MainFormData.Controller.Tools.Tools)
+                {
+                    if (tool.PageIndex == i && !(tool is CalibrationTool))
+                    {
+                        thumbnailsViewer1.MarkPageHasData(e, i);
+                        break;
+                    }
+                }
+            }
+        }
+
+        #endregion
+
+        #region Page Viewer
+
+        //this is the OnPostPaint for our page viewer only
+        private void pagesViewer_OnPostPaint(PaintEventArgs e)
+        {
+            if (document == null || document.Pages == null || document.Pages.Count == 0) return;
+            try
+            {
+                var pageIndex = pagesViewer.CurrentPageIndex;
+                if (pageIndex < 0) return;
+                var clipRegion = new Region(e.ClipRectangle);
+                using (Brush whiteBrush = new SolidBrush(Color.FromArgb(
+                    (int)(2.55 * (100 - MainFormData.TallPdfView.ScaleSettings(pageIndex).PdfAlpha)), Color.White)))
+                    e.Graphics.FillRegion(whiteBrush, clipRegion);
+
+                var page = document.Pages[pageIndex];
+                // Apply page to client transform
+                using (var saver = new GraphicsStateSaver(e.Graphics))
+                {
+                    var transform = pagesViewer.DocumentToClientTransform.CreateGdiMatrix();
+                    e.Graphics.MultiplyTransform(transform);
+
+                    // Apply transformation from page to document
+                    using (var saver2 = new GraphicsStateSaver(e.Graphics))
+                    {
+                        var pageToDocument = pagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix();
+                        e.Graphics.MultiplyTransform(pageToDocument);
+
+                        MainFormData.Controller.OnPaintPage(e, pageIndex, ModifierKeys, Program.ConfigSettings.showMeasurmentLines, Program.ConfigSettings.ShowCounts, Program.ConfigSettings.ShowAreaMeasurements || Program.ConfigSettings.ShowMeasurments, Program.ConfigSettings.ShowCountMeasurements || Program.ConfigSettings.ShowMeasurments, Program.ConfigSettings.ShowPathMeasurements || Program.ConfigSettings.ShowMeasurments, Program.ConfigSettings.ShowLineMeasurements || Program.ConfigSettings.ShowMeasurments);
+                    }
+                }
+                if (PrintPreview)
+                    MainFormData.PrintTool.OnPaint(e);
+
+                MainFormData.Controller.OnPaint(e, ModifierKeys);
+                DrawGrid(e.Graphics);
+            }
+            catch (Exception ex)
+            {
+                if (Monitor.TryEnter(logSync, TimeoutMaxWait))
+                {
+                    try
+                    {
+                        var exceptionHandler = new ExceptionHandler(ex, "An error occurred whilst trying to paint the screen", this, true);
+                    }
+                    finally
+                    {
+                        Monitor.Exit(logSync);
+                    }
+                }
+            }
+        }
+        #endregion
+
+        #endregion
+
+        #region Paint Grid
+
+        private void DrawGrid(Graphics graphics)
+        {
+            if (!Program.ConfigSettings.ShowGrid)
+                return;
+
+            using (var p = new Pen(Color.Black))
+            {
+                p.DashStyle = DashStyle.Dash;
+
+                var rR = pagesViewer.RectangleToClient(topRulerControl.RectangleToScreen(topRulerControl.RulerRect));
+                var rL = pagesViewer.RectangleToClient(leftRulerControl.RectangleToScreen(leftRulerControl.RulerRect));
+               
+                var oldClipRegion = graphics.Clip;
+                var newClipRegion = new Region(new Rectangle(rR.X, rL.Y, rR.Width, rL.Height));
+                graphics.Clip = newClipRegion;
+
+                var h = pagesViewer.ClientRectangle.Height;
+                var w = pagesViewer.ClientRectangle.Width;
+                
+                foreach (var offset in topRulerControl.GridOffsets)
+                {
+                    var dval = (double)offset;
+                    var x = pagesViewer.PointToClient(new Point((int)dval, 0)).X;
+                    var p1 = new Point(x, 0);
+                    var p2 = new Point(x, h);
+
+                    try
+                    {
+                        graphics.DrawLine(p, p1, p2);
+                    }
+                    catch { }
+                }
+
+                foreach (var offset in leftRulerControl.GridOffsets)
+                {
+                    var dval = (double)offset;
+                    var y = pagesViewer.PointToClient(new Point(0, (int)dval)).Y;
+                    var p1 = new Point(0, y);
+                    var p2 = new Point(w, y);
+
+                    try
+                    {
+                        graphics.DrawLine(p, p1, p2);
+                    }
+                    catch { }
+                }
+
+                graphics.Clip = oldClipRegion;
+            }
+        }
+
+        #endregion Paint Grid
+    }
+}

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using TallComponents.Interaction;
+using TallComponents.Interaction.WinForms.Controls;
+using TallComponents.PDF;
+using Point = System.Drawing.Point;
+
+namespace Welretix
+{
+	public class QSThumbnailsViewer :  ThumbnailsViewer
+	{
+		RectangleF viewRect = new RectangleF();
+        Point dragOrigin;
+        double dragStartVisibleLeft;
+        double dragStartVisibleTop;
+
+    	private PostPaintEventHandler cw;
+        public event PostPaintEventHandler OnPostPaint
+        {
+            add { cw = (PostPaintEventHandler)System.Delegate.Combine(cw, value); }
+            remove { cw = (PostPaintEventHandler)System.Delegate.Remove(cw, value); }
+        }
+
+
+		public QSThumbnailsViewer()
+		{
+            SetCursor(Cursors.Arrow);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			using (new Welretix.UI.GraphicsStateSaver(e.Graphics))
+			{
+				e.Graphics.MultiplyTransform(DocumentToClientTransform.CreateGdiMatrix());
+				using (var dimBrush = new SolidBrush(Color.FromArgb(160, Color.White)))
+				{
+					for (int i = 0; i < Document.Pages.Count; ++i)
+					{
+                        RectangleF thisPageView = GetViewRectViaPageNum(i);
+
+                        if (i == PagesViewer.CurrentPageIndex)
+                        {
+                        	viewRect = thisPageView;
+                            e.Graphics.DrawRectangle(Pens.Magenta, thisPageView.X, thisPageView.Y, thisPageView.Width, thisPageView.Height);
+                        }
+						else
+							e.Graphics.FillRectangle(dimBrush, thisPageView);
+					}
+				}
+			}
+
+            if (cw != null)
+                cw(e);
+		}
+
+		public void MarkPageHasData(PaintEventArgs e, int index)
+		{
+			using (new Welretix.UI.GraphicsStateSaver(e.Graphics))
+			{
+                e.Graphics.MultiplyTransform(DocumentToClientTransform.CreateGdiMatrix());
+
+                RectangleF thisPageView = GetViewRectViaPageNum(index);
+
+                if (index != PagesViewer.CurrentPageIndex)
+                {
+                    Pen pen = new Pen(Color.Green, 24f);
+                    e.Graphics.DrawLine(pen, thisPageView.Left, thisPageView.Top, thisPageView.Left, thisPageView.Bottom);
+                }
+			}
+		}
+
+		private RectangleF GetViewRectViaPageNum(int pageIndex)
+		{
+			if (pageIndex == -1)
+				return RectangleF.Empty;
+
+			var pageCoords = PagesViewer.GetPageToDocumentTransform(Document.Pages[pageIndex]).CreateGdiMatrix();
+			var thumbnailCoords = GetPageToDocumentTransform(Document.Pages[pageIndex]).CreateGdiMatrix();
+			PointF []points = new PointF[] {
+				new PointF((float)PagesViewer.VisibleLeft, (float)PagesViewer.VisibleTop),
+				new PointF(
+					(float)(PagesViewer.VisibleLeft + PagesViewer.VisibleWidth),
+					(float)(PagesViewer.VisibleTop +  PagesViewer.VisibleHeight))
+			};
+			pageCoords.Invert();
+			pageCoords.TransformPoints(points);
+
+			thumbnailCoords.TransformPoints(points);
+
+			float height = points[1].Y - points[0].Y;
+			float width = points[1].X - points[0].X;
+
+			var pageheight = PagesViewer.CurrentDestination.Page.Height;
+			var pagewidth = PagesViewer.CurrentDestination.Page.Width;
+
+			if (height > pageheight)
+				height = (float) pageheight;
+
+			if (width > pagewidth)
+				width = (float)pagewidth;
+
+			return new RectangleF(points[0].X, points[0].Y, width, height);
+
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+            if (IsInViewRect(e.Location))
+            {
+                Capture = true;
+                dragOrigin = e.Location;
+                UpdateCursor(e.Location);
+                dragStartVisibleLeft = PagesViewer.VisibleLeft;
+                dragStartVisibleTop = PagesViewer.VisibleTop;
+            }
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+            if (Capture)
+            {
+                PointF[] pts = new PointF[]
+                                   {
+                                       new PointF(dragOrigin.X, dragOrigin.Y),
+                                       new PointF((float)e.Location.X, (float)e.Location.Y)
+                                   };
+
+                var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix();
+            	thumbnailsClientToDoc.Invert();
+                thumbnailsClientToDoc.TransformPoints(pts);
+
+                float deltaX = pts[1].X - pts[0].X;
+                float deltaY = pts[1].Y - pts[0].Y;
+
+                PagesViewer.VisibleLeft = dragStartVisibleLeft + deltaX;
+                PagesViewer.VisibleTop = dragStartVisibleTop + deltaY;
+            }
+            UpdateCursor(e.Location);
+		}
+
+        private void UpdateCursor(Point mouseLocation)
+        {
+            if (Capture)
+            {
+                SetCursor(TallComponents.Interaction.WinForms.Cursors.HandClosedCursor);
+            }
+            else
+            {
+                if (IsInViewRect(mouseLocation))
+                {
+                    SetCursor(TallComponents.Interaction.WinForms.Cursors.HandOpenCursor);
+                }
+                else
+                {
+                    SetCursor(Cursors.Arrow);
+                }
+            }
+        }
+
+        private void SetCursor(Cursor c)
+        {
+            HoverCursor = c;
+            Cursor = c;
+        }
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+            if (Capture)
+            {
+                Capture = false;
+            }
+            else
+            {
+
+                PointF[] locationArray = new PointF[] { (PointF)e.Location };
+                var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix();
+                thumbnailsClientToDoc.Invert();
+                thumbnailsClientToDoc.TransformPoints(locationArray);
+
+                Page p = FindPage(new TallComponents.Interaction.Point(locationArray[0].X, locationArray[0].Y));
+
+                if (p != null)
+                {
+                    var selection = new Collection<Page>();
+                    selection.Add(p);
+                    PagesViewer.PageSelection = selection;
+                }
+            }
+		}
+
+        private bool IsInViewRect(Point point)
+        {
+            PointF[] locationArray = new PointF[] { new PointF(point.X, point.Y) };
+
+            var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix();
+            thumbnailsClientToDoc.Invert();
+            thumbnailsClientToDoc.TransformPoints(locationArray);
+
+            if (viewRect.Contains(locationArray[0]))
+                return true;
+
+            return false;
+        }
+    }
+}

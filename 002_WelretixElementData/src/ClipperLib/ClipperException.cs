@@ -1,0 +1,9 @@
+namespace ClipperLib
+{
+  using Exception = System.Exception;
+
+  internal class ClipperException : Exception
+  {
+    public ClipperException(string description) : base(description){}
+  }
+}

@@ -1,0 +1,10 @@
+namespace Welretix.ElementData.Interfaces 
+{ 
+    public enum CalibrationStatus
+    {
+        None,
+        Conflicting,
+        Provisional,
+        Confirmed
+    }
+}

@@ -1,0 +1,8 @@
+namespace Welretix.ElementData.Interfaces 
+{ 
+    public interface IAction
+    {
+        void Execute();
+        void Undo();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Welretix.ElementData.Interfaces 
+{ 
+    public interface IModifier : IModifierBase
+    {
+        Path GetPath();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Welretix.ElementData.Interfaces 
+{ 
+    public interface IModifierCount : IModifierBase
+    {
+        Count GetCount();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Welretix.ElementData.Interfaces 
+{ 
+    public enum ScaleSource
+    {
+        None,
+        UserDropDown,
+        AutoScale,
+        Calibration
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Welretix.ElementData.Interfaces 
+{ 
+    [Flags]
+    public enum ToolModifiers
+    {
+        Magnet = 1,
+        SetSquare = 2
+    }
+}

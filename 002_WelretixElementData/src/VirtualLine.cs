@@ -1,0 +1,7 @@
+namespace Welretix.ElementData 
+{ 
+    public class VirtualLine : Line
+    {
+        public VirtualLine() :base() { }
+    }
+}

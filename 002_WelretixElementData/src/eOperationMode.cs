@@ -1,0 +1,12 @@
+namespace Welretix.ElementData 
+{ 
+    public enum eOperationMode
+    {
+        UNDEFINED,
+        VIEWER,
+        STANDARD,
+        DALVOLIO,
+        LITE,
+        PLUS
+    }
+}

@@ -1,0 +1,39 @@
+namespace Welretix.UI
+{
+    public enum CustomMode
+    {
+        /// <summary>
+        /// Create a line with the mouse.  User must click beginning and click at end.
+        /// </summary>
+        PathTool = 0,
+
+        /// <summary>
+        /// Create a line by making straight vertical/horizontal lines
+        /// or by using the keyboard input to type the length and angle.
+        /// </summary>
+        LineTool = 1,
+
+        CalibrationTool = 2,
+
+        /// <summary>
+        /// Allows use to select, move, and edit existing tools and annotations.
+        /// </summary>
+        SelectTool = 3,
+
+        /// <summary>
+        /// Create an area with the mouse.  User must click beginning and click at end.
+        /// </summary>
+        AreaTool = 4,
+
+        /// <summary>
+        /// Count the number of times an item occurs.
+        /// </summary>
+        CountTool = 5,
+
+        /// <summary>
+        /// Write notes overlayed on top of the PDF
+        /// </summary>
+        Annotation = 6
+    }
+
+}

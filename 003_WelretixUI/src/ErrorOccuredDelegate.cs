@@ -1,0 +1,6 @@
+using System;
+
+namespace Welretix.UI
+{
+    public delegate void ErrorOccuredDelegate(object sender, Exception ex, string userMessage);
+}

@@ -1,0 +1,4 @@
+namespace Welretix.UI
+{
+    public delegate void PrintPageChangedEventHandler(object sender, PageSettingsChangedEventArgs e);
+}

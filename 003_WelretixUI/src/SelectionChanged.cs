@@ -1,0 +1,4 @@
+namespace Welretix.UI
+{
+    public delegate void SelectionChanged();
+}

@@ -1,0 +1,9 @@
+namespace Welretix.UI
+{
+    public enum ePrintScaleFitMethod
+    {
+        WIDTH = 1,
+        HEIGHT = 2,
+        BEST_FIT = 3,
+    }
+}

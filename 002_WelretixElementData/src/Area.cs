@@ -84,8 +84,8 @@ namespace Welretix.ElementData
             paths.Add(vertices);
 
             Clipper c = new Clipper();
-            c.AddPolygons(paths, PolyType.ptSubject);
-            c.AddPolygons(new List<List<IntPoint>>(), PolyType.ptClip);
+            c.AddPaths(paths, PolyType.ptSubject, true);
+            c.AddPaths(new List<List<IntPoint>>(), PolyType.ptClip, true);
 
             result.Clear();
 

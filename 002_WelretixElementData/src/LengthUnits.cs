@@ -1,8 +1,6 @@
 namespace Welretix.ElementData
 {
     using Welretix.ElementData.Attributes;
-    using Welretix.ElementData.EventHandlers;
-    using Welretix.Utility;
     using System;
     using System.Globalization;
     using System.IO;

@@ -1,5 +1,4 @@
 using System;
-using Welretix.ElementData.EventHandlers;
 
 namespace Welretix.ElementData
 {

@@ -7,6 +7,27 @@ namespace Welretix.ElementData
         STANDARD,
         DALVOLIO,
         LITE,
-        PLUS
+        PLUS,
+        QSGold,
+        QSSilver,
+        ECGoldElementChecker,
+        ECOfficialElementChecker,
+        ElementMeasuring,
+        Print,
+        ExportOnly,
+        Calibration,
+        Repair,
+        MeasureOnly,
+        OpenFile,
+        UserDimensionSummary,
+        MeasurementValidation,
+        PDF_INFO_VIEW,
+        PDF_INFO_SET_CROP,
+        MarkupOnly,
+        PaintMarkup,
+        Review,
+        Report,
+        FillForm,
+        MetadataEditor
     }
 }

@@ -4,10 +4,6 @@ using polygon = System.Collections.Generic.List<ClipperLib.IntPoint>;
 
 namespace ClipperLib
 {
-    public enum ClipType { ctIntersection, ctUnion, ctDifference, ctXor };
-    public enum PolyType { ptSubject, ptClip };
-    public enum PolyFillType { pftEvenOdd, pftNonZero, pftPositive, pftNegative }; 
-    public enum JoinType { jtSquare, jtRound, jtMiter };
 
     internal enum Direction { dRightToLeft, dLeftToRight };
 

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Drawing;
-using Welretix.ElementData.XML;
 using System.Reflection;
 using Welretix.ElementData.Attributes;
 

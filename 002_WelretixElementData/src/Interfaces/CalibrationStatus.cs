@@ -5,6 +5,10 @@ namespace Welretix.ElementData.Interfaces
         None,
         Conflicting,
         Provisional,
-        Confirmed
+        Confirmed,
+        NotSet = None,
+        NothingSet = None,
+        OneScale = Provisional,
+        OKMulipleScales = Confirmed
     }
 }

@@ -5,6 +5,9 @@ namespace Welretix.ElementData.Interfaces
         None,
         UserDropDown,
         AutoScale,
-        Calibration
+        Calibration,
+        AutoDetect = AutoScale,
+        UserTypedBoundingBox = UserDropDown,
+        UserDrawnScale = Calibration
     }
 }

@@ -6,6 +6,7 @@ namespace Welretix.ElementData.Interfaces
     public enum ToolModifiers
     {
         Magnet = 1,
-        SetSquare = 2
+        SetSquare = 2,
+        Snap = 4
     }
 }

@@ -1,9 +1,0 @@
-namespace ClipperLib
-{
-  using Exception = System.Exception;
-
-  internal class ClipperException : Exception
-  {
-    public ClipperException(string description) : base(description){}
-  }
-}

@@ -1,0 +1,17 @@
+#!/bin/bash
+# Installs what this machine lacks (Debian packages), builds every part and runs all tests under mono.
+set -e
+cd "$(dirname "$0")"
+need=""
+for p in mono-complete xvfb xauth; do
+  dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
+done
+if [ -n "$need" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
+fi
+dotnet build Welretix.sln -nologo -v q
+packages="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
+export MONO_IOMAP=all
+xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+  tests/bin/Debug/net48/Welretix.Tests.dll -noshadow -parallel none

@@ -1,0 +1,292 @@
+// Stand-in for TallComponents PDF.NET (commercial, not available here): a page's content as shapes,
+// read with PdfPig, and the plain painting of them that Page.Draw does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using UglyToad.PdfPig.Core;
+using TallComponents.PDF.Transforms;
+
+namespace TallComponents.PDF.Shapes
+{
+    public abstract class Shape
+    {
+        /// <summary>Maps the shape's coordinates to PDF user space; null means they already are.</summary>
+        public Transform Transform { get; internal set; }
+    }
+
+    public class ShapeCollection : Shape, IEnumerable<Shape>
+    {
+        internal readonly List<Shape> Items = new List<Shape>();
+        internal GraphicsPath Outline;
+        public int Count { get { return Items.Count; } }
+        public Shape this[int index] { get { return Items[index]; } }
+        public IEnumerator<Shape> GetEnumerator() { return Items.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    /// <summary>One run of text (one text-showing operation).</summary>
+    public class TextShape : Shape
+    {
+        /// <summary>Start of the run's baseline.</summary>
+        public double X { get; internal set; }
+        public double Y { get; internal set; }
+        /// <summary>The glyphs' box: Left and Top hold the lower-left corner (PDF y up).</summary>
+        public RectangleF BoundingBox { get; internal set; }
+        public string Text { get; internal set; }
+        /// <summary>Font size in points.</summary>
+        public double FontSize { get; internal set; }
+        /// <summary>Direction of the baseline in degrees, anticlockwise from the x axis.</summary>
+        public double Angle { get; internal set; }
+    }
+
+    /// <summary>A single straight line.</summary>
+    public class LineShape : Shape
+    {
+        public double X { get; internal set; }
+        public double Y { get; internal set; }
+        public double EndX { get; internal set; }
+        public double EndY { get; internal set; }
+    }
+
+    /// <summary>A path of lines and curves, stroked and/or filled.</summary>
+    public class FreeHandShape : Shape
+    {
+        public FreeHandPathCollection Paths { get; } = new FreeHandPathCollection();
+    }
+
+    public class FreeHandPathCollection : IEnumerable<FreeHandPath>
+    {
+        internal readonly List<FreeHandPath> Items = new List<FreeHandPath>();
+        public int Count { get { return Items.Count; } }
+        public IEnumerator<FreeHandPath> GetEnumerator() { return Items.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    /// <summary>A subpath: a start segment, then line and Bézier segments.</summary>
+    public class FreeHandPath
+    {
+        public FreeHandSegmentCollection Segments { get; } = new FreeHandSegmentCollection();
+        public bool Closed { get; internal set; }
+    }
+
+    public class FreeHandSegmentCollection : IEnumerable<FreeHandSegment>
+    {
+        internal readonly List<FreeHandSegment> Items = new List<FreeHandSegment>();
+        public int Count { get { return Items.Count; } }
+        public IEnumerator<FreeHandSegment> GetEnumerator() { return Items.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public abstract class FreeHandSegment { }
+
+    public class FreeHandStartSegment : FreeHandSegment
+    {
+        public double X { get; internal set; }
+        public double Y { get; internal set; }
+    }
+
+    public class FreeHandLineSegment : FreeHandSegment
+    {
+        public double X1 { get; internal set; }
+        public double Y1 { get; internal set; }
+    }
+
+    public class FreeHandBezierSegment : FreeHandSegment
+    {
+        public double X1 { get; internal set; }
+        public double Y1 { get; internal set; }
+        public double X2 { get; internal set; }
+        public double Y2 { get; internal set; }
+        public double X3 { get; internal set; }
+        public double Y3 { get; internal set; }
+    }
+
+    /// <summary>Turns a PdfPig page into shapes, in content order: paths, then text runs.</summary>
+    static class ShapeReader
+    {
+        internal static ShapeCollection Read(UglyToad.PdfPig.Content.Page page)
+        {
+            var shapes = new ShapeCollection();
+            foreach (var path in page.Paths)
+            {
+                if (!path.IsStroked && !path.IsFilled)
+                    continue; // clipping only
+                var subpaths = path.ToList();
+                if (subpaths.Count == 1 && subpaths[0].Commands.Count == 2 && !subpaths[0].IsClosed()
+                    && subpaths[0].Commands[0] is PdfSubpath.Move m && subpaths[0].Commands[1] is PdfSubpath.Line l)
+                {
+                    shapes.Items.Add(new LineShape { X = m.Location.X, Y = m.Location.Y, EndX = l.To.X, EndY = l.To.Y });
+                    continue;
+                }
+                var shape = new FreeHandShape();
+                foreach (var sub in subpaths)
+                {
+                    var fp = new FreeHandPath { Closed = sub.IsClosed() };
+                    foreach (var c in sub.Commands)
+                    {
+                        if (c is PdfSubpath.Move mv)
+                            fp.Segments.Items.Add(new FreeHandStartSegment { X = mv.Location.X, Y = mv.Location.Y });
+                        else if (c is PdfSubpath.Line ln)
+                        {
+                            if (fp.Segments.Count == 0)
+                                fp.Segments.Items.Add(new FreeHandStartSegment { X = ln.From.X, Y = ln.From.Y });
+                            fp.Segments.Items.Add(new FreeHandLineSegment { X1 = ln.To.X, Y1 = ln.To.Y });
+                        }
+                        else if (c is PdfSubpath.CubicBezierCurve cb)
+                            fp.Segments.Items.Add(new FreeHandBezierSegment { X1 = cb.FirstControlPoint.X, Y1 = cb.FirstControlPoint.Y,
+                                X2 = cb.SecondControlPoint.X, Y2 = cb.SecondControlPoint.Y, X3 = cb.EndPoint.X, Y3 = cb.EndPoint.Y });
+                        else if (c is PdfSubpath.QuadraticBezierCurve qb)
+                        {
+                            // the same curve as a cubic
+                            PdfPoint s = qb.StartPoint, q = qb.ControlPoint, e = qb.EndPoint;
+                            fp.Segments.Items.Add(new FreeHandBezierSegment { X1 = s.X + 2 * (q.X - s.X) / 3, Y1 = s.Y + 2 * (q.Y - s.Y) / 3,
+                                X2 = e.X + 2 * (q.X - e.X) / 3, Y2 = e.Y + 2 * (q.Y - e.Y) / 3, X3 = e.X, Y3 = e.Y });
+                        }
+                    }
+                    if (fp.Segments.Count > 0)
+                        shape.Paths.Items.Add(fp);
+                }
+                if (shape.Paths.Count > 0)
+                    shapes.Items.Add(shape);
+            }
+            var letters = page.Letters;
+            for (int i = 0; i < letters.Count;)
+            {
+                int j = i;
+                while (j < letters.Count && letters[j].TextSequence == letters[i].TextSequence)
+                    j++;
+                shapes.Items.Add(MakeText(letters, i, j));
+                i = j;
+            }
+            return shapes;
+        }
+
+        static TextShape MakeText(IReadOnlyList<UglyToad.PdfPig.Content.Letter> letters, int from, int to)
+        {
+            var first = letters[from];
+            var last = letters[to - 1];
+            var text = new System.Text.StringBuilder();
+            double left = double.MaxValue, bottom = double.MaxValue, right = double.MinValue, top = double.MinValue;
+            for (int k = from; k < to; k++)
+            {
+                var letter = letters[k];
+                text.Append(letter.Value);
+                var r = letter.GlyphRectangle;
+                if (r.Width <= 0 && r.Height <= 0)
+                    continue;
+                left = Math.Min(left, r.Left); right = Math.Max(right, r.Right);
+                bottom = Math.Min(bottom, r.Bottom); top = Math.Max(top, r.Top);
+            }
+            if (left > right)
+            {
+                left = first.StartBaseLine.X; bottom = first.StartBaseLine.Y;
+                right = last.EndBaseLine.X; top = bottom + first.PointSize;
+            }
+            double dx = last.EndBaseLine.X - first.StartBaseLine.X, dy = last.EndBaseLine.Y - first.StartBaseLine.Y;
+            return new TextShape
+            {
+                X = first.StartBaseLine.X,
+                Y = first.StartBaseLine.Y,
+                BoundingBox = new RectangleF((float)left, (float)bottom, (float)Math.Abs(right - left), (float)Math.Abs(top - bottom)),
+                Text = text.ToString(),
+                FontSize = first.PointSize,
+                Angle = (dx == 0 && dy == 0) ? 0 : Math.Atan2(dy, dx) * 180 / Math.PI
+            };
+        }
+    }
+
+    /// <summary>Paints shapes plainly: every path as a black hairline, text upright along its baseline.</summary>
+    static class ShapePainter
+    {
+        internal static void Paint(Graphics g, Page page, ShapeCollection shapes)
+        {
+            var state = g.Save();
+            // PDF user space -> page space
+            g.MultiplyTransform(new Matrix(1, 0, 0, -1, -(float)page.MediaBox.Left, (float)page.MediaBox.Top));
+            g.SmoothingMode = SmoothingMode.AntiAlias;
+            if (shapes.Outline == null)
+                shapes.Outline = BuildOutline(shapes);
+            using (var pen = new Pen(Color.Black, 0))
+                g.DrawPath(pen, shapes.Outline);
+            var fonts = new Dictionary<float, Font>();
+            var family = FontFamily.GenericSansSerif;
+            float ascent = family.GetCellAscent(FontStyle.Regular) / (float)family.GetEmHeight(FontStyle.Regular);
+            try
+            {
+                foreach (var text in Texts(shapes))
+                {
+                    float size = (float)Math.Max(text.FontSize, 0.5);
+                    Font font;
+                    if (!fonts.TryGetValue(size, out font))
+                        fonts[size] = font = new Font(family, size, FontStyle.Regular, GraphicsUnit.Pixel);
+                    var textState = g.Save();
+                    g.TranslateTransform((float)text.X, (float)text.Y);
+                    g.RotateTransform((float)text.Angle);
+                    g.ScaleTransform(1, -1); // upright text in a y-up space
+                    g.DrawString(text.Text, font, Brushes.Black, 0, -ascent * size, StringFormat.GenericTypographic);
+                    g.Restore(textState);
+                }
+            }
+            finally
+            {
+                foreach (var f in fonts.Values) f.Dispose();
+                g.Restore(state);
+            }
+        }
+
+        static IEnumerable<TextShape> Texts(ShapeCollection shapes)
+        {
+            foreach (var s in shapes)
+            {
+                if (s is TextShape t) yield return t;
+                else if (s is ShapeCollection c) foreach (var u in Texts(c)) yield return u;
+            }
+        }
+
+        static GraphicsPath BuildOutline(ShapeCollection shapes)
+        {
+            var gp = new GraphicsPath();
+            AddShapes(gp, shapes);
+            return gp;
+        }
+
+        static void AddShapes(GraphicsPath gp, ShapeCollection shapes)
+        {
+            foreach (var s in shapes)
+            {
+                if (s is ShapeCollection c) AddShapes(gp, c);
+                else if (s is LineShape l)
+                {
+                    gp.StartFigure();
+                    gp.AddLine((float)l.X, (float)l.Y, (float)l.EndX, (float)l.EndY);
+                }
+                else if (s is FreeHandShape f)
+                    foreach (var p in f.Paths)
+                    {
+                        gp.StartFigure();
+                        PointF at = PointF.Empty;
+                        foreach (var seg in p.Segments)
+                        {
+                            if (seg is FreeHandStartSegment st) at = new PointF((float)st.X, (float)st.Y);
+                            else if (seg is FreeHandLineSegment ln)
+                            {
+                                var to = new PointF((float)ln.X1, (float)ln.Y1);
+                                gp.AddLine(at, to);
+                                at = to;
+                            }
+                            else if (seg is FreeHandBezierSegment bz)
+                            {
+                                var to = new PointF((float)bz.X3, (float)bz.Y3);
+                                gp.AddBezier(at, new PointF((float)bz.X1, (float)bz.Y1), new PointF((float)bz.X2, (float)bz.Y2), to);
+                                at = to;
+                            }
+                        }
+                        if (p.Closed) gp.CloseFigure();
+                    }
+            }
+        }
+    }
+}

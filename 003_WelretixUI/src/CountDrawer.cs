@@ -3,8 +3,6 @@ using Welretix.ElementData;
 using System.Drawing;
 using Welretix.ElementData.Interfaces;
 using System.Windows.Forms;
-using Welretix.ElementData.Points;
-using Welretix.ElementData.Lines;
 using Orientation = Welretix.ElementData.Interfaces.Orientation;
 
 namespace Welretix.UI

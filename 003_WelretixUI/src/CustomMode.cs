@@ -33,7 +33,25 @@ namespace Welretix.UI
         /// <summary>
         /// Write notes overlayed on top of the PDF
         /// </summary>
-        Annotation = 6
+        Annotation = 6,
+
+        /// <summary>
+        /// No tool: the mode after a file is loaded or once no tool is active.
+        /// </summary>
+        Zoom = 7,
+
+        /// <summary>
+        /// No tool: the mode on leaving the print view.
+        /// </summary>
+        MovementTool = 8,
+
+        // The names the main form uses for the modes above.
+        Path = PathTool,
+        Line = LineTool,
+        Calibration = CalibrationTool,
+        Selection = SelectTool,
+        Area = AreaTool,
+        Count = CountTool
     }
 
 }

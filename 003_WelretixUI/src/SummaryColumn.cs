@@ -1,6 +1,5 @@
 using System;
 using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.Controls;
 
 namespace Welretix.UI
 {

@@ -1,6 +1,5 @@
 using System;
 using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.Controls;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using Welretix.ElementData;

@@ -5,5 +5,7 @@ namespace Welretix.UI
         WIDTH = 1,
         HEIGHT = 2,
         BEST_FIT = 3,
+        FitWidth = WIDTH,
+        BestFit = BEST_FIT,
     }
 }

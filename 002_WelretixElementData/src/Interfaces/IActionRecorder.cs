@@ -13,6 +13,7 @@ namespace Welretix.ElementData.Interfaces
         event RemoveEventHandler RemoveEvent;
 
         void Add(IAction action, bool perform);
+        void Add(IAction action);
         void Remove(IAction action);
         void Undo();
         void Redo();

@@ -29,6 +29,8 @@ namespace Welretix.ElementData.Interfaces
 
         void Invalidate(Rectangle? rect);
 
+        void Invalidate();
+
         bool Capture { get; set; }
 
         Cursor Cursor { get; set; }

@@ -1,0 +1,141 @@
+/*
+ * The measurement pane: the dimensions table (SummaryView) fills it, with the calibration list and
+ * the measurement summary tree below, each behind a splitter. It hands the controller, loading,
+ * clearing and scale changes on to all three lists, follows the controller's active tools in them,
+ * and supplies the table's in-place editors.
+ */
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Welretix.UI
+{
+    public class ucDimensionsView : UserControl
+    {
+        private SummaryView summaryView;
+        private ucCalibrationView calibrationView;
+        private ucDimensionSummaryView dimensionSummaryView;
+        private Splitter calibrationSplitter;
+        private Splitter summarySplitter;
+
+        public ucDimensionsView()
+        {
+            summaryView = new SummaryView();
+            summaryView.Dock = DockStyle.Fill;
+            // One editor per column of the table, by column index: Category and Units pick from a
+            // list, Element and Details take free text; the other columns are not edited in place.
+            summaryView.Editors = new Control[]
+            {
+                null,
+                CreateListEditor(),
+                null,
+                CreateListEditor(),
+                null,
+                new TextBox(),
+                new TextBox()
+            };
+
+            calibrationView = new ucCalibrationView();
+            calibrationView.Dock = DockStyle.Bottom;
+            calibrationView.Height = 80;
+
+            dimensionSummaryView = new ucDimensionSummaryView();
+            dimensionSummaryView.Dock = DockStyle.Bottom;
+            dimensionSummaryView.Height = 120;
+
+            calibrationSplitter = new Splitter();
+            calibrationSplitter.Dock = DockStyle.Bottom;
+            summarySplitter = new Splitter();
+            summarySplitter.Dock = DockStyle.Bottom;
+
+            // Docking goes from the last control added to the first: the summary tree sits at the
+            // bottom, the calibrations above it and the table fills what is left.
+            Controls.Add(summaryView);
+            Controls.Add(calibrationSplitter);
+            Controls.Add(calibrationView);
+            Controls.Add(summarySplitter);
+            Controls.Add(dimensionSummaryView);
+        }
+
+        private static ComboBox CreateListEditor()
+        {
+            ComboBox comboBox = new ComboBox();
+            comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            return comboBox;
+        }
+
+        public Controller Controller
+        {
+            set
+            {
+                summaryView.Controller = value;
+                calibrationView.Controller = value;
+                dimensionSummaryView.Controller = value;
+                value.toolChange += new ActiveToolChange(ActiveToolChange);
+            }
+        }
+
+        private void ActiveToolChange(List<IMeasurementTool> tools)
+        {
+            summaryView.ActiveToolChange(tools);
+            calibrationView.ActiveToolChange(tools);
+            dimensionSummaryView.ActiveToolChange(tools);
+        }
+
+        /// <summary>
+        /// True while a cell of the table is being edited in place.
+        /// </summary>
+        public bool Editing
+        {
+            get { return summaryView.Editing; }
+        }
+
+        public void Load(ToolCollection toolCollection, int pageIndex)
+        {
+            summaryView.Load(toolCollection, pageIndex);
+            calibrationView.Load(toolCollection, pageIndex);
+            dimensionSummaryView.Load(toolCollection, pageIndex);
+        }
+
+        public void LoadCategories(List<Category> categories)
+        {
+            summaryView.LoadCategories(categories);
+        }
+
+        public void ClearItems()
+        {
+            summaryView.Clear();
+            calibrationView.Clear();
+            dimensionSummaryView.ClearItems();
+        }
+
+        public void ScaleSettingChanged()
+        {
+            summaryView.ScaleSettingChanged();
+            calibrationView.ScaleSettingChanged();
+            dimensionSummaryView.ScaleSettingChanged();
+        }
+
+        public bool DisplaySummary
+        {
+            set
+            {
+                dimensionSummaryView.Visible = value;
+                summarySplitter.Visible = value;
+            }
+        }
+
+        public bool DisplayCalibrations
+        {
+            set
+            {
+                calibrationView.Visible = value;
+                calibrationSplitter.Visible = value;
+            }
+        }
+
+        public bool DisplayCategories
+        {
+            set { summaryView.DisplayCategories = value; }
+        }
+    }
+}

@@ -45,6 +45,10 @@ namespace Welretix.Tests
 
             Assert.True(LengthUnits.Feet.ValidateInput("10 ft 6 3/8 in", out double typed));
             Assert.Equal(mm, LengthUnits.Feet.ConvertLengthToMM(typed), 6);
+            // The shown text reads back as the same length (the calibration box and the summary do so).
+            Assert.True(LengthUnits.Feet.ValidateInput("10' 6 3/8\"", out double shown));
+            Assert.Equal(feet, shown, 9);
+            Assert.Equal(feet, LengthUnits.Feet.ConvertFromFeetInch("10' 6 3/8\""), 9);
         }
 
         [Theory]
@@ -89,7 +93,7 @@ namespace Welretix.Tests
         [InlineData("Yards", 1, "Feet", 3)]
         [InlineData("Thou", 1000, "Inches", 1)]
         [InlineData("Kilometres", 1, "Metres", 1000)]
-        [InlineData("Centimeters", 1, "Microns", 10000)]
+        [InlineData("Miles", 1, "Feet", 5280)]
         [InlineData("Inches", 1, "Millimetres", 25.4)]
         public void UnitsConvertByTheirDefinitions(string from, double value, string to, double expected)
         {

@@ -20,7 +20,7 @@ namespace Welretix.ElementData
         public static LengthUnits Metres = new LengthUnits("Metres", "m", "m" + Convert.ToChar(178), "m" + Convert.ToChar(179), 1000, 2);
         public static LengthUnits Centimeters = new LengthUnits("Centimeters", "cm", "cm" + Convert.ToChar(178), "cm" + Convert.ToChar(179), 10, 0);
         public static LengthUnits Kilometres = new LengthUnits("Kilometres", "Km", "Km²" , "Km" + Convert.ToChar(179), 1000000, 2);
-        public static LengthUnits Miles = new LengthUnits("Miles", "M", "M²" , "M" + Convert.ToChar(179), 1609.334 * 1000, 2);
+        public static LengthUnits Miles = new LengthUnits("Miles", "M", "M²" , "M" + Convert.ToChar(179), 1609.344 * 1000, 2);
 
         public static LengthUnits[] AllUnits = new LengthUnits[]
                                                {
@@ -385,7 +385,8 @@ namespace Welretix.ElementData
         public double ConvertFromFeetInch(string length)
         {
             string seperator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
-            double.TryParse(length, out double result);
+            if (!double.TryParse(length, out double result))
+                ValidateInput(length, out result);
             
             return result;
         }
@@ -444,7 +445,7 @@ namespace Welretix.ElementData
                     foreach (char ch in input.ToCharArray())
                     {
                         currentIndex += 1;
-                        if (string.IsNullOrEmpty(wholeNumberPart) || string.IsNullOrEmpty(wholeNumberPart) == false && ((ch == ' ' && lastChar == 't') || ch == 'f' || ch == '\'' || ch == 't'))
+                        if (string.IsNullOrEmpty(wholeNumberPart) || string.IsNullOrEmpty(wholeNumberPart) == false && ((ch == ' ' && (lastChar == 't' || lastChar == '\'')) || ch == 'f' || ch == '\'' || ch == 't'))
                         {
                             if (char.IsDigit(ch))
                             {

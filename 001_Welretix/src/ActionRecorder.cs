@@ -63,6 +63,14 @@ namespace Welretix
 			OnDo(action);
 		}
 
+		/// <summary>
+		/// Records an action that has already been done, so that it can be undone.
+		/// </summary>
+		public void Add(IAction action)
+		{
+			Add(action, false);
+		}
+
 		public void Remove(IAction action)
 		{
 			int pos = m_actions.IndexOf(action);

@@ -304,6 +304,13 @@ namespace Welretix
          this.ShowPaths = true;
          this.ShowAreas = true;
          this.ShowAnnotations = true;
+         this.showMeasurmentLines = true;
+         this.ShowMeasurments = true;
+         this.ShowRulers = true;
+         this.ShowPages = true;
+         this.showSummary = true;
+         this.ShowMeasurementSummary = true;
+         this.ShowCalibrations = true;
          this.LineWidth = 1;
          this.initialise();         
          this.CustomColours = new int[] { };

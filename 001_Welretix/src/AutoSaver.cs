@@ -64,7 +64,7 @@ namespace Welretix
 
 		private string CreateAutoSaveFileName()
 		{
-			return Path.ChangeExtension(m_pdfFileName, ".qs~");
+			return System.IO.Path.ChangeExtension(m_pdfFileName, ".qs~");
 		}
 
 		internal void DeleteAutoSaveData()

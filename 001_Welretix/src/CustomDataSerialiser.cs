@@ -4,11 +4,9 @@ using System.Linq;
 using System.Text;
 using Welretix.UI;
 using Welretix.Classes;
-using Welretix.Tools;
 using Welretix.ElementData.Interfaces;
 using System.Xml;
 using System.Xml.Serialization;
-using Welretix.Undo;
 using System.Windows.Forms;
 
 namespace Welretix

@@ -13,7 +13,6 @@ using DevComponents.AdvTree;
 
 using Welretix.Classes;
 using Welretix.UI;
-using Welretix.Analysis;
 
 using TallComponents.Interaction.WinForms;
 using TallComponents.Interaction.WinForms.Controls;

@@ -10,6 +10,7 @@ using System.Resources;
 
 using DevComponents.DotNetBar;
 using Welretix.UI;
+using Welretix.Dialogs;
 using Welretix.ElementData;
 using Welretix.ElementData.Interfaces;
 using Microsoft.Win32;
@@ -465,9 +466,9 @@ namespace Welretix
 
         private void chkShowRulers_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
         {
-            Program.ConfigSettings.showMeasurmentLines = chkShowRulers.Checked;
-            topRulerControl.Visible = Program.ConfigSettings.showMeasurmentLines;
-            leftRulerControl.Visible = Program.ConfigSettings.showMeasurmentLines;
+            Program.ConfigSettings.ShowRulers = chkShowRulers.Checked;
+            topRulerControl.Visible = Program.ConfigSettings.ShowRulers;
+            leftRulerControl.Visible = Program.ConfigSettings.ShowRulers;
             Program.SaveSettings();
             if (MainFormData != null)
                 ((IPDFView)MainFormData.TallPdfView).Invalidate();

@@ -14,11 +14,124 @@ using DevComponents.DotNetBar;
 using Welretix.Classes;
 using Welretix.ElementData;
 using Welretix.ElementData.Interfaces;
+using Welretix.Components.PDF;
+using Welretix.Dialogs;
 
 namespace Welretix
 {
     internal partial class MainForm : Office2007RibbonForm
     {
+        #region Fields
+
+        /// <summary>
+        /// What the program offers (Program reads it from app.config); the ribbon shows and hides
+        /// its parts by it.
+        /// </summary>
+        private eOperationMode _operationMode;
+
+        /// <summary>
+        /// Version stamped on new tools; tools saved by older versions are brought up to it when
+        /// they are loaded (SetToolColours).
+        /// </summary>
+        private int _currentToolVersion = 26;
+
+        // Fonts of the measurement labels and of new annotations (the user's settings).
+        private FontSettings _labelFontSettings;
+        private FontSettings _annotationFontSettings;
+
+        // Talks to the Dalvolio application, in the modes that show its ribbon bar.
+        private Dalvolio _dalvolio;
+
+        // Filter of the file open dialog: the file types the program can open as a PDF.
+        private string _fileFilter;
+
+        private List<Category> _masterCategoryList;
+        private List<Category> _sortedCategoryList;
+
+        // True while the scale combo is set from code rather than by the user.
+        private bool _scaleAutoSelected;
+
+        private Size _lastFormSize;
+        private DateTime startLoadTime;
+
+        // The last mouse event on the page, to place pop-ups where the user clicked.
+        private MouseEventArgs m_lastMouseEventArgs;
+        private bool m_settingTool;
+
+        // The zoom and scroll position of the home view and of the print preview, kept while the
+        // other is shown.
+        private PointF? m_PrintScrollPoint;
+        private PointF? m_HomeScrollPoint;
+        private double m_HomeZoomFactor;
+        private double m_PrintZoomFactor;
+
+        // The XMP property that holds the measurements inside the PDF: qs:qs_data2.
+        private const string sMeasurementPrefix = "qs";
+        private const string sMeasurementNamespace = "http://ns.welretix.com/qs/1.0/";
+
+        // The category list's entry for measurements without a category.
+        private const string UNASIGNED_CATEGORY = "(Unassigned)";
+
+        // Only one paint error at a time is logged; a paint waits at most TimeoutMaxWait ms for it.
+        private static object logSync = new object();
+        private const int TimeoutMaxWait = 50;
+
+        /// <summary>
+        /// The open document's state; null while no document is open.
+        /// </summary>
+        internal MainFormData MainFormData { get; set; }
+
+        /// <summary>
+        /// The units of new pages and of the units list, kept in the user's settings.
+        /// </summary>
+        internal LengthUnits DefaultUnits
+        {
+            get { return Program.ConfigSettings.DefaultUnits; }
+            set { Program.ConfigSettings.DefaultUnits = value; }
+        }
+
+        #endregion
+
+        public MainForm(eOperationMode operationMode)
+        {
+            _operationMode = operationMode;
+            InitializeComponent();
+
+            try
+            {
+                if (!FileIO.GetFileOpenFilter(out _fileFilter))
+                    _fileFilter = null;
+            }
+            catch (DllNotFoundException)
+            {
+                _fileFilter = null;   // without the file library only PDFs are offered
+            }
+            if (string.IsNullOrEmpty(_fileFilter))
+                _fileFilter = "PDF files (*.pdf)|*.pdf";
+
+            _labelFontSettings = Program.ConfigSettings.DefaultLabelFont;
+            _annotationFontSettings = Program.ConfigSettings.DefaultAnnotationFontSettings;
+
+            if (_operationMode == eOperationMode.DALVOLIO || _operationMode == eOperationMode.Repair)
+            {
+                _dalvolio = new Dalvolio();
+                _dalvolio.Handled += OnDalvolioCanExport;
+            }
+
+            LoadFontDetails();
+            switchButtonUnits.Value = Program.ConfigSettings.ImperialUnits;
+            LengthUnits.SetUnitList(switchButtonUnits.Value);
+            LoadUnitsCombo();
+            LoadScaleLists();
+            LoadPrintTab();
+            LoadOptions();
+            LoadLayout();
+
+            SetupWarningBox(null);
+            UpdateRibbonEnabledState();
+            SetWindowTitle();
+        }
+
         // Load Font Information for individual Label
         private void LoadFontDetails()
         {
@@ -733,7 +846,7 @@ namespace Welretix
                         }
                         else
                         {
-                            Path calpath = cal.GetPath();
+                            Welretix.ElementData.Path calpath = cal.GetPath();
                             if (calpath.StartPagePoint == calpath.EndPagePoint)
                             {
                                 MainFormData.Controller.Tools.Tools.Remove(tool);

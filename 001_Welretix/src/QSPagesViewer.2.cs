@@ -7,7 +7,6 @@ using TallComponents.Interaction.WinForms.Events;
 using TallComponents.PDF;
 using TallComponents.Interaction.WinForms.Actions;
 using Welretix.UI;
-using Welretix.UI.DrawingTools;
 using Welretix.ElementData.Interfaces;
 using Welretix.ElementData;
 using Welretix.Classes;

@@ -7,7 +7,6 @@ using TallComponents.PDF;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 using Welretix.UI;
-using Welretix.UI.DrawingTools;
 using Welretix.ElementData;
 
 namespace Welretix
@@ -115,6 +114,11 @@ namespace Welretix
             r.Inflate(10, 10);
             PagesViewer.Invalidate(Rectangle.Intersect(PagesViewer.ClientRectangle, r), true);
          }
+      }
+
+      void IPDFView.Invalidate()
+      {
+         PagesViewer.Invalidate(true);
       }
 
       bool IPDFView.Capture

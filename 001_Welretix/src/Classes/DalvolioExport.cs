@@ -1,8 +1,5 @@
-using EDI.Export;
 using System.Windows.Forms;
 using Welretix.ElementData.Interfaces;
-using Welretix.Classes.BusinessObjectExport;
-using Welretix.ElementData.DataCollectors;
 using Welretix.ElementData;
 using DotNetBarExtensions;
 using Welretix.UI;

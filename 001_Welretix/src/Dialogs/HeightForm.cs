@@ -1,0 +1,155 @@
+/*
+ * Asks for the height (of a wall, from floor to ceiling) of the selected measurements, in the units
+ * given. The text box starts with the height given, empty when there is none. OK checks the text
+ * with the units' ValidateInput before closing; callers then read MeasurementHeight. The caller
+ * places the dialog next to what was clicked, so it keeps the position it is given.
+ */
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Welretix.ElementData;
+
+namespace Welretix.Dialogs
+{
+	public class HeightForm : Form
+	{
+		private LengthUnits _units;
+
+		private IContainer components;
+		private Label lblHeight;
+		private TextBox textBoxHeight;
+		private Label lblUnits;
+		private Button btnOK;
+		private Button btnCancel;
+
+		public HeightForm(LengthUnits units, string defaultHeight)
+		{
+			InitializeComponent();
+			_units = units;
+			lblUnits.Text = units != null ? units.Name : string.Empty;
+			textBoxHeight.Text = defaultHeight;
+			textBoxHeight.SelectAll();
+		}
+
+		/// <summary>
+		/// The height entered, in the units the dialog was given.
+		/// </summary>
+		public double MeasurementHeight
+		{
+			get
+			{
+				double result = 0;
+				if (_units != null)
+					_units.ValidateInput(textBoxHeight.Text.Trim(), out result);
+				else
+					double.TryParse(textBoxHeight.Text.Trim(), out result);
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// btnOK carries DialogResult.OK, so setting None on invalid input keeps the dialog open.
+		/// </summary>
+		private void btnOK_Click(object sender, EventArgs e)
+		{
+			double result;
+			string text = textBoxHeight.Text.Trim();
+			bool valid = _units != null ? _units.ValidateInput(text, out result) : double.TryParse(text, out result);
+			if (!valid || result < 0)
+			{
+				if (_units == LengthUnits.Feet || _units == LengthUnits.Inches)
+					MessageBox.Show(this, "Please enter the height using feet(') and inches(\")", Text);
+				else
+					MessageBox.Show(this, "Please enter the height as a numeric value", Text);
+				DialogResult = DialogResult.None;
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			this.components = new Container();
+			this.lblHeight = new Label();
+			this.textBoxHeight = new TextBox();
+			this.lblUnits = new Label();
+			this.btnOK = new Button();
+			this.btnCancel = new Button();
+			this.SuspendLayout();
+			// 
+			// lblHeight
+			// 
+			this.lblHeight.Location = new Point(13, 13);
+			this.lblHeight.Name = "lblHeight";
+			this.lblHeight.Size = new Size(200, 18);
+			this.lblHeight.TabIndex = 3;
+			this.lblHeight.Text = "Height of the measurement:";
+			// 
+			// textBoxHeight
+			// 
+			this.textBoxHeight.Location = new Point(12, 37);
+			this.textBoxHeight.Name = "textBoxHeight";
+			this.textBoxHeight.Size = new Size(120, 20);
+			this.textBoxHeight.TabIndex = 0;
+			// 
+			// lblUnits
+			// 
+			this.lblUnits.Location = new Point(138, 40);
+			this.lblUnits.Name = "lblUnits";
+			this.lblUnits.Size = new Size(75, 18);
+			this.lblUnits.TabIndex = 4;
+			// 
+			// btnOK
+			// 
+			this.btnOK.DialogResult = DialogResult.OK;
+			this.btnOK.Location = new Point(57, 69);
+			this.btnOK.Name = "btnOK";
+			this.btnOK.Size = new Size(75, 23);
+			this.btnOK.TabIndex = 1;
+			this.btnOK.Text = "&OK";
+			this.btnOK.UseVisualStyleBackColor = true;
+			this.btnOK.Click += new EventHandler(this.btnOK_Click);
+			// 
+			// btnCancel
+			// 
+			this.btnCancel.DialogResult = DialogResult.Cancel;
+			this.btnCancel.Location = new Point(138, 69);
+			this.btnCancel.Name = "btnCancel";
+			this.btnCancel.Size = new Size(75, 23);
+			this.btnCancel.TabIndex = 2;
+			this.btnCancel.Text = "&Cancel";
+			this.btnCancel.UseVisualStyleBackColor = true;
+			// 
+			// HeightForm
+			// 
+			this.AcceptButton = this.btnOK;
+			this.CancelButton = this.btnCancel;
+			this.AutoScaleDimensions = new SizeF(6F, 13F);
+			this.AutoScaleMode = AutoScaleMode.Font;
+			this.ClientSize = new Size(225, 104);
+			this.Controls.Add(this.lblHeight);
+			this.Controls.Add(this.textBoxHeight);
+			this.Controls.Add(this.lblUnits);
+			this.Controls.Add(this.btnOK);
+			this.Controls.Add(this.btnCancel);
+			this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "HeightForm";
+			this.ShowIcon = false;
+			this.ShowInTaskbar = false;
+			this.StartPosition = FormStartPosition.Manual;
+			this.Text = "Height";
+			this.ResumeLayout(false);
+			this.PerformLayout();
+		}
+	}
+}

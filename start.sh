@@ -1,0 +1,25 @@
+#!/bin/bash
+# Starts WelreTix on the current display: ./start.sh [drawing.pdf]
+# Builds the program first when it has not been built yet or its sources are newer than the build,
+# and the native stand-ins (stubs/native) when their Makefile is there. Runs it with mono.
+set -e
+here="$(cd "$(dirname "$0")" && pwd)"
+exe="$here/001_Welretix/bin/Debug/net48/Welretix.exe"
+
+newer=""
+if [ -f "$exe" ]; then
+  newer="$(find "$here/001_Welretix" "$here/002_WelretixElementData" "$here/003_WelretixUI" "$here/stubs" \
+    \( -name bin -o -name obj -o -name lib \) -prune -o -type f -newer "$exe" -print -quit)"
+fi
+if [ ! -f "$exe" ] || [ -n "$newer" ]; then
+  dotnet build "$here/001_Welretix/Welretix.csproj" -nologo -v q
+fi
+if [ -f "$here/stubs/native/Makefile" ]; then
+  make -s -C "$here/stubs/native" >/dev/null
+fi
+
+export MONO_IOMAP=all
+if [ -d "$here/stubs/native/lib" ]; then
+  export LD_LIBRARY_PATH="$here/stubs/native/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
+fi
+exec mono "$exe" "$@"

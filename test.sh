@@ -3,7 +3,7 @@
 set -e
 cd "$(dirname "$0")"
 need=""
-for p in mono-complete xvfb xauth; do
+for p in mono-complete xvfb xauth gcc make libx11-dev; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then
@@ -11,6 +11,8 @@ if [ -n "$need" ]; then
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
 dotnet build Welretix.sln -nologo -v q
+make -s --no-print-directory -C stubs/native
+export LD_LIBRARY_PATH="$PWD/stubs/native/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 packages="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
 export MONO_IOMAP=all
 xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \

@@ -93,12 +93,6 @@ namespace WelretixDialogs
 			f.Controls.Add(tools);
 			Buttons(f, false);
 
-			string initial = Read("in.rtf");
-			if (initial.TrimStart().StartsWith(@"{\rtf"))
-				box.Rtf = initial;
-			else
-				box.Text = initial;
-
 			bool showing = false;
 			Action showSelection = () =>
 			{
@@ -106,7 +100,7 @@ namespace WelretixDialogs
 				showing = true;
 				fonts.SelectedItem = font.FontFamily.Name;
 				sizes.Text = ((int)Math.Round(font.SizeInPoints)).ToString();
-				colour.BackColor = box.SelectionColor;
+				ShowColour(colour, box.SelectionColor);
 				showing = false;
 			};
 			Action<Func<Font, Font>> applyFont = change =>
@@ -137,6 +131,8 @@ namespace WelretixDialogs
 				box.Focus();
 			};
 			box.SelectionChanged += (s, e) => showSelection();
+			// Mono's RichTextBox leaves a line unpainted when its height changes while typing.
+			box.TextChanged += (s, e) => box.Invalidate();
 			fonts.SelectionChangeCommitted += (s, e) =>
 				applyFont(old => new Font((string)fonts.SelectedItem, old.SizeInPoints, old.Style));
 			EventHandler sizeChanged = (s, e) =>
@@ -161,11 +157,32 @@ namespace WelretixDialogs
 						box.Select(box.TextLength, 0);
 					}
 					box.SelectionColor = dialog.Color;
-					colour.BackColor = dialog.Color;
+					ShowColour(colour, dialog.Color);
 					box.Focus();
 				}
 			};
-			f.Shown += (s, e) => { box.Select(box.TextLength, 0); showSelection(); box.Focus(); };
+			f.Shown += (s, e) =>
+			{
+				// Mono drops the formatting of RTF set before the box is shown.
+				string initial = Read("in.rtf");
+				if (initial.TrimStart().StartsWith(@"{\rtf"))
+				{
+					box.Rtf = initial;
+					// Its reader adds a line break for the closing \par; it is not part of the note.
+					if (box.Text.EndsWith("\n"))
+					{
+						box.Select(box.TextLength - 1, 1);
+						box.SelectedText = "";
+					}
+				}
+				else
+				{
+					box.Text = initial;
+				}
+				box.Select(box.TextLength, 0);
+				showSelection();
+				box.Focus();
+			};
 
 			if (f.ShowDialog() != DialogResult.OK)
 				return false;
@@ -187,6 +204,12 @@ namespace WelretixDialogs
 			Write("colour.txt", first.ToArgb().ToString("X8"));
 			Write("size.txt", ((int)Math.Round(largest)).ToString());
 			return true;
+		}
+
+		static void ShowColour(Button button, Color colour)
+		{
+			button.BackColor = colour;
+			button.ForeColor = colour.GetBrightness() < 0.5f ? Color.White : Color.Black;
 		}
 
 		// Edits one category list: its name and its categories, one a line.

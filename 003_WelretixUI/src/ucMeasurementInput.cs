@@ -168,7 +168,7 @@ namespace Welretix.UI
                 else
                 {
                     // Convert input value to mm
-                    LengthUnits inputUnit = LengthUnits.Millimetres;
+                    LengthUnits inputUnit = _lengthUnit ?? LengthUnits.Millimetres; // reads feet and inches too
                     double inputHeight = inputUnit.ConvertFromFeetInch(this.textBox1.Text);
 
                     if (_lengthUnit != null)

@@ -1,0 +1,117 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Threading;
+using System.Windows.Forms;
+using Welretix.ElementData;
+using Welretix.UI;
+using Xunit;
+
+namespace Welretix.Tests
+{
+    // Rules of 003 that need no view of a document: the height box, in-place editing of the
+    // dimensions table, and finishing, re-opening and converting a path.
+    public class UITests : IDisposable
+    {
+        private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
+
+        public UITests()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+        }
+
+        public void Dispose()
+        {
+            Thread.CurrentThread.CurrentCulture = _culture;
+        }
+
+        [Fact]
+        public void HeightTypedInTheBoxIsKeptInMillimetres()
+        {
+            ucMeasurementInput input = new ucMeasurementInput();
+            input.LengthUnit = LengthUnits.Metres;
+            TextBox box = (TextBox)input.Controls[0];
+
+            box.Text = "2.4";
+            Assert.Equal(2400, input.MeasurementHeight, 6);
+
+            input.LengthUnit = LengthUnits.Feet;
+            box.Text = "10' 6\"";
+            Assert.Equal(3200.4, input.MeasurementHeight, 6);
+
+            box.Text = " ";
+            Assert.Equal(0, input.MeasurementHeight);
+        }
+
+        [Fact]
+        public void CellEditedInPlaceChangesTheMeasurementUnlessCancelled()
+        {
+            using (SummaryView view = new SummaryView())
+            {
+                IntPtr handle = view.Handle;
+                TextBox editor = new TextBox();
+                Path path = new Path(0);
+                ListViewItem item = new ListViewItem(new[] { "", "", "", "", "", "Wall", "" });
+                item.Tag = path;
+                view.Items.Add(item);
+                const int element = 5;
+
+                view.StartEditing(editor, item, element);
+                Assert.Equal("Wall", editor.Text);
+                editor.Text = "North wall";
+                view.EndEditing(true);
+                Assert.Equal("North wall", path.Description);
+                Assert.Equal("North wall", item.SubItems[element].Text);
+                Assert.False(editor.Visible);
+
+                view.StartEditing(editor, item, element);
+                editor.Text = "South wall";
+                view.EndEditing(false);
+                Assert.Equal("North wall", path.Description);
+                Assert.Equal("North wall", item.SubItems[element].Text);
+            }
+        }
+
+        [Fact]
+        public void PathIsFinishedOpenReopenedAndAnAreaBecomesItsOutline()
+        {
+            PathTool tool = new PathTool(null, 0, null, new FontSettings(), Color.Red, 26, 1, 0);
+            tool.Measurement.AddPoint(new PagePoint(0, 0, 0), true);
+            Assert.False(tool.Completable());
+            tool.Measurement.AddPoint(new PagePoint(0, 30, 0), true);
+            tool.Measurement.AddPoint(new PagePoint(0, 30, 40), true);
+            Assert.False(tool.IsComplete());
+
+            int completing = 0;
+            tool.ToolCompleting += t => completing++;
+            tool.AutoComplete();
+            Assert.Equal(1, completing);
+            Assert.True(tool.IsComplete());
+            Assert.Equal(70, tool.Measurement.MeasureInPageUnits(), 9); // no segment back to the start
+            Assert.True(tool.AlreadySelected(new Line(new PagePoint(0, 30, 0), new PagePoint(0, 30, 40))));
+            Assert.False(tool.AlreadySelected(new Line(new PagePoint(0, 0, 0), new PagePoint(0, 30, 40))));
+
+            tool.ReOpenToolToAddPoints();
+            Assert.False(tool.IsComplete());
+
+            Area area = new Area(0);
+            foreach (PagePoint point in tool.Measurement.PathPoints)
+            {
+                area.AddPoint(point, true);
+            }
+            area.AddPoint(new TerminationPagePoint(area.StartPagePoint), true);
+            area.IsClosed = true;
+            PathTool outline = new PathTool(null, area, null, 26);
+            Assert.Equal(1, outline.IMeasurement.GetDimensionality());
+            Assert.Equal(120, outline.Measurement.MeasureInPageUnits(), 9);
+            Assert.True(outline.IsComplete());
+
+            SingleLineTool line = new SingleLineTool(null, 0, null, new FontSettings(), Color.Red, 26, 1, 0);
+            line.Measurement.AddPoint(new PagePoint(0, 0, 0), true);
+            Assert.False(line.IsComplete());
+            line.Measurement.AddPoint(new PagePoint(0, 3, 4), true);
+            Assert.True(line.IsComplete());
+            Assert.False(line.CanBeReOpened);
+        }
+    }
+}

@@ -6,13 +6,6 @@ namespace Welretix.UI
     class AreaModifier : PathModifier
     {
         /// <summary>
-        /// Raised when a point has returned to the start point, all further points are not added to
-        /// the path, instead the path is considered closed.
-        /// </summary>
-        public bool ReturnedToStart { get; set; }
-        public int InsertIndex { get; set; }
-
-        /// <summary>
         /// Creates an  new instance of the AreaModifier class
         /// </summary>
         /// <param name="path">The Path that is to be edited</param>

@@ -44,7 +44,7 @@ namespace Welretix.UI
         /// <Returns>Registered ASCII Character</Returns>
         public static char GetAsciiCharacter(uint uVirtKey)
         {
-            Byte[] keyState = new Byte[255];
+            Byte[] keyState = new Byte[256];
             
             // Reading the current key state here lets ToAscii take Shift and Caps Lock into
             // account, so it yields the shifted or unshifted character.

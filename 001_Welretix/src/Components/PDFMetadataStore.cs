@@ -63,6 +63,9 @@ namespace Welretix.Components.PDF
             {
                 XmlElement description = xmp.CreateElement("rdf", "Description", RdfNamespace);
                 description.SetAttribute("about", RdfNamespace, string.Empty);
+                XmlAttribute declaration = xmp.CreateAttribute("xmlns", prefix, "http://www.w3.org/2000/xmlns/");
+                declaration.Value = namespaceUri;
+                description.Attributes.Append(declaration);
                 property = xmp.CreateElement(prefix, key, namespaceUri);
                 description.AppendChild(property);
                 rdf.AppendChild(description);

@@ -88,8 +88,12 @@ namespace Welretix.Tests
             Assert.Equal(1, completing);
             Assert.True(tool.IsComplete());
             Assert.Equal(70, tool.Measurement.MeasureInPageUnits(), 9); // no segment back to the start
-            Assert.True(tool.AlreadySelected(new Line(new PagePoint(0, 30, 0), new PagePoint(0, 30, 40))));
-            Assert.False(tool.AlreadySelected(new Line(new PagePoint(0, 0, 0), new PagePoint(0, 30, 40))));
+            // Snapping passes over the segments of a selected path, which move with the selection.
+            Line segment = tool.Measurement.Lines[1];
+            Assert.False(tool.AlreadySelected(segment));
+            tool.SelectAll();
+            Assert.True(tool.AlreadySelected(segment));
+            tool.DeselectAll();
 
             tool.ReOpenToolToAddPoints();
             Assert.False(tool.IsComplete());

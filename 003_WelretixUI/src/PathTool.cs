@@ -133,12 +133,31 @@ namespace Welretix.UI
         }
 
         /// <summary>
-        /// Tells whether the line is one of this path's own segments, so that snapping does not
-        /// pick a segment of the path being drawn.
+        /// Tells whether the line, a segment of this path, is part of the tool's selection: the
+        /// whole path, the selected segment or a segment ending at the selected point. Snapping
+        /// skips such a segment, since it moves along with what is being edited.
         /// </summary>
         public bool AlreadySelected(Line line)
         {
-            return Measurement.Contains(line);
+            ISelection selection = Modifier.Selection;
+            if (selection.SelectAll)
+            {
+                return Measurement.Contains(line);
+            }
+            if (selection.LineSelected && selection.SelectedLineIndex < Measurement.Lines.Count)
+            {
+                Line selected = Measurement.Lines[selection.SelectedLineIndex];
+                if (selected.StartPagePoint == line.StartPagePoint && selected.EndPagePoint == line.EndPagePoint)
+                {
+                    return true;
+                }
+            }
+            if (selection.PointSelected && selection.SelectedPointIndex < Measurement.PathPoints.Count)
+            {
+                PagePoint point = Measurement.PathPoints[selection.SelectedPointIndex];
+                return line.StartPagePoint == point || line.EndPagePoint == point;
+            }
+            return false;
         }
 
         public override void AutoComplete()

@@ -124,30 +124,26 @@ namespace TallComponents.PDF
         static PdfDocument Load(byte[] bytes, string password, out bool readOnly)
         {
             bool asked = false;
-            PdfPasswordProvider provider = args => { asked = true; args.Abort = true; };
+            Exception error = null;
+            Func<PdfDocumentOpenMode, PdfDocument> open = mode =>
+            {
+                asked = false;
+                try { return PdfReader.Open(new MemoryStream(bytes), password, mode, args => { asked = true; args.Abort = true; }); }
+                catch (Exception e) { error = e; return null; }
+            };
             readOnly = false;
-            try
-            {
-                return PdfReader.Open(new MemoryStream(bytes), password, PdfDocumentOpenMode.Modify, provider);
-            }
-            catch (Exception e)
-            {
-                if (!asked)
-                    throw new InvalidPdfException("Invalid PDF file: " + e.Message, e);
-            }
-            asked = false;
-            try
+            PdfDocument pdf = open(PdfDocumentOpenMode.Modify);
+            if (pdf == null && asked)
             {
                 readOnly = true;
-                return PdfReader.Open(new MemoryStream(bytes), password, PdfDocumentOpenMode.Import, provider);
-            }
-            catch (Exception e)
-            {
-                if (asked)
+                pdf = open(PdfDocumentOpenMode.Import);
+                if (pdf == null && asked)
                     throw new WrongPasswordException(string.IsNullOrEmpty(password)
                         ? "The document needs a password." : "The password is wrong.");
-                throw new InvalidPdfException("Invalid PDF file: " + e.Message, e);
             }
+            if (pdf == null)
+                throw new InvalidPdfException("Invalid PDF file." + (error == null ? "" : " " + error.Message), error);
+            return pdf;
         }
 
         /// <summary>

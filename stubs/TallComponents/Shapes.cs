@@ -105,9 +105,38 @@ namespace TallComponents.PDF.Shapes
     }
 
     /// <summary>Turns a PdfPig page into shapes, in content order: paths, then text runs.</summary>
-    static class ShapeReader
+    class ShapeReader
     {
+        // PdfPig gives points relative to the CropBox's lower-left corner, turned by the page's
+        // /Rotate; these undo that, back to PDF user space.
+        readonly int _turn;
+        readonly double _left, _bottom, _width, _height;
+
+        ShapeReader(UglyToad.PdfPig.Content.Page page)
+        {
+            var crop = page.CropBox.Bounds;
+            _turn = ((page.Rotation.Value / 90) % 4 + 4) % 4;
+            _left = crop.Left; _bottom = crop.Bottom; _width = crop.Width; _height = crop.Height;
+        }
+
+        PdfPoint User(PdfPoint p)
+        {
+            double u = p.X, v = p.Y;
+            switch (_turn)
+            {
+                case 1: u = _width - p.Y; v = p.X; break;
+                case 2: u = _width - p.X; v = _height - p.Y; break;
+                case 3: u = p.Y; v = _height - p.X; break;
+            }
+            return new PdfPoint(u + _left, v + _bottom);
+        }
+
         internal static ShapeCollection Read(UglyToad.PdfPig.Content.Page page)
+        {
+            return new ShapeReader(page).ReadTurned(page);
+        }
+
+        ShapeCollection ReadTurned(UglyToad.PdfPig.Content.Page page)
         {
             var shapes = new ShapeCollection();
             foreach (var path in page.Paths)
@@ -118,7 +147,8 @@ namespace TallComponents.PDF.Shapes
                 if (subpaths.Count == 1 && subpaths[0].Commands.Count == 2 && !subpaths[0].IsClosed()
                     && subpaths[0].Commands[0] is PdfSubpath.Move m && subpaths[0].Commands[1] is PdfSubpath.Line l)
                 {
-                    shapes.Items.Add(new LineShape { X = m.Location.X, Y = m.Location.Y, EndX = l.To.X, EndY = l.To.Y });
+                    PdfPoint a = User(m.Location), b = User(l.To);
+                    shapes.Items.Add(new LineShape { X = a.X, Y = a.Y, EndX = b.X, EndY = b.Y });
                     continue;
                 }
                 var shape = new FreeHandShape();
@@ -128,20 +158,26 @@ namespace TallComponents.PDF.Shapes
                     foreach (var c in sub.Commands)
                     {
                         if (c is PdfSubpath.Move mv)
-                            fp.Segments.Items.Add(new FreeHandStartSegment { X = mv.Location.X, Y = mv.Location.Y });
+                        {
+                            PdfPoint a = User(mv.Location);
+                            fp.Segments.Items.Add(new FreeHandStartSegment { X = a.X, Y = a.Y });
+                        }
                         else if (c is PdfSubpath.Line ln)
                         {
+                            PdfPoint a = User(ln.From), b = User(ln.To);
                             if (fp.Segments.Count == 0)
-                                fp.Segments.Items.Add(new FreeHandStartSegment { X = ln.From.X, Y = ln.From.Y });
-                            fp.Segments.Items.Add(new FreeHandLineSegment { X1 = ln.To.X, Y1 = ln.To.Y });
+                                fp.Segments.Items.Add(new FreeHandStartSegment { X = a.X, Y = a.Y });
+                            fp.Segments.Items.Add(new FreeHandLineSegment { X1 = b.X, Y1 = b.Y });
                         }
                         else if (c is PdfSubpath.CubicBezierCurve cb)
-                            fp.Segments.Items.Add(new FreeHandBezierSegment { X1 = cb.FirstControlPoint.X, Y1 = cb.FirstControlPoint.Y,
-                                X2 = cb.SecondControlPoint.X, Y2 = cb.SecondControlPoint.Y, X3 = cb.EndPoint.X, Y3 = cb.EndPoint.Y });
+                        {
+                            PdfPoint c1 = User(cb.FirstControlPoint), c2 = User(cb.SecondControlPoint), e = User(cb.EndPoint);
+                            fp.Segments.Items.Add(new FreeHandBezierSegment { X1 = c1.X, Y1 = c1.Y, X2 = c2.X, Y2 = c2.Y, X3 = e.X, Y3 = e.Y });
+                        }
                         else if (c is PdfSubpath.QuadraticBezierCurve qb)
                         {
                             // the same curve as a cubic
-                            PdfPoint s = qb.StartPoint, q = qb.ControlPoint, e = qb.EndPoint;
+                            PdfPoint s = User(qb.StartPoint), q = User(qb.ControlPoint), e = User(qb.EndPoint);
                             fp.Segments.Items.Add(new FreeHandBezierSegment { X1 = s.X + 2 * (q.X - s.X) / 3, Y1 = s.Y + 2 * (q.Y - s.Y) / 3,
                                 X2 = e.X + 2 * (q.X - e.X) / 3, Y2 = e.Y + 2 * (q.Y - e.Y) / 3, X3 = e.X, Y3 = e.Y });
                         }
@@ -164,10 +200,8 @@ namespace TallComponents.PDF.Shapes
             return shapes;
         }
 
-        static TextShape MakeText(IReadOnlyList<UglyToad.PdfPig.Content.Letter> letters, int from, int to)
+        TextShape MakeText(IReadOnlyList<UglyToad.PdfPig.Content.Letter> letters, int from, int to)
         {
-            var first = letters[from];
-            var last = letters[to - 1];
             var text = new System.Text.StringBuilder();
             double left = double.MaxValue, bottom = double.MaxValue, right = double.MinValue, top = double.MinValue;
             for (int k = from; k < to; k++)
@@ -177,22 +211,27 @@ namespace TallComponents.PDF.Shapes
                 var r = letter.GlyphRectangle;
                 if (r.Width <= 0 && r.Height <= 0)
                     continue;
-                left = Math.Min(left, r.Left); right = Math.Max(right, r.Right);
-                bottom = Math.Min(bottom, r.Bottom); top = Math.Max(top, r.Top);
+                foreach (var corner in new[] { r.BottomLeft, r.TopRight, r.TopLeft, r.BottomRight })
+                {
+                    PdfPoint u = User(corner);
+                    left = Math.Min(left, u.X); right = Math.Max(right, u.X);
+                    bottom = Math.Min(bottom, u.Y); top = Math.Max(top, u.Y);
+                }
             }
+            PdfPoint start = User(letters[from].StartBaseLine), end = User(letters[to - 1].EndBaseLine);
             if (left > right)
             {
-                left = first.StartBaseLine.X; bottom = first.StartBaseLine.Y;
-                right = last.EndBaseLine.X; top = bottom + first.PointSize;
+                left = Math.Min(start.X, end.X); right = Math.Max(start.X, end.X);
+                bottom = Math.Min(start.Y, end.Y); top = Math.Max(start.Y, end.Y);
             }
-            double dx = last.EndBaseLine.X - first.StartBaseLine.X, dy = last.EndBaseLine.Y - first.StartBaseLine.Y;
+            double dx = end.X - start.X, dy = end.Y - start.Y;
             return new TextShape
             {
-                X = first.StartBaseLine.X,
-                Y = first.StartBaseLine.Y,
-                BoundingBox = new RectangleF((float)left, (float)bottom, (float)Math.Abs(right - left), (float)Math.Abs(top - bottom)),
+                X = start.X,
+                Y = start.Y,
+                BoundingBox = new RectangleF((float)left, (float)bottom, (float)(right - left), (float)(top - bottom)),
                 Text = text.ToString(),
-                FontSize = first.PointSize,
+                FontSize = letters[from].PointSize,
                 Angle = (dx == 0 && dy == 0) ? 0 : Math.Atan2(dy, dx) * 180 / Math.PI
             };
         }
@@ -211,7 +250,6 @@ namespace TallComponents.PDF.Shapes
                 shapes.Outline = BuildOutline(shapes);
             using (var pen = new Pen(Color.Black, 0))
                 g.DrawPath(pen, shapes.Outline);
-            var fonts = new Dictionary<float, Font>();
             var family = FontFamily.GenericSansSerif;
             float ascent = family.GetCellAscent(FontStyle.Regular) / (float)family.GetEmHeight(FontStyle.Regular);
             try
@@ -219,20 +257,20 @@ namespace TallComponents.PDF.Shapes
                 foreach (var text in Texts(shapes))
                 {
                     float size = (float)Math.Max(text.FontSize, 0.5);
-                    Font font;
-                    if (!fonts.TryGetValue(size, out font))
-                        fonts[size] = font = new Font(family, size, FontStyle.Regular, GraphicsUnit.Pixel);
                     var textState = g.Save();
                     g.TranslateTransform((float)text.X, (float)text.Y);
                     g.RotateTransform((float)text.Angle);
                     g.ScaleTransform(1, -1); // upright text in a y-up space
-                    g.DrawString(text.Text, font, Brushes.Black, 0, -ascent * size, StringFormat.GenericTypographic);
+                    using (var glyphs = new GraphicsPath())
+                    {
+                        glyphs.AddString(text.Text, family, (int)FontStyle.Regular, size, new PointF(0, -ascent * size), StringFormat.GenericTypographic);
+                        g.FillPath(Brushes.Black, glyphs);
+                    }
                     g.Restore(textState);
                 }
             }
             finally
             {
-                foreach (var f in fonts.Values) f.Dispose();
                 g.Restore(state);
             }
         }

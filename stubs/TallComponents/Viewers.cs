@@ -98,6 +98,7 @@ namespace TallComponents.Interaction.WinForms.Controls
 
         void DocumentChanged(object sender, EventArgs e)
         {
+            DropImages();
             OnDocumentChanged();
             UpdateView();
         }
@@ -352,30 +353,60 @@ namespace TallComponents.Interaction.WinForms.Controls
             }
         }
 
-        /// <summary>Paints the background and the pages in view, and leaves the Graphics as it was.</summary>
+        /// <summary>Paints the pages in view (the background is painted before), and leaves the Graphics as it was.</summary>
         protected override void OnPaint(PaintEventArgs e)
         {
             var g = e.Graphics;
             var state = g.Save();
-            var view = new RectangleF((float)_left, (float)_top, (float)VisibleWidth, (float)VisibleHeight);
+            g.ResetTransform();
             using (var toClient = DocumentToClientTransform.CreateGdiMatrix())
+            using (var shadow = new SolidBrush(Color.FromArgb(90, Color.Black)))
                 foreach (var slot in PageSlots())
                 {
-                    if (!slot.Value.IntersectsWith(view))
+                    var corners = new[] { slot.Value.Location, new PointF(slot.Value.Right, slot.Value.Bottom) };
+                    toClient.TransformPoints(corners);
+                    var onClient = RectangleF.FromLTRB(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
+                    var shown = System.Drawing.Rectangle.Intersect(System.Drawing.Rectangle.Round(onClient), ClientRectangle);
+                    if (shown.Width <= 0 || shown.Height <= 0)
                         continue;
-                    var pageState = g.Save();
-                    g.MultiplyTransform(toClient);
-                    using (var shadow = new SolidBrush(Color.FromArgb(90, Color.Black)))
-                        g.FillRectangle(shadow, slot.Value.X + 3 / (float)_zoom,
-                            slot.Value.Y + 3 / (float)_zoom, slot.Value.Width, slot.Value.Height);
-                    g.SetClip(slot.Value, CombineMode.Intersect);
-                    using (var toDocument = GetPageToDocumentTransform(slot.Key).CreateGdiMatrix())
-                        g.MultiplyTransform(toDocument);
-                    slot.Key.DrawContent(g);
-                    g.Restore(pageState);
+                    g.FillRectangle(shadow, onClient.X + 3, onClient.Y + 3, onClient.Width, onClient.Height);
+                    g.DrawImage(PageImage(slot.Key, shown, toClient), shown.Location);
                 }
             g.Restore(state);
             base.OnPaint(e);
+        }
+
+        // The part of each page last painted, kept while the view stays the same (the program
+        // repaints on every mouse move while measuring). Painted off screen with no clip: libgdiplus
+        // misplaces a clip once the transform changes.
+        readonly Dictionary<Page, KeyValuePair<string, Bitmap>> _images = new Dictionary<Page, KeyValuePair<string, Bitmap>>();
+
+        Bitmap PageImage(Page page, System.Drawing.Rectangle shown, Matrix toClient)
+        {
+            string key = string.Join(" ", page.Orientation, _zoom, _left, _top, shown);
+            KeyValuePair<string, Bitmap> kept;
+            if (_images.TryGetValue(page, out kept) && kept.Key == key)
+                return kept.Value;
+            if (kept.Value != null)
+                kept.Value.Dispose();
+            var image = new Bitmap(shown.Width, shown.Height);
+            using (var g = Graphics.FromImage(image))
+            {
+                g.TranslateTransform(-shown.X, -shown.Y);
+                g.MultiplyTransform(toClient);
+                using (var toDocument = GetPageToDocumentTransform(page).CreateGdiMatrix())
+                    g.MultiplyTransform(toDocument);
+                page.DrawContent(g);
+            }
+            _images[page] = new KeyValuePair<string, Bitmap>(key, image);
+            return image;
+        }
+
+        void DropImages()
+        {
+            foreach (var kept in _images.Values)
+                kept.Value.Dispose();
+            _images.Clear();
         }
     }
 

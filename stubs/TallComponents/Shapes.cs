@@ -20,7 +20,7 @@ namespace TallComponents.PDF.Shapes
     public class ShapeCollection : Shape, IEnumerable<Shape>
     {
         internal readonly List<Shape> Items = new List<Shape>();
-        internal GraphicsPath Outline;
+        internal List<GraphicsPath> Outline;
         public int Count { get { return Items.Count; } }
         public Shape this[int index] { get { return Items[index]; } }
         public IEnumerator<Shape> GetEnumerator() { return Items.GetEnumerator(); }
@@ -245,11 +245,13 @@ namespace TallComponents.PDF.Shapes
             var state = g.Save();
             // PDF user space -> page space
             g.MultiplyTransform(new Matrix(1, 0, 0, -1, -(float)page.MediaBox.Left, (float)page.MediaBox.Top));
-            g.SmoothingMode = SmoothingMode.AntiAlias;
             if (shapes.Outline == null)
                 shapes.Outline = BuildOutline(shapes);
+            g.SmoothingMode = SmoothingMode.None; // libgdiplus strokes many lines slowly with anti-aliasing
             using (var pen = new Pen(Color.Black, 0))
-                g.DrawPath(pen, shapes.Outline);
+                foreach (var part in shapes.Outline)
+                    g.DrawPath(pen, part);
+            g.SmoothingMode = SmoothingMode.AntiAlias;
             var family = FontFamily.GenericSansSerif;
             float ascent = family.GetCellAscent(FontStyle.Regular) / (float)family.GetEmHeight(FontStyle.Regular);
             try
@@ -284,18 +286,22 @@ namespace TallComponents.PDF.Shapes
             }
         }
 
-        static GraphicsPath BuildOutline(ShapeCollection shapes)
+        /// <summary>The lines and curves as paths of at most 100 figures (libgdiplus is slow on long paths).</summary>
+        static List<GraphicsPath> BuildOutline(ShapeCollection shapes)
         {
-            var gp = new GraphicsPath();
-            AddShapes(gp, shapes);
-            return gp;
+            var parts = new List<GraphicsPath>();
+            AddShapes(parts, shapes);
+            return parts;
         }
 
-        static void AddShapes(GraphicsPath gp, ShapeCollection shapes)
+        static void AddShapes(List<GraphicsPath> parts, ShapeCollection shapes)
         {
             foreach (var s in shapes)
             {
-                if (s is ShapeCollection c) AddShapes(gp, c);
+                if (parts.Count == 0 || parts[parts.Count - 1].PointCount > 400)
+                    parts.Add(new GraphicsPath());
+                var gp = parts[parts.Count - 1];
+                if (s is ShapeCollection c) AddShapes(parts, c);
                 else if (s is LineShape l)
                 {
                     gp.StartFigure();

@@ -288,9 +288,10 @@ namespace TallComponents.Interaction.WinForms.Controls
         {
             SizeF doc = DocumentSize();
             double w = doc.Width * _zoom, h = doc.Height * _zoom;
-            bool needH = w > ClientSize.Width, needV = h > ClientSize.Height;
-            if (needH) needV = h > ClientSize.Height - _hBar.Height;
-            if (needV) needH = w > ClientSize.Width - _vBar.Width;
+            const double slack = 0.5; // a fitted zoom must not bring scroll bars through rounding
+            bool needH = w > ClientSize.Width + slack, needV = h > ClientSize.Height + slack;
+            if (needH) needV = h > ClientSize.Height - _hBar.Height + slack;
+            if (needV) needH = w > ClientSize.Width - _vBar.Width + slack;
             _syncing = true;
             _hBar.Visible = needH;
             _vBar.Visible = needV;

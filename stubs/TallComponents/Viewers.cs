@@ -75,8 +75,6 @@ namespace TallComponents.Interaction.WinForms.Controls
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint
                 | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
             BackColor = SystemColors.AppWorkspace;
-            _hBar.Dock = DockStyle.None;
-            _vBar.Dock = DockStyle.None;
             _hBar.Scroll += (s, e) => { if (!_syncing) VisibleLeft = _hBar.Value / _zoom; };
             _vBar.Scroll += (s, e) => { if (!_syncing) VisibleTop = _vBar.Value / _zoom; };
             Controls.Add(_hBar);

@@ -358,6 +358,7 @@ namespace TallComponents.Interaction.WinForms.Controls
             var g = e.Graphics;
             var state = g.Save();
             g.ResetTransform();
+            var painted = new HashSet<Page>();
             using (var toClient = DocumentToClientTransform.CreateGdiMatrix())
             using (var shadow = new SolidBrush(Color.FromArgb(90, Color.Black)))
                 foreach (var slot in PageSlots())
@@ -370,6 +371,13 @@ namespace TallComponents.Interaction.WinForms.Controls
                         continue;
                     g.FillRectangle(shadow, onClient.X + 3, onClient.Y + 3, onClient.Width, onClient.Height);
                     g.DrawImage(PageImage(slot.Key, shown, toClient), shown.Location);
+                    painted.Add(slot.Key);
+                }
+            foreach (var page in new List<Page>(_images.Keys))
+                if (!painted.Contains(page))
+                {
+                    _images[page].Value.Dispose();
+                    _images.Remove(page);
                 }
             g.Restore(state);
             base.OnPaint(e);
@@ -406,6 +414,13 @@ namespace TallComponents.Interaction.WinForms.Controls
             foreach (var kept in _images.Values)
                 kept.Value.Dispose();
             _images.Clear();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                DropImages();
+            base.Dispose(disposing);
         }
     }
 

@@ -46,8 +46,7 @@ namespace TallComponents.Interaction.WinForms.Interactors
 
     public class DocumentInteractor : WinFormsInteractor
     {
-        public DocumentInteractor(TallComponents.PDF.Document document) { Document = document; }
-        public TallComponents.PDF.Document Document { get; private set; }
+        public DocumentInteractor(TallComponents.PDF.Document document) { }
     }
 }
 

@@ -58,8 +58,8 @@ namespace TallComponents.PDF
         }
         public double Left { get; private set; }
         public double Bottom { get; private set; }
-        public double Right { get; private set; }
-        public double Top { get; private set; }
+        internal double Right { get; private set; }
+        internal double Top { get; private set; }
         public double Width { get { return Right - Left; } }
         public double Height { get { return Top - Bottom; } }
     }
@@ -369,7 +369,7 @@ namespace TallComponents.PDF.Navigation
     /// <summary>Where a pages viewer is: its current page.</summary>
     public class Destination
     {
-        public Destination(Page page) { Page = page; }
+        internal Destination(Page page) { Page = page; }
         public Page Page { get; private set; }
     }
 }

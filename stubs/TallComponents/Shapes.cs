@@ -21,8 +21,6 @@ namespace TallComponents.PDF.Shapes
     {
         internal readonly List<Shape> Items = new List<Shape>();
         internal List<GraphicsPath> Outline;
-        public int Count { get { return Items.Count; } }
-        public Shape this[int index] { get { return Items[index]; } }
         public IEnumerator<Shape> GetEnumerator() { return Items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -37,9 +35,9 @@ namespace TallComponents.PDF.Shapes
         public RectangleF BoundingBox { get; internal set; }
         public string Text { get; internal set; }
         /// <summary>Font size in points.</summary>
-        public double FontSize { get; internal set; }
+        internal double FontSize { get; set; }
         /// <summary>Direction of the baseline in degrees, anticlockwise from the x axis.</summary>
-        public double Angle { get; internal set; }
+        internal double Angle { get; set; }
     }
 
     /// <summary>A single straight line.</summary>
@@ -60,7 +58,7 @@ namespace TallComponents.PDF.Shapes
     public class FreeHandPathCollection : IEnumerable<FreeHandPath>
     {
         internal readonly List<FreeHandPath> Items = new List<FreeHandPath>();
-        public int Count { get { return Items.Count; } }
+        internal int Count { get { return Items.Count; } }
         public IEnumerator<FreeHandPath> GetEnumerator() { return Items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -75,7 +73,7 @@ namespace TallComponents.PDF.Shapes
     public class FreeHandSegmentCollection : IEnumerable<FreeHandSegment>
     {
         internal readonly List<FreeHandSegment> Items = new List<FreeHandSegment>();
-        public int Count { get { return Items.Count; } }
+        internal int Count { get { return Items.Count; } }
         public IEnumerator<FreeHandSegment> GetEnumerator() { return Items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -96,10 +94,10 @@ namespace TallComponents.PDF.Shapes
 
     public class FreeHandBezierSegment : FreeHandSegment
     {
-        public double X1 { get; internal set; }
-        public double Y1 { get; internal set; }
-        public double X2 { get; internal set; }
-        public double Y2 { get; internal set; }
+        internal double X1 { get; set; }
+        internal double Y1 { get; set; }
+        internal double X2 { get; set; }
+        internal double Y2 { get; set; }
         public double X3 { get; internal set; }
         public double Y3 { get; internal set; }
     }

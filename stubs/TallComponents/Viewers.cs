@@ -17,19 +17,18 @@ namespace TallComponents.Interaction
     public struct Point
     {
         public Point(double x, double y) { X = x; Y = y; }
-        public double X { get; set; }
-        public double Y { get; set; }
+        public double X { get; private set; }
+        public double Y { get; private set; }
     }
 
     /// <summary>A rectangle in a viewer's document space.</summary>
     public struct Rectangle
     {
-        public Rectangle(double left, double top, double width, double height) { Left = left; Top = top; Width = width; Height = height; }
-        public Rectangle(RectangleF r) : this(r.Left, r.Top, r.Width, r.Height) { }
-        public double Left { get; set; }
-        public double Top { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
+        public Rectangle(RectangleF r) { Left = r.Left; Top = r.Top; Width = r.Width; Height = r.Height; }
+        public double Left { get; private set; }
+        public double Top { get; private set; }
+        public double Width { get; private set; }
+        public double Height { get; private set; }
     }
 
     public class Collection<T> : System.Collections.ObjectModel.Collection<T> { }

@@ -298,11 +298,22 @@ namespace TallComponents.PDF
         /// <summary>
         /// The page's lines, curves and text runs in PDF user space (each shape's Transform is null:
         /// its coordinates are already absolute). Read once; the same collection is returned again.
+        /// Content PdfPig cannot read gives no shapes.
         /// </summary>
         public ShapeCollection CreateShapes()
         {
             if (_shapes == null)
-                _shapes = ShapeReader.Read(_document.PigPage(Index));
+            {
+                try
+                {
+                    _shapes = ShapeReader.Read(_document.PigPage(Index));
+                }
+                catch (Exception e)
+                {
+                    System.Diagnostics.Trace.WriteLine("Page " + (Index + 1) + " content not read: " + e.Message);
+                    _shapes = new ShapeCollection();
+                }
+            }
             return _shapes;
         }
 
@@ -334,10 +345,7 @@ namespace TallComponents.PDF
         internal void DrawContent(System.Drawing.Graphics graphics)
         {
             graphics.FillRectangle(System.Drawing.Brushes.White, 0, 0, (float)Width, (float)Height);
-            ShapeCollection shapes;
-            try { shapes = CreateShapes(); }
-            catch (Exception) { return; } // content PdfPig cannot read: the page stays blank
-            ShapePainter.Paint(graphics, this, shapes);
+            ShapePainter.Paint(graphics, this, CreateShapes());
         }
     }
 }

@@ -293,7 +293,7 @@ namespace Welretix
                 return;
 
             ColourDialogEx colourDialog = new ColourDialogEx();
-            colourDialog.Color = MainFormData.Controller.ActiveTool.Colour;
+            colourDialog.Color = MainFormData.Controller.ActiveTool.Colour ?? Color.Black;
             colourDialog.CustomColors = Program.ConfigSettings.CustomColours;
             if (colourDialog.ShowDialog() == DialogResult.OK)
             {
@@ -308,8 +308,8 @@ namespace Welretix
             if (MainFormData == null || MainFormData.Controller.ActiveTool == null)
                 return;
 
-            int lineWidth = (int)MainFormData.Controller.ActiveTool.LineWidth;
-            if (SetLineWidth(Cursor.Position, ref lineWidth))
+            int lineWidth = MainFormData.Controller.ActiveTool.LineWidth;
+            if (SetLineWidth(Control.MousePosition, ref lineWidth))
                 MainFormData.Controller.SetLineWidth(lineWidth);
         }
 

@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Welretix.ElementData;
+using Path = System.IO.Path;
 
 [assembly: InternalsVisibleTo("Welretix.Tests")]
 

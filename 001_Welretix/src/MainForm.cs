@@ -97,6 +97,9 @@ namespace Welretix
             _operationMode = operationMode;
             InitializeComponent();
 
+            // The thumbnails get the program's document interactor, which ignores clicks on them.
+            new ReaderControlsAnnotationLayer().Attach(thumbnailsViewer1, new ReaderControlsDocumentInteractorFactory(thumbnailsViewer1));
+
             try
             {
                 if (!FileIO.GetFileOpenFilter(out _fileFilter))

@@ -22,13 +22,14 @@ using TallComponents.PDF.Shapes;
 
 namespace TallComponents.PDF
 {
-    /// <summary>A page's display rotation (the PDF /Rotate entry), in clockwise quarter turns.</summary>
+    /// <summary>A page's display rotation (the PDF /Rotate entry, clockwise), numbered in anticlockwise
+    /// quarter turns: the program turns a page anticlockwise with +1 and clockwise with +3.</summary>
     public enum Orientation
     {
         Rotate0 = 0,
-        Rotate90 = 1,
+        Rotate270 = 1,
         Rotate180 = 2,
-        Rotate270 = 3,
+        Rotate90 = 3,
         OrientationRotated90Cw = Rotate90,
         OrientationRotated180Cw = Rotate180,
         OrientationRotated270Cw = Rotate270,
@@ -103,7 +104,7 @@ namespace TallComponents.PDF
                 PdfPage p = pdf.Pages[i];
                 var box = p.MediaBox;
                 int quarter = ((p.Rotate / 90) % 4 + 4) % 4;
-                pages.Add(new Page(this, i, new Rectangle(box.X1, box.Y1, box.X2, box.Y2), (Orientation)quarter));
+                pages.Add(new Page(this, i, new Rectangle(box.X1, box.Y1, box.X2, box.Y2), (Orientation)((4 - quarter) % 4)));
             }
             Close();
             _bytes = bytes;
@@ -176,7 +177,7 @@ namespace TallComponents.PDF
             bool readOnly;
             PdfDocument pdf = Load(_bytes, _password, out readOnly);
             for (int i = 0; i < _pages.Count; i++)
-                pdf.Pages[i].Rotate = 90 * (int)_pages[i].Orientation;
+                pdf.Pages[i].Rotate = 90 * ((4 - (int)_pages[i].Orientation) % 4);
             if (_encrypted)
             {
                 pdf.SecuritySettings.UserPassword = _password;

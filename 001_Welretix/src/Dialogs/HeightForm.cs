@@ -1,5 +1,6 @@
 /*
- * Asks for the height (of a wall, from floor to ceiling) of the selected measurements, in the units
+ * Asks for the height (of a wall, from floor to ceiling) of the selected measurements. Heights are
+ * kept in millimetres, as the ribbon's height box keeps them, and are shown and typed in the units
  * given. The text box starts with the height given, empty when there is none. OK checks the text
  * with the units' ValidateInput before closing; callers then read MeasurementHeight. The caller
  * places the dialog next to what was clicked, so it keeps the position it is given.
@@ -23,28 +24,28 @@ namespace Welretix.Dialogs
 		private Button btnOK;
 		private Button btnCancel;
 
+		/// <param name="defaultHeight">The height in millimetres, or an empty string.</param>
 		public HeightForm(LengthUnits units, string defaultHeight)
 		{
 			InitializeComponent();
-			_units = units;
-			lblUnits.Text = units != null ? units.Name : string.Empty;
-			textBoxHeight.Text = defaultHeight;
+			_units = units ?? LengthUnits.Millimetres;
+			lblUnits.Text = _units.Name;
+			double height;
+			if (double.TryParse(defaultHeight, out height) && height != 0)
+				textBoxHeight.Text = _units.Format(_units.ConvertLengthFromMM(height), 1, false);
 			textBoxHeight.SelectAll();
 		}
 
 		/// <summary>
-		/// The height entered, in the units the dialog was given.
+		/// The height entered, in millimetres.
 		/// </summary>
 		public double MeasurementHeight
 		{
 			get
 			{
-				double result = 0;
-				if (_units != null)
-					_units.ValidateInput(textBoxHeight.Text.Trim(), out result);
-				else
-					double.TryParse(textBoxHeight.Text.Trim(), out result);
-				return result;
+				double result;
+				_units.ValidateInput(textBoxHeight.Text.Trim(), out result);
+				return _units.ConvertLengthToMM(result);
 			}
 		}
 
@@ -55,8 +56,7 @@ namespace Welretix.Dialogs
 		{
 			double result;
 			string text = textBoxHeight.Text.Trim();
-			bool valid = _units != null ? _units.ValidateInput(text, out result) : double.TryParse(text, out result);
-			if (!valid || result < 0)
+			if (!_units.ValidateInput(text, out result) || result < 0)
 			{
 				if (_units == LengthUnits.Feet || _units == LengthUnits.Inches)
 					MessageBox.Show(this, "Please enter the height using feet(') and inches(\")", Text);

@@ -509,6 +509,8 @@ namespace Welretix
             {
                 var pageIndex = pagesViewer.CurrentPageIndex;
                 if (pageIndex < 0) return;
+                // The rulers (and the grid drawn from them) follow the page as it is scrolled and zoomed.
+                UpdateRulers();
                 var clipRegion = new Region(e.ClipRectangle);
                 using (Brush whiteBrush = new SolidBrush(Color.FromArgb(
                     (int)(2.55 * (100 - MainFormData.TallPdfView.ScaleSettings(pageIndex).PdfAlpha)), Color.White)))

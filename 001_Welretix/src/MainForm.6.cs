@@ -334,7 +334,6 @@ namespace Welretix
                 pagesViewer.ZoomIn(points[0].X, points[0].Y);
             else
                 pagesViewer.ZoomOut(points[0].X, points[0].Y);
-            UpdateRulers();
         }
 
         /// <summary>
@@ -418,7 +417,6 @@ namespace Welretix
                 updatePageScaleUnits(settings.LengthUnits);
                 WallHeightInput.LengthUnit = settings.LengthUnits;
             }
-            UpdateRulers();
         }
 
         /// <summary>

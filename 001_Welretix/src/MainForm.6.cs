@@ -80,6 +80,14 @@ namespace Welretix
             colorCombControlCount.BackColor = settings.LastUsedCountColour.Value;
             colorCombControlAnnotation.BackColor = settings.LastUsedAnnotationColour.Value;
 
+            // The decimals of the units list (comboBoxUnits_SelectedIndexChanged gives them to the unit chosen).
+            if (comboBoxUnitPrecision.Items.Count == 0)
+            {
+                for (int precision = 0; precision <= 5; precision++)
+                    comboBoxUnitPrecision.Items.Add(precision.ToString());
+            }
+            comboBoxUnitPrecision.SelectedIndex = Math.Max(0, Math.Min(settings.UnitPrecision, comboBoxUnitPrecision.Items.Count - 1));
+
             LineWeightInput.MeasurementHeight = settings.LineWidth;
             WallHeightInput.LengthUnit = DefaultUnits;
             WallHeightInput.MeasurementHeight = settings.Height;
@@ -128,6 +136,8 @@ namespace Welretix
         private static ControlDocker SavePane(Bar bar)
         {
             ControlDocker docker = new ControlDocker();
+            docker.Style = bar.DockSide;
+            docker.State = eBarState.Docked;
             docker.DockedLocation = bar.Location;
             docker.Width = bar.Width;
             docker.Height = bar.Height;
@@ -139,11 +149,13 @@ namespace Welretix
             if (docker == null || docker.Width <= 0 || docker.Height <= 0)
                 return;
 
-            if (bar.Dock == DockStyle.Left || bar.Dock == DockStyle.Right)
+            if (docker.Style != eDockSide.None)
+                bar.DockSide = docker.Style;
+            if (bar.DockSide == eDockSide.Left || bar.DockSide == eDockSide.Right)
                 bar.Width = docker.Width;
-            else if (bar.Dock == DockStyle.Top || bar.Dock == DockStyle.Bottom)
+            else if (bar.DockSide == eDockSide.Top || bar.DockSide == eDockSide.Bottom)
                 bar.Height = docker.Height;
-            else
+            else if (bar.DockSide == eDockSide.None)
                 bar.Bounds = new Rectangle(docker.DockedLocation, new Size(docker.Width, docker.Height));
         }
 

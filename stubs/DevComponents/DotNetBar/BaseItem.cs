@@ -130,6 +130,9 @@ namespace DevComponents.DotNetBar
             OnUserClick();
         }
 
+        /// <summary>The collection this item is in, or null.</summary>
+        internal SubItemsCollection Siblings { get; set; }
+
         /// <summary>The control holding this item directly in its Items, or null.</summary>
         internal Control Owner { get; set; }
 
@@ -308,6 +311,7 @@ namespace DevComponents.DotNetBar
         {
             item.Parent = _parent;
             item.Owner = _owner;
+            item.Siblings = this;
             Changed();
         }
 
@@ -315,6 +319,7 @@ namespace DevComponents.DotNetBar
         {
             item.Parent = null;
             item.Owner = null;
+            item.Siblings = null;
             if (item.HasHost && item.Host.Parent != null)
                 item.Host.Parent.Controls.Remove(item.Host);
             Changed();

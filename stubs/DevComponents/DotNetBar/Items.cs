@@ -88,14 +88,26 @@ namespace DevComponents.DotNetBar
                 _checked = value;
                 if (HasHost)
                     UpdateHost();
+                if (value && !string.IsNullOrEmpty(OptionGroup) && Siblings != null)
+                {
+                    foreach (BaseItem item in Siblings)
+                    {
+                        ButtonItem other = item as ButtonItem;
+                        if (other != null && other != this && other.OptionGroup == OptionGroup)
+                            other.Checked = false;
+                    }
+                }
                 EventHandler handler = CheckedChanged;
                 if (handler != null)
                     handler(this, EventArgs.Empty);
             }
         }
 
-        /// <summary>A click flips <see cref="Checked"/>.</summary>
+        /// <summary>A click flips <see cref="Checked"/> (or, in an option group, checks this one).</summary>
         public bool AutoCheckOnClick { get; set; }
+
+        /// <summary>Checking a button unchecks the others of the same group among its sibling items.</summary>
+        public string OptionGroup { get; set; }
 
         public event EventHandler CheckedChanged;
 
@@ -123,7 +135,8 @@ namespace DevComponents.DotNetBar
                 : _imagePosition == eImagePosition.Bottom ? TextImageRelation.TextAboveImage
                 : _imagePosition == eImagePosition.Right ? TextImageRelation.TextBeforeImage
                 : TextImageRelation.ImageBeforeText;
-            box.TextAlign = _imagePosition == eImagePosition.Top ? ContentAlignment.BottomCenter : ContentAlignment.MiddleLeft;
+            box.TextAlign = _imagePosition != eImagePosition.Top ? ContentAlignment.MiddleLeft
+                : _image == null ? ContentAlignment.MiddleCenter : ContentAlignment.BottomCenter;
             box.ImageAlign = _imagePosition == eImagePosition.Top ? ContentAlignment.TopCenter : ContentAlignment.MiddleLeft;
         }
 
@@ -139,7 +152,7 @@ namespace DevComponents.DotNetBar
             Size textSize = TextRenderer.MeasureText(text, font);
             Size imageSize = _image == null ? Size.Empty : _image.Size;
             if (_imagePosition == eImagePosition.Top || _imagePosition == eImagePosition.Bottom)
-                return new Size(Math.Max(44, Math.Max(textSize.Width, imageSize.Width) + 12), fullHeight);
+                return new Size(Math.Max(40, Math.Max(textSize.Width, imageSize.Width) + 10), fullHeight);
             int width = textSize.Width + 12 + (_image == null ? 0 : imageSize.Width + 4);
             return new Size(width, Math.Max(22, Math.Max(textSize.Height, imageSize.Height) + 6));
         }
@@ -147,7 +160,7 @@ namespace DevComponents.DotNetBar
         internal override void OnUserClick()
         {
             if (AutoCheckOnClick)
-                Checked = !Checked;
+                Checked = string.IsNullOrEmpty(OptionGroup) || !Checked;
             base.OnUserClick();
         }
     }

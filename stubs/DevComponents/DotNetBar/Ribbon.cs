@@ -184,7 +184,8 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>The area under a tab: its ribbon bars side by side, in the order of their Location.X.
-    /// Bars that do not fit collapse, from the right, into a single overflow button.</summary>
+    /// Bars that do not fit collapse, from the right, into a single overflow button; collapsed bars
+    /// that then fit open again.</summary>
     public class RibbonPanel : Control
     {
         private readonly List<RibbonBar> _order = new List<RibbonBar>();
@@ -235,6 +236,18 @@ namespace DevComponents.DotNetBar
                     total -= widths[i] - collapsed;
                     widths[i] = collapsed;
                     overflow[i] = true;
+                }
+                // A collapsed bar left of the last one collapsed is opened again where it fits.
+                for (int i = 0; i < _order.Count; i++)
+                {
+                    if (!overflow[i])
+                        continue;
+                    int natural = _order[i].NaturalWidth(height);
+                    if (total + natural - widths[i] > ClientSize.Width)
+                        continue;
+                    total += natural - widths[i];
+                    widths[i] = natural;
+                    overflow[i] = false;
                 }
                 int x = 2;
                 for (int i = 0; i < _order.Count; i++)
@@ -305,7 +318,7 @@ namespace DevComponents.DotNetBar
 
         internal int OverflowWidth
         {
-            get { return TextRenderer.MeasureText(TextMarkup.Strip(Text) + " \u25BE", Font).Width + 16; }
+            get { return TextRenderer.MeasureText(TextMarkup.Strip(Text) + " \u25BE", Font).Width + 10; }
         }
 
         private Rectangle ItemArea(int height)

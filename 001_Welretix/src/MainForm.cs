@@ -132,6 +132,7 @@ namespace Welretix
 
             SetupWarningBox(null);
             UpdateRibbonEnabledState();
+            buttonDelete.Enabled = false;   // nothing is selected
             SetWindowTitle();
         }
 

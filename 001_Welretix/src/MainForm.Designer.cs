@@ -78,8 +78,6 @@ namespace Welretix
             this.itemContainerUnitSystem = new DevComponents.DotNetBar.ItemContainer();
             this.buttonCalibrationTool = new DevComponents.DotNetBar.ButtonItem();
             this.buttonCalibrateApplyTo = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonItemTransform = new DevComponents.DotNetBar.ButtonItem();
-            this.comboBoxTransformation = new DevComponents.DotNetBar.ComboBoxItem();
             this.ribbonBarCalibration = new DevComponents.DotNetBar.RibbonBar();
             this.buttonHomeZoomIn = new DevComponents.DotNetBar.ButtonItem();
             this.buttonHomeZoomOut = new DevComponents.DotNetBar.ButtonItem();
@@ -115,6 +113,8 @@ namespace Welretix
             this.buttonZoomAll = new DevComponents.DotNetBar.ButtonItem();
             this.buttonRotateAntiClockwise = new DevComponents.DotNetBar.ButtonItem();
             this.buttonRotateClockwise = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonItemTransform = new DevComponents.DotNetBar.ButtonItem();
+            this.comboBoxTransformation = new DevComponents.DotNetBar.ComboBoxItem();
             this.ribbonBarZoom = new DevComponents.DotNetBar.RibbonBar();
             this.chkShowAll = new DevComponents.DotNetBar.CheckBoxItem();
             this.chkShowPages = new DevComponents.DotNetBar.CheckBoxItem();
@@ -393,7 +393,7 @@ namespace Welretix
             // labelLineWidthCaption
             // 
             this.labelLineWidthCaption.Name = "labelLineWidthCaption";
-            this.labelLineWidthCaption.Text = "Line weight:";
+            this.labelLineWidthCaption.Text = "Weight:";
             // 
             // controlContainerLineWeight
             // 
@@ -462,7 +462,7 @@ namespace Welretix
             // comboBoxPageScale
             // 
             this.comboBoxPageScale.Name = "comboBoxPageScale";
-            this.comboBoxPageScale.ComboWidth = 110;
+            this.comboBoxPageScale.ComboWidth = 90;
             this.comboBoxPageScale.SelectedIndexChanged += new System.EventHandler(this.comboBoxPageScale_SelectedIndexChanged);
             // 
             // itemContainerPageScale
@@ -480,13 +480,13 @@ namespace Welretix
             // comboBoxUnits
             // 
             this.comboBoxUnits.Name = "comboBoxUnits";
-            this.comboBoxUnits.ComboWidth = 80;
+            this.comboBoxUnits.ComboWidth = 60;
             this.comboBoxUnits.SelectedIndexChanged += new System.EventHandler(this.comboBoxUnits_SelectedIndexChanged);
             // 
             // comboBoxUnitPrecision
             // 
             this.comboBoxUnitPrecision.Name = "comboBoxUnitPrecision";
-            this.comboBoxUnitPrecision.ComboWidth = 50;
+            this.comboBoxUnitPrecision.ComboWidth = 40;
             // 
             // itemContainerUnits
             // 
@@ -520,23 +520,12 @@ namespace Welretix
             // 
             this.buttonCalibrationTool.Name = "buttonCalibrationTool";
             this.buttonCalibrationTool.Text = "Calibrate";
-            this.buttonCalibrationTool.ImagePosition = DevComponents.DotNetBar.eImagePosition.Top;
             this.buttonCalibrationTool.Click += new System.EventHandler(this.buttonCalibrationTool_Click);
             // 
             // buttonCalibrateApplyTo
             // 
             this.buttonCalibrateApplyTo.Name = "buttonCalibrateApplyTo";
-            this.buttonCalibrateApplyTo.Text = "Apply to Pages...";
-            // 
-            // buttonItemTransform
-            // 
-            this.buttonItemTransform.Name = "buttonItemTransform";
-            this.buttonItemTransform.Text = "Transform";
-            // 
-            // comboBoxTransformation
-            // 
-            this.comboBoxTransformation.Name = "comboBoxTransformation";
-            this.comboBoxTransformation.ComboWidth = 90;
+            this.buttonCalibrateApplyTo.Text = "Apply to All";
             // 
             // ribbonBarCalibration
             // 
@@ -643,9 +632,7 @@ namespace Welretix
             this.ribbonBarExtra.Size = new System.Drawing.Size(100, 92);
             this.ribbonBarExtra.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonSetSquare,
-            this.buttonMagnet,
-            this.buttonItemTransform,
-            this.comboBoxTransformation});
+            this.buttonMagnet});
             // 
             // buttonItemDalvolio
             // 
@@ -790,6 +777,16 @@ namespace Welretix
             this.buttonRotateClockwise.Text = "Rotate Right";
             this.buttonRotateClockwise.Click += new System.EventHandler(this.buttonRotateClockwise_Click);
             // 
+            // buttonItemTransform
+            // 
+            this.buttonItemTransform.Name = "buttonItemTransform";
+            this.buttonItemTransform.Text = "Transform";
+            // 
+            // comboBoxTransformation
+            // 
+            this.comboBoxTransformation.Name = "comboBoxTransformation";
+            this.comboBoxTransformation.ComboWidth = 90;
+            // 
             // ribbonBarZoom
             // 
             this.ribbonBarZoom.Name = "ribbonBarZoom";
@@ -804,7 +801,9 @@ namespace Welretix
             this.buttonZoomWidth,
             this.buttonZoomAll,
             this.buttonRotateAntiClockwise,
-            this.buttonRotateClockwise});
+            this.buttonRotateClockwise,
+            this.buttonItemTransform,
+            this.comboBoxTransformation});
             // 
             // chkShowAll
             // 
@@ -1076,6 +1075,7 @@ namespace Welretix
             this.buttonItemEditCategory,
             this.buttonItemOpenCategory,
             this.buttonItemDownload});
+            this.ribbonBarShowCategory.Visible = false;
             // 
             // buttonItemHelp
             // 
@@ -1701,8 +1701,6 @@ namespace Welretix
         private DevComponents.DotNetBar.ItemContainer itemContainerUnitSystem;
         private DevComponents.DotNetBar.ButtonItem buttonCalibrationTool;
         private DevComponents.DotNetBar.ButtonItem buttonCalibrateApplyTo;
-        private DevComponents.DotNetBar.ButtonItem buttonItemTransform;
-        private DevComponents.DotNetBar.ComboBoxItem comboBoxTransformation;
         private DevComponents.DotNetBar.RibbonBar ribbonBarCalibration;
         private DevComponents.DotNetBar.ButtonItem buttonHomeZoomIn;
         private DevComponents.DotNetBar.ButtonItem buttonHomeZoomOut;
@@ -1738,6 +1736,8 @@ namespace Welretix
         private DevComponents.DotNetBar.ButtonItem buttonZoomAll;
         private DevComponents.DotNetBar.ButtonItem buttonRotateAntiClockwise;
         private DevComponents.DotNetBar.ButtonItem buttonRotateClockwise;
+        private DevComponents.DotNetBar.ButtonItem buttonItemTransform;
+        private DevComponents.DotNetBar.ComboBoxItem comboBoxTransformation;
         private DevComponents.DotNetBar.RibbonBar ribbonBarZoom;
         private DevComponents.DotNetBar.CheckBoxItem chkShowAll;
         private DevComponents.DotNetBar.CheckBoxItem chkShowPages;

@@ -184,8 +184,8 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>The area under a tab: its ribbon bars side by side, in the order of their Location.X.
-    /// Bars that do not fit collapse, from the right, into a single overflow button; collapsed bars
-    /// that then fit open again.</summary>
+    /// When they do not all fit, each bar collapses into a single overflow button, and they open
+    /// again from the left while they fit.</summary>
     public class RibbonPanel : Control
     {
         private readonly List<RibbonBar> _order = new List<RibbonBar>();
@@ -217,37 +217,44 @@ namespace DevComponents.DotNetBar
                     : previous.IndexOf(a).CompareTo(previous.IndexOf(b)));
 
                 int height = Math.Max(0, ClientSize.Height - 4);
+                int[] natural = new int[_order.Count];
                 int[] widths = new int[_order.Count];
                 bool[] overflow = new bool[_order.Count];
                 int total = 2;
                 for (int i = 0; i < _order.Count; i++)
                 {
-                    if (!_order[i].Shown)
-                        continue;
-                    widths[i] = _order[i].NaturalWidth(height);
-                    total += widths[i] + 3;
-                }
-                for (int i = _order.Count - 1; i >= 0 && total > ClientSize.Width; i--)
-                {
                     RibbonBar bar = _order[i];
-                    int collapsed = bar.OverflowWidth;
-                    if (!bar.Shown || !bar.AutoOverflowEnabled || collapsed >= widths[i])
+                    if (!bar.Shown)
                         continue;
-                    total -= widths[i] - collapsed;
-                    widths[i] = collapsed;
-                    overflow[i] = true;
+                    natural[i] = bar.NaturalWidth(height);
+                    widths[i] = natural[i];
+                    total += natural[i] + 3;
                 }
-                // A collapsed bar left of the last one collapsed is opened again where it fits.
-                for (int i = 0; i < _order.Count; i++)
+                if (total > ClientSize.Width)
                 {
-                    if (!overflow[i])
-                        continue;
-                    int natural = _order[i].NaturalWidth(height);
-                    if (total + natural - widths[i] > ClientSize.Width)
-                        continue;
-                    total += natural - widths[i];
-                    widths[i] = natural;
-                    overflow[i] = false;
+                    // Too narrow: every bar that can collapses, then they open again from the left
+                    // while they fit.
+                    total = 2;
+                    for (int i = 0; i < _order.Count; i++)
+                    {
+                        RibbonBar bar = _order[i];
+                        if (!bar.Shown)
+                            continue;
+                        if (bar.AutoOverflowEnabled && bar.OverflowWidth < natural[i])
+                        {
+                            widths[i] = bar.OverflowWidth;
+                            overflow[i] = true;
+                        }
+                        total += widths[i] + 3;
+                    }
+                    for (int i = 0; i < _order.Count; i++)
+                    {
+                        if (!overflow[i] || total + natural[i] - widths[i] > ClientSize.Width)
+                            continue;
+                        total += natural[i] - widths[i];
+                        widths[i] = natural[i];
+                        overflow[i] = false;
+                    }
                 }
                 int x = 2;
                 for (int i = 0; i < _order.Count; i++)

@@ -395,7 +395,8 @@ namespace Welretix
 
         /// <summary>
         /// After a document is loaded: looks once for a scale written on the page (e.g. "1:100 @
-        /// A1") when the page has none, then shows the page's scale and units in the ribbon.
+        /// A1") when the page has none, then shows the page's scale and units in the ribbon and
+        /// the pages with their measurements.
         /// </summary>
         private void UpdatePageScaleSettings()
         {
@@ -429,6 +430,11 @@ namespace Welretix
                 updatePageScaleUnits(settings.LengthUnits);
                 WallHeightInput.LengthUnit = settings.LengthUnits;
             }
+
+            // The pages may have been painted before the measurements were loaded (while a
+            // question was shown), so they are painted again with them.
+            pagesViewer.Invalidate(true);
+            thumbnailsViewer1.Invalidate(true);
         }
 
         /// <summary>

@@ -520,25 +520,21 @@ namespace Welretix
                 bottom = Math.Max(bottom, corner.Y);
             }
 
-            // The shown page's corners back in page space: the area DrawImage draws.
-            PointF[] area = { new PointF(left, top), new PointF(right, bottom) };
-            Matrix clientToPage = pageToClient.Clone();
-            clientToPage.Invert();
-            clientToPage.TransformPoints(area);
-            RectangleF pageRect = new RectangleF(area[0].X, area[0].Y, area[1].X - area[0].X, area[1].Y - area[0].Y);
-
-            bool turned = page.Orientation == TallComponents.PDF.Orientation.Rotate90 ||
-                          page.Orientation == TallComponents.PDF.Orientation.Rotate270;
-            double width = turned ? page.Height : page.Width;
-            double height = turned ? page.Width : page.Height;
-            Bitmap image = new Bitmap((int)Math.Ceiling(width * ExportDpi / 72), (int)Math.Ceiling(height * ExportDpi / 72));
+            // The page as the viewer shows it, its top left corner at the image's, in points scaled
+            // to ExportDpi (the viewer's client pixels are points times the zoom).
+            float scale = (float)(ExportDpi / 72 / pagesViewer.ZoomFactor);
+            Bitmap image = new Bitmap((int)Math.Ceiling((right - left) * scale), (int)Math.Ceiling((bottom - top) * scale));
             image.SetResolution(ExportDpi, ExportDpi);
             using (Graphics graphics = Graphics.FromImage(image))
             {
                 graphics.Clear(Color.White);
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                MainFormData.TallPdfView.DrawImage(graphics, pageIndex, pageRect, new Rectangle(0, 0, image.Width, image.Height),
-                    ExportDpi, ExportDpi, MainFormData.Controller.Tools.ToListITool(), Program.ConfigSettings.ShowMeasurments);
+                graphics.ScaleTransform(scale, scale);
+                graphics.TranslateTransform(-left, -top);
+                graphics.MultiplyTransform(pageToClient);
+                TallPdfView.DrawPage(page, graphics);
+                MainFormData.TallPdfView.DrawTools(graphics, pageIndex, MainFormData.Controller.Tools.ToListITool(),
+                    Program.ConfigSettings.ShowMeasurments);
             }
             return image;
         }

@@ -154,7 +154,7 @@ namespace Welretix
       }
 
 
-      private static void DrawPage(TallComponents.PDF.Page pdfPage, Graphics graphics)
+      internal static void DrawPage(TallComponents.PDF.Page pdfPage, Graphics graphics)
       {
          using (new GraphicsStateSaver(graphics))
          {

@@ -245,6 +245,7 @@ namespace Welretix
             Controller controller = MainFormData.Controller;
             controller.PDFView.ActionRecorder.Add(new DeleteToolAction(controller, controller.ActiveTools), true);
             controller.ActiveTool = null;
+            SelectionChangedHandler(null);
         }
 
         #endregion
@@ -424,6 +425,8 @@ namespace Welretix
                 }
             }
 
+            if (_operationMode != eOperationMode.MeasureOnly)
+                SetupWarningBox(settings);   // the page's scale state, e.g. "not set", from the start
             UpdatePageScaleCombo(settings.PageScale);
             if (settings.LengthUnits != null)
             {

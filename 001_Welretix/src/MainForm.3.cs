@@ -645,6 +645,21 @@ namespace Welretix
             }
         }
 
+        // The decimals of the measurements shown: kept in the settings and given to the units in use.
+        private void comboBoxUnitPrecision_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (comboBoxUnitPrecision.SelectedItem == null)
+                return;
+            Program.ConfigSettings.UnitPrecision = int.Parse(comboBoxUnitPrecision.SelectedItem.ToString());
+            Program.SaveSettings();
+            comboBoxUnits_SelectedIndexChanged(sender, e);
+            if (MainFormData != null)
+            {
+                summaryView.ScaleSettingChanged();
+                ((Control) pagesViewer).Invalidate(true);
+            }
+        }
+
         void ScaleSettingsChanged(object sender, EventArgs e)
         {
             if (MainFormData != null)

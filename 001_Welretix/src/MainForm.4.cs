@@ -442,6 +442,45 @@ namespace Welretix
                 ((IPDFView)MainFormData.TallPdfView).Invalidate();
         }
 
+        private void chkShowAreaMeasurements_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
+        {
+            Program.ConfigSettings.ShowAreaMeasurements = chkShowAreaMeasurements.Checked;
+            Program.SaveSettings();
+            if (MainFormData != null)
+                ((IPDFView)MainFormData.TallPdfView).Invalidate();
+        }
+
+        private void chkShowCountMeasurement_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
+        {
+            Program.ConfigSettings.ShowCountMeasurements = chkShowCountMeasurement.Checked;
+            Program.SaveSettings();
+            if (MainFormData != null)
+                ((IPDFView)MainFormData.TallPdfView).Invalidate();
+        }
+
+        private void chkShowLineMeasurements_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
+        {
+            Program.ConfigSettings.ShowLineMeasurements = chkShowLineMeasurements.Checked;
+            Program.SaveSettings();
+            if (MainFormData != null)
+                ((IPDFView)MainFormData.TallPdfView).Invalidate();
+        }
+
+        private void chkShowPathMeasurements_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
+        {
+            Program.ConfigSettings.ShowPathMeasurements = chkShowPathMeasurements.Checked;
+            Program.SaveSettings();
+            if (MainFormData != null)
+                ((IPDFView)MainFormData.TallPdfView).Invalidate();
+        }
+
+        // Heights go with the measurements when they are exported.
+        private void chkShowHeight_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
+        {
+            Program.ConfigSettings.ShowHeight = chkShowHeight.Checked;
+            Program.SaveSettings();
+        }
+
         private void chkAutoScroll_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
         {
             Program.ConfigSettings.AutoScroll = chkAutoScroll.Checked;
@@ -555,6 +594,56 @@ namespace Welretix
             }
         }
 
+        /// <summary>
+        /// The colour swatches under the tool buttons: the colour of new tools of that kind, and of
+        /// the selected tools.
+        /// </summary>
+        private void colorCombControl_Click(object sender, EventArgs e)
+        {
+            Control swatch = (Control)sender;
+            ColourDialogEx colourDialog = InitialiseColourDialog(swatch);
+            if (colourDialog.ShowDialog() == DialogResult.OK)
+            {
+                Program.ConfigSettings.CustomColours = colourDialog.CustomColors;
+                swatch.BackColor = colourDialog.Color;
+                CustomMode mode;
+                if (swatch == colorCombControlAreaColour)
+                {
+                    Program.ConfigSettings.LastUsedAreaColour = colourDialog.Color;
+                    mode = CustomMode.Area;
+                }
+                else if (swatch == colorCombControlPathColour)
+                {
+                    Program.ConfigSettings.LastUsedPathColour = colourDialog.Color;
+                    mode = CustomMode.Path;
+                }
+                else if (swatch == colorCombControlLineColour)
+                {
+                    Program.ConfigSettings.LastUsedLineColour = colourDialog.Color;
+                    mode = CustomMode.Line;
+                }
+                else if (swatch == colorCombControlCount)
+                {
+                    Program.ConfigSettings.LastUsedCountColour = colourDialog.Color;
+                    mode = CustomMode.Count;
+                }
+                else
+                {
+                    Program.ConfigSettings.LastUsedAnnotationColour = colourDialog.Color;
+                    mode = CustomMode.Annotation;
+                }
+                Program.SaveSettings();
+
+                if (MainFormData != null)
+                {
+                    if (MainFormData.Controller.CustomMode == mode)
+                        MainFormData.Controller.ToolColour = colourDialog.Color;
+                    MainFormData.Controller.SetToolColour(colourDialog.Color);
+                    pagesViewer.Invalidate(true);
+                }
+            }
+        }
+
         private void colorCombControl_MouseEnter(object sender, EventArgs e)
         {
             this.Cursor = Cursors.Hand;
@@ -607,6 +696,20 @@ namespace Welretix
             LengthUnits.SetUnitList(switchButtonUnits.Value);
             LoadUnitsCombo();
             chkFractionalDisplay.Enabled = switchButtonUnits.Value;
+        }
+
+        // Feet and inches shown with fractions (e.g. 3' 4 1/2") rather than decimals.
+        private void chkFractionalDisplay_CheckedChanged(object sender, CheckBoxChangeEventArgs e)
+        {
+            Program.ConfigSettings.FractionalDisplay = chkFractionalDisplay.Checked;
+            Program.SaveSettings();
+            LengthUnits.Feet.FractionalDisplay = chkFractionalDisplay.Checked;
+            LengthUnits.Inches.FractionalDisplay = chkFractionalDisplay.Checked;
+            if (MainFormData != null)
+            {
+                summaryView.ScaleSettingChanged();
+                pagesViewer.Invalidate(true);
+            }
         }
     }
 

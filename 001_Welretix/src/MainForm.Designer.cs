@@ -105,17 +105,6 @@ namespace Welretix
             this.buttonItemFileSaveAs = new DevComponents.DotNetBar.ButtonItem();
             this.buttonClose = new DevComponents.DotNetBar.ButtonItem();
             this.ribbonBarFile = new DevComponents.DotNetBar.RibbonBar();
-            this.buttonZoomIn = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonZoomOut = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonZoomArea = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonZoomActual = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonZoomWidth = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonZoomAll = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonRotateAntiClockwise = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonRotateClockwise = new DevComponents.DotNetBar.ButtonItem();
-            this.buttonItemTransform = new DevComponents.DotNetBar.ButtonItem();
-            this.comboBoxTransformation = new DevComponents.DotNetBar.ComboBoxItem();
-            this.ribbonBarZoom = new DevComponents.DotNetBar.RibbonBar();
             this.chkShowAll = new DevComponents.DotNetBar.CheckBoxItem();
             this.chkShowPages = new DevComponents.DotNetBar.CheckBoxItem();
             this.chkShowDimensions = new DevComponents.DotNetBar.CheckBoxItem();
@@ -140,6 +129,17 @@ namespace Welretix
             this.chkShowCountMeasurement = new DevComponents.DotNetBar.CheckBoxItem();
             this.chkShowHeight = new DevComponents.DotNetBar.CheckBoxItem();
             this.ribbonBarShowMeasurements = new DevComponents.DotNetBar.RibbonBar();
+            this.buttonZoomIn = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonZoomOut = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonZoomArea = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonZoomActual = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonZoomWidth = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonZoomAll = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonRotateAntiClockwise = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonRotateClockwise = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonItemTransform = new DevComponents.DotNetBar.ButtonItem();
+            this.comboBoxTransformation = new DevComponents.DotNetBar.ComboBoxItem();
+            this.ribbonBarZoom = new DevComponents.DotNetBar.RibbonBar();
             this.sliderPdfAlpha = new DevComponents.DotNetBar.SliderItem();
             this.ribbonBarDrawing = new DevComponents.DotNetBar.RibbonBar();
             this.comboBoxItemFontName = new DevComponents.DotNetBar.ComboBoxItem();
@@ -234,10 +234,10 @@ namespace Welretix
             this.ribbonBarDalvolio.SuspendLayout();
             this.ribbonBarRepair.SuspendLayout();
             this.ribbonBarFile.SuspendLayout();
-            this.ribbonBarZoom.SuspendLayout();
             this.ribbonBarShow.SuspendLayout();
             this.ribbonBarShowElements.SuspendLayout();
             this.ribbonBarShowMeasurements.SuspendLayout();
+            this.ribbonBarZoom.SuspendLayout();
             this.ribbonBarDrawing.SuspendLayout();
             this.ribbonBarFont.SuspendLayout();
             this.ribbonBarShowCategory.SuspendLayout();
@@ -728,6 +728,174 @@ namespace Welretix
             this.buttonItemFileSaveAs,
             this.buttonClose});
             // 
+            // chkShowAll
+            // 
+            this.chkShowAll.Name = "chkShowAll";
+            this.chkShowAll.Text = "Show All";
+            this.chkShowAll.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowAll_CheckedChanged);
+            // 
+            // chkShowPages
+            // 
+            this.chkShowPages.Name = "chkShowPages";
+            this.chkShowPages.Text = "Pages";
+            this.chkShowPages.Click += new System.EventHandler(this.chkShowPages_Click);
+            // 
+            // chkShowDimensions
+            // 
+            this.chkShowDimensions.Name = "chkShowDimensions";
+            this.chkShowDimensions.Text = "Measurements Pane";
+            this.chkShowDimensions.Click += new System.EventHandler(this.chkShowDimensions_Click);
+            // 
+            // chkShowSummary
+            // 
+            this.chkShowSummary.Name = "chkShowSummary";
+            this.chkShowSummary.Text = "Summary";
+            this.chkShowSummary.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowSummary_CheckedChanged);
+            // 
+            // chkShowCalibrations
+            // 
+            this.chkShowCalibrations.Name = "chkShowCalibrations";
+            this.chkShowCalibrations.Text = "Calibrations";
+            this.chkShowCalibrations.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowCalibrations_CheckedChanged);
+            // 
+            // chkShowCategory
+            // 
+            this.chkShowCategory.Name = "chkShowCategory";
+            this.chkShowCategory.Text = "Categories";
+            this.chkShowCategory.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowCategory_CheckedChanged);
+            // 
+            // chkShowRulers
+            // 
+            this.chkShowRulers.Name = "chkShowRulers";
+            this.chkShowRulers.Text = "Rulers";
+            this.chkShowRulers.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowRulers_CheckedChanged);
+            // 
+            // chkShowGrid
+            // 
+            this.chkShowGrid.Name = "chkShowGrid";
+            this.chkShowGrid.Text = "Grid";
+            this.chkShowGrid.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowGrid_CheckedChanged);
+            // 
+            // chkAutoScroll
+            // 
+            this.chkAutoScroll.Name = "chkAutoScroll";
+            this.chkAutoScroll.Text = "Auto Scroll";
+            this.chkAutoScroll.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkAutoScroll_CheckedChanged);
+            // 
+            // ribbonBarShow
+            // 
+            this.ribbonBarShow.Name = "ribbonBarShow";
+            this.ribbonBarShow.Text = "Show";
+            this.ribbonBarShow.Location = new System.Drawing.Point(0, 2);
+            this.ribbonBarShow.Size = new System.Drawing.Size(100, 92);
+            this.ribbonBarShow.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
+            this.chkShowAll,
+            this.chkShowPages,
+            this.chkShowDimensions,
+            this.chkShowSummary,
+            this.chkShowCalibrations,
+            this.chkShowCategory,
+            this.chkShowRulers,
+            this.chkShowGrid,
+            this.chkAutoScroll});
+            // 
+            // chkShowLines
+            // 
+            this.chkShowLines.Name = "chkShowLines";
+            this.chkShowLines.Text = "Lines";
+            this.chkShowLines.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowLines_CheckedChanged);
+            // 
+            // chkShowPaths
+            // 
+            this.chkShowPaths.Name = "chkShowPaths";
+            this.chkShowPaths.Text = "Paths";
+            this.chkShowPaths.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowPaths_CheckedChanged);
+            // 
+            // chkShowArea
+            // 
+            this.chkShowArea.Name = "chkShowArea";
+            this.chkShowArea.Text = "Areas";
+            this.chkShowArea.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowArea_CheckedChanged);
+            // 
+            // chkShowCounts
+            // 
+            this.chkShowCounts.Name = "chkShowCounts";
+            this.chkShowCounts.Text = "Counts";
+            this.chkShowCounts.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowCounts_CheckedChanged);
+            // 
+            // chkShowAnnotations
+            // 
+            this.chkShowAnnotations.Name = "chkShowAnnotations";
+            this.chkShowAnnotations.Text = "Text";
+            this.chkShowAnnotations.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowAnnotations_CheckedChanged);
+            // 
+            // sliderItemArea
+            // 
+            this.sliderItemArea.Name = "sliderItemArea";
+            this.sliderItemArea.Text = "Area Opacity: 50";
+            this.sliderItemArea.Width = 80;
+            this.sliderItemArea.Value = 50;
+            this.sliderItemArea.ValueChanged += new System.EventHandler(this.sliderItemArea_ValueChanged);
+            // 
+            // ribbonBarShowElements
+            // 
+            this.ribbonBarShowElements.Name = "ribbonBarShowElements";
+            this.ribbonBarShowElements.Text = "Elements";
+            this.ribbonBarShowElements.Location = new System.Drawing.Point(100, 2);
+            this.ribbonBarShowElements.Size = new System.Drawing.Size(100, 92);
+            this.ribbonBarShowElements.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
+            this.chkShowLines,
+            this.chkShowPaths,
+            this.chkShowArea,
+            this.chkShowCounts,
+            this.chkShowAnnotations,
+            this.sliderItemArea});
+            // 
+            // chkShowMeasurements
+            // 
+            this.chkShowMeasurements.Name = "chkShowMeasurements";
+            this.chkShowMeasurements.Text = "Measurements";
+            this.chkShowMeasurements.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowMeasurements_CheckedChanged);
+            // 
+            // chkShowLineMeasurements
+            // 
+            this.chkShowLineMeasurements.Name = "chkShowLineMeasurements";
+            this.chkShowLineMeasurements.Text = "Line Lengths";
+            // 
+            // chkShowPathMeasurements
+            // 
+            this.chkShowPathMeasurements.Name = "chkShowPathMeasurements";
+            this.chkShowPathMeasurements.Text = "Path Lengths";
+            // 
+            // chkShowAreaMeasurements
+            // 
+            this.chkShowAreaMeasurements.Name = "chkShowAreaMeasurements";
+            this.chkShowAreaMeasurements.Text = "Areas";
+            // 
+            // chkShowCountMeasurement
+            // 
+            this.chkShowCountMeasurement.Name = "chkShowCountMeasurement";
+            this.chkShowCountMeasurement.Text = "Counts";
+            // 
+            // chkShowHeight
+            // 
+            this.chkShowHeight.Name = "chkShowHeight";
+            this.chkShowHeight.Text = "Heights";
+            // 
+            // ribbonBarShowMeasurements
+            // 
+            this.ribbonBarShowMeasurements.Name = "ribbonBarShowMeasurements";
+            this.ribbonBarShowMeasurements.Text = "Labels";
+            this.ribbonBarShowMeasurements.Location = new System.Drawing.Point(200, 2);
+            this.ribbonBarShowMeasurements.Size = new System.Drawing.Size(100, 92);
+            this.ribbonBarShowMeasurements.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
+            this.chkShowMeasurements,
+            this.chkShowLineMeasurements,
+            this.chkShowPathMeasurements,
+            this.chkShowAreaMeasurements,
+            this.chkShowCountMeasurement,
+            this.chkShowHeight});
+            // 
             // buttonZoomIn
             // 
             this.buttonZoomIn.Name = "buttonZoomIn";
@@ -791,7 +959,7 @@ namespace Welretix
             // 
             this.ribbonBarZoom.Name = "ribbonBarZoom";
             this.ribbonBarZoom.Text = "Zoom";
-            this.ribbonBarZoom.Location = new System.Drawing.Point(0, 2);
+            this.ribbonBarZoom.Location = new System.Drawing.Point(300, 2);
             this.ribbonBarZoom.Size = new System.Drawing.Size(100, 92);
             this.ribbonBarZoom.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonZoomIn,
@@ -804,174 +972,6 @@ namespace Welretix
             this.buttonRotateClockwise,
             this.buttonItemTransform,
             this.comboBoxTransformation});
-            // 
-            // chkShowAll
-            // 
-            this.chkShowAll.Name = "chkShowAll";
-            this.chkShowAll.Text = "Show All";
-            this.chkShowAll.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowAll_CheckedChanged);
-            // 
-            // chkShowPages
-            // 
-            this.chkShowPages.Name = "chkShowPages";
-            this.chkShowPages.Text = "Pages";
-            this.chkShowPages.Click += new System.EventHandler(this.chkShowPages_Click);
-            // 
-            // chkShowDimensions
-            // 
-            this.chkShowDimensions.Name = "chkShowDimensions";
-            this.chkShowDimensions.Text = "Measurements Pane";
-            this.chkShowDimensions.Click += new System.EventHandler(this.chkShowDimensions_Click);
-            // 
-            // chkShowSummary
-            // 
-            this.chkShowSummary.Name = "chkShowSummary";
-            this.chkShowSummary.Text = "Summary";
-            this.chkShowSummary.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowSummary_CheckedChanged);
-            // 
-            // chkShowCalibrations
-            // 
-            this.chkShowCalibrations.Name = "chkShowCalibrations";
-            this.chkShowCalibrations.Text = "Calibrations";
-            this.chkShowCalibrations.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowCalibrations_CheckedChanged);
-            // 
-            // chkShowCategory
-            // 
-            this.chkShowCategory.Name = "chkShowCategory";
-            this.chkShowCategory.Text = "Categories";
-            this.chkShowCategory.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowCategory_CheckedChanged);
-            // 
-            // chkShowRulers
-            // 
-            this.chkShowRulers.Name = "chkShowRulers";
-            this.chkShowRulers.Text = "Rulers";
-            this.chkShowRulers.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowRulers_CheckedChanged);
-            // 
-            // chkShowGrid
-            // 
-            this.chkShowGrid.Name = "chkShowGrid";
-            this.chkShowGrid.Text = "Grid";
-            this.chkShowGrid.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowGrid_CheckedChanged);
-            // 
-            // chkAutoScroll
-            // 
-            this.chkAutoScroll.Name = "chkAutoScroll";
-            this.chkAutoScroll.Text = "Auto Scroll";
-            this.chkAutoScroll.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkAutoScroll_CheckedChanged);
-            // 
-            // ribbonBarShow
-            // 
-            this.ribbonBarShow.Name = "ribbonBarShow";
-            this.ribbonBarShow.Text = "Show";
-            this.ribbonBarShow.Location = new System.Drawing.Point(100, 2);
-            this.ribbonBarShow.Size = new System.Drawing.Size(100, 92);
-            this.ribbonBarShow.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
-            this.chkShowAll,
-            this.chkShowPages,
-            this.chkShowDimensions,
-            this.chkShowSummary,
-            this.chkShowCalibrations,
-            this.chkShowCategory,
-            this.chkShowRulers,
-            this.chkShowGrid,
-            this.chkAutoScroll});
-            // 
-            // chkShowLines
-            // 
-            this.chkShowLines.Name = "chkShowLines";
-            this.chkShowLines.Text = "Lines";
-            this.chkShowLines.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowLines_CheckedChanged);
-            // 
-            // chkShowPaths
-            // 
-            this.chkShowPaths.Name = "chkShowPaths";
-            this.chkShowPaths.Text = "Paths";
-            this.chkShowPaths.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowPaths_CheckedChanged);
-            // 
-            // chkShowArea
-            // 
-            this.chkShowArea.Name = "chkShowArea";
-            this.chkShowArea.Text = "Areas";
-            this.chkShowArea.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowArea_CheckedChanged);
-            // 
-            // chkShowCounts
-            // 
-            this.chkShowCounts.Name = "chkShowCounts";
-            this.chkShowCounts.Text = "Counts";
-            this.chkShowCounts.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowCounts_CheckedChanged);
-            // 
-            // chkShowAnnotations
-            // 
-            this.chkShowAnnotations.Name = "chkShowAnnotations";
-            this.chkShowAnnotations.Text = "Text";
-            this.chkShowAnnotations.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowAnnotations_CheckedChanged);
-            // 
-            // sliderItemArea
-            // 
-            this.sliderItemArea.Name = "sliderItemArea";
-            this.sliderItemArea.Text = "Area Opacity: 50";
-            this.sliderItemArea.Width = 80;
-            this.sliderItemArea.Value = 50;
-            this.sliderItemArea.ValueChanged += new System.EventHandler(this.sliderItemArea_ValueChanged);
-            // 
-            // ribbonBarShowElements
-            // 
-            this.ribbonBarShowElements.Name = "ribbonBarShowElements";
-            this.ribbonBarShowElements.Text = "Elements";
-            this.ribbonBarShowElements.Location = new System.Drawing.Point(200, 2);
-            this.ribbonBarShowElements.Size = new System.Drawing.Size(100, 92);
-            this.ribbonBarShowElements.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
-            this.chkShowLines,
-            this.chkShowPaths,
-            this.chkShowArea,
-            this.chkShowCounts,
-            this.chkShowAnnotations,
-            this.sliderItemArea});
-            // 
-            // chkShowMeasurements
-            // 
-            this.chkShowMeasurements.Name = "chkShowMeasurements";
-            this.chkShowMeasurements.Text = "Measurements";
-            this.chkShowMeasurements.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowMeasurements_CheckedChanged);
-            // 
-            // chkShowLineMeasurements
-            // 
-            this.chkShowLineMeasurements.Name = "chkShowLineMeasurements";
-            this.chkShowLineMeasurements.Text = "Line Lengths";
-            // 
-            // chkShowPathMeasurements
-            // 
-            this.chkShowPathMeasurements.Name = "chkShowPathMeasurements";
-            this.chkShowPathMeasurements.Text = "Path Lengths";
-            // 
-            // chkShowAreaMeasurements
-            // 
-            this.chkShowAreaMeasurements.Name = "chkShowAreaMeasurements";
-            this.chkShowAreaMeasurements.Text = "Areas";
-            // 
-            // chkShowCountMeasurement
-            // 
-            this.chkShowCountMeasurement.Name = "chkShowCountMeasurement";
-            this.chkShowCountMeasurement.Text = "Counts";
-            // 
-            // chkShowHeight
-            // 
-            this.chkShowHeight.Name = "chkShowHeight";
-            this.chkShowHeight.Text = "Heights";
-            // 
-            // ribbonBarShowMeasurements
-            // 
-            this.ribbonBarShowMeasurements.Name = "ribbonBarShowMeasurements";
-            this.ribbonBarShowMeasurements.Text = "Labels";
-            this.ribbonBarShowMeasurements.Location = new System.Drawing.Point(300, 2);
-            this.ribbonBarShowMeasurements.Size = new System.Drawing.Size(100, 92);
-            this.ribbonBarShowMeasurements.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
-            this.chkShowMeasurements,
-            this.chkShowLineMeasurements,
-            this.chkShowPathMeasurements,
-            this.chkShowAreaMeasurements,
-            this.chkShowCountMeasurement,
-            this.chkShowHeight});
             // 
             // sliderPdfAlpha
             // 
@@ -1469,10 +1469,10 @@ namespace Welretix
             // ribbonPanel2
             // 
             this.ribbonPanel2.Name = "ribbonPanel2";
-            this.ribbonPanel2.Controls.Add(this.ribbonBarZoom);
             this.ribbonPanel2.Controls.Add(this.ribbonBarShow);
             this.ribbonPanel2.Controls.Add(this.ribbonBarShowElements);
             this.ribbonPanel2.Controls.Add(this.ribbonBarShowMeasurements);
+            this.ribbonPanel2.Controls.Add(this.ribbonBarZoom);
             this.ribbonPanel2.Controls.Add(this.ribbonBarDrawing);
             this.ribbonPanel2.Controls.Add(this.ribbonBarFont);
             this.ribbonPanel2.Controls.Add(this.ribbonBarShowCategory);
@@ -1634,10 +1634,10 @@ namespace Welretix
             this.ribbonBarShowCategory.ResumeLayout(false);
             this.ribbonBarFont.ResumeLayout(false);
             this.ribbonBarDrawing.ResumeLayout(false);
+            this.ribbonBarZoom.ResumeLayout(false);
             this.ribbonBarShowMeasurements.ResumeLayout(false);
             this.ribbonBarShowElements.ResumeLayout(false);
             this.ribbonBarShow.ResumeLayout(false);
-            this.ribbonBarZoom.ResumeLayout(false);
             this.ribbonBarFile.ResumeLayout(false);
             this.ribbonBarRepair.ResumeLayout(false);
             this.ribbonBarDalvolio.ResumeLayout(false);
@@ -1728,17 +1728,6 @@ namespace Welretix
         private DevComponents.DotNetBar.ButtonItem buttonItemFileSaveAs;
         private DevComponents.DotNetBar.ButtonItem buttonClose;
         private DevComponents.DotNetBar.RibbonBar ribbonBarFile;
-        private DevComponents.DotNetBar.ButtonItem buttonZoomIn;
-        private DevComponents.DotNetBar.ButtonItem buttonZoomOut;
-        private DevComponents.DotNetBar.ButtonItem buttonZoomArea;
-        private DevComponents.DotNetBar.ButtonItem buttonZoomActual;
-        private DevComponents.DotNetBar.ButtonItem buttonZoomWidth;
-        private DevComponents.DotNetBar.ButtonItem buttonZoomAll;
-        private DevComponents.DotNetBar.ButtonItem buttonRotateAntiClockwise;
-        private DevComponents.DotNetBar.ButtonItem buttonRotateClockwise;
-        private DevComponents.DotNetBar.ButtonItem buttonItemTransform;
-        private DevComponents.DotNetBar.ComboBoxItem comboBoxTransformation;
-        private DevComponents.DotNetBar.RibbonBar ribbonBarZoom;
         private DevComponents.DotNetBar.CheckBoxItem chkShowAll;
         private DevComponents.DotNetBar.CheckBoxItem chkShowPages;
         private DevComponents.DotNetBar.CheckBoxItem chkShowDimensions;
@@ -1763,6 +1752,17 @@ namespace Welretix
         private DevComponents.DotNetBar.CheckBoxItem chkShowCountMeasurement;
         private DevComponents.DotNetBar.CheckBoxItem chkShowHeight;
         private DevComponents.DotNetBar.RibbonBar ribbonBarShowMeasurements;
+        private DevComponents.DotNetBar.ButtonItem buttonZoomIn;
+        private DevComponents.DotNetBar.ButtonItem buttonZoomOut;
+        private DevComponents.DotNetBar.ButtonItem buttonZoomArea;
+        private DevComponents.DotNetBar.ButtonItem buttonZoomActual;
+        private DevComponents.DotNetBar.ButtonItem buttonZoomWidth;
+        private DevComponents.DotNetBar.ButtonItem buttonZoomAll;
+        private DevComponents.DotNetBar.ButtonItem buttonRotateAntiClockwise;
+        private DevComponents.DotNetBar.ButtonItem buttonRotateClockwise;
+        private DevComponents.DotNetBar.ButtonItem buttonItemTransform;
+        private DevComponents.DotNetBar.ComboBoxItem comboBoxTransformation;
+        private DevComponents.DotNetBar.RibbonBar ribbonBarZoom;
         private DevComponents.DotNetBar.SliderItem sliderPdfAlpha;
         private DevComponents.DotNetBar.RibbonBar ribbonBarDrawing;
         private DevComponents.DotNetBar.ComboBoxItem comboBoxItemFontName;

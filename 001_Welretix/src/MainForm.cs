@@ -119,6 +119,7 @@ namespace Welretix
             {
                 _dalvolio = new Dalvolio();
                 _dalvolio.Handled += OnDalvolioCanExport;
+                buttonItemDalvolio.Click += _dalvolio.OnExportSelected;
             }
 
             LoadFontDetails();

@@ -34,6 +34,8 @@ namespace Welretix.UI
                 new TextBox()
             };
 
+            summaryView.KeyDown += delegate(object sender, KeyEventArgs e) { summaryView.OnKeyPress(e.KeyCode); };
+
             calibrationView = new ucCalibrationView();
             calibrationView.Dock = DockStyle.Bottom;
             calibrationView.Height = 80;
@@ -79,6 +81,19 @@ namespace Welretix.UI
             summaryView.ActiveToolChange(tools);
             calibrationView.ActiveToolChange(tools);
             dimensionSummaryView.ActiveToolChange(tools);
+        }
+
+        /// <summary>
+        /// The measurements table and the measurement summary tree (the ribbon exports them).
+        /// </summary>
+        public SummaryView SummaryView
+        {
+            get { return summaryView; }
+        }
+
+        public ucDimensionSummaryView DimensionSummaryView
+        {
+            get { return dimensionSummaryView; }
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Welretix.UI;
 using System.Runtime.InteropServices;
 using Welretix.ElementData;
+using Welretix.ElementData.Interfaces;
 using System.Windows.Forms;
 
 namespace Welretix.Classes
@@ -166,8 +167,30 @@ namespace Welretix.Classes
 			return result;
 		}
 
+		/// <summary>
+		/// Sends the one selected path or area (in the page's units, at its scale) or count.
+		/// </summary>
 		public void OnExportSelected(object sender, EventArgs e)
 		{
+			if (Controller == null || Controller.ActiveTools.Count != 1 || !SelectedToolHandled(Controller.ActiveTool))
+				return;
+
+			IMeasurement measurement = Controller.ActiveTool.IMeasurement;
+			if (measurement is Count)
+			{
+				SendCount(((Count)measurement).Points.Count);
+				return;
+			}
+
+			IScaleSettings scaleSettings = Controller.PDFView.ScaleSettings(measurement.PageIndex);
+			if (!scaleSettings.PageScale.HasValue)
+				return;
+			int dimensionality = measurement.GetDimensionality();
+			double inches = measurement.GetMeasuredValueInInchs(scaleSettings.PageScale.Value);
+			double value = dimensionality == 1
+				? scaleSettings.LengthUnits.ConvertLengthFromMM(LengthUnits.Inches.ConvertLengthToMM(inches))
+				: scaleSettings.LengthUnits.ConvertAreaFromMM(LengthUnits.Inches.ConvertAreaToMM(inches));
+			SendMeasurement(value, scaleSettings.LengthUnits, dimensionality);
 		}
 	}
 }

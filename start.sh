@@ -13,8 +13,9 @@ if [ -f "$exe" ]; then
 fi
 if [ ! -f "$exe" ] || [ -n "$newer" ]; then
   dotnet build "$here/001_Welretix/Welretix.csproj" -nologo -v q
+  touch "$exe"   # an up-to-date build leaves it as it was
 fi
-if [ -f "$here/stubs/native/Makefile" ]; then
+if [ -f "$here/stubs/native/Makefile" ] && command -v make >/dev/null; then
   make -s -C "$here/stubs/native" >/dev/null
 fi
 

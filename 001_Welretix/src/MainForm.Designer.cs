@@ -268,21 +268,25 @@ namespace Welretix
             // 
             this.buttonPearlSaveAs.Name = "buttonPearlSaveAs";
             this.buttonPearlSaveAs.Text = "Save As...";
+            this.buttonPearlSaveAs.Click += new System.EventHandler(this.buttonItemFileSaveAs_Click);
             // 
             // buttonItemFileExportAll
             // 
             this.buttonItemFileExportAll.Name = "buttonItemFileExportAll";
             this.buttonItemFileExportAll.Text = "All";
+            this.buttonItemFileExportAll.Click += new System.EventHandler(this.buttonItemExportAll_Click);
             // 
             // buttonItemFileExportVisible
             // 
             this.buttonItemFileExportVisible.Name = "buttonItemFileExportVisible";
             this.buttonItemFileExportVisible.Text = "Visible";
+            this.buttonItemFileExportVisible.Click += new System.EventHandler(this.buttonItemExportVisible_Click);
             // 
             // buttonItemFileExport
             // 
             this.buttonItemFileExport.Name = "buttonItemFileExport";
             this.buttonItemFileExport.Text = "Export";
+            this.buttonItemFileExport.Click += new System.EventHandler(this.buttonRibbonExport_Click);
             this.buttonItemFileExport.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItemFileExportAll,
             this.buttonItemFileExportVisible});
@@ -382,6 +386,7 @@ namespace Welretix
             this.buttonItemCount.Name = "buttonItemCount";
             this.buttonItemCount.Text = "Count";
             this.buttonItemCount.ImagePosition = DevComponents.DotNetBar.eImagePosition.Top;
+            this.buttonItemCount.Click += new System.EventHandler(this.buttonItemCount_Click);
             // 
             // buttonAnnotationTool
             // 
@@ -487,6 +492,7 @@ namespace Welretix
             // 
             this.comboBoxUnitPrecision.Name = "comboBoxUnitPrecision";
             this.comboBoxUnitPrecision.ComboWidth = 40;
+            this.comboBoxUnitPrecision.SelectedIndexChanged += new System.EventHandler(this.comboBoxUnitPrecision_SelectedIndexChanged);
             // 
             // itemContainerUnits
             // 
@@ -508,6 +514,7 @@ namespace Welretix
             // 
             this.chkFractionalDisplay.Name = "chkFractionalDisplay";
             this.chkFractionalDisplay.Text = "Fractions";
+            this.chkFractionalDisplay.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkFractionalDisplay_CheckedChanged);
             // 
             // itemContainerUnitSystem
             // 
@@ -526,6 +533,7 @@ namespace Welretix
             // 
             this.buttonCalibrateApplyTo.Name = "buttonCalibrateApplyTo";
             this.buttonCalibrateApplyTo.Text = "Apply to All";
+            this.buttonCalibrateApplyTo.Click += new System.EventHandler(this.buttonCalibrateApplyTo_Click);
             // 
             // ribbonBarCalibration
             // 
@@ -587,6 +595,7 @@ namespace Welretix
             // 
             this.buttonClearAll.Name = "buttonClearAll";
             this.buttonClearAll.Text = "Clear All";
+            this.buttonClearAll.Click += new System.EventHandler(this.buttonClearAll_Click);
             // 
             // ribbonBarEdit
             // 
@@ -604,6 +613,7 @@ namespace Welretix
             this.buttonDelete.Name = "buttonDelete";
             this.buttonDelete.Text = "Delete";
             this.buttonDelete.ImagePosition = DevComponents.DotNetBar.eImagePosition.Top;
+            this.buttonDelete.Click += new System.EventHandler(this.buttonDelete_Click);
             // 
             // ribbonBarDelete
             // 
@@ -618,11 +628,15 @@ namespace Welretix
             // 
             this.buttonSetSquare.Name = "buttonSetSquare";
             this.buttonSetSquare.Text = "Set Square";
+            this.buttonSetSquare.AutoCheckOnClick = true;
+            this.buttonSetSquare.Click += new System.EventHandler(this.buttonSetSquare_Click);
             // 
             // buttonMagnet
             // 
             this.buttonMagnet.Name = "buttonMagnet";
             this.buttonMagnet.Text = "Magnet";
+            this.buttonMagnet.AutoCheckOnClick = true;
+            this.buttonMagnet.Click += new System.EventHandler(this.buttonMagnet_Click);
             // 
             // ribbonBarExtra
             // 
@@ -677,11 +691,13 @@ namespace Welretix
             // 
             this.buttonItemExportAll.Name = "buttonItemExportAll";
             this.buttonItemExportAll.Text = "All";
+            this.buttonItemExportAll.Click += new System.EventHandler(this.buttonItemExportAll_Click);
             // 
             // buttonItemExportVisible
             // 
             this.buttonItemExportVisible.Name = "buttonItemExportVisible";
             this.buttonItemExportVisible.Text = "Visible";
+            this.buttonItemExportVisible.Click += new System.EventHandler(this.buttonItemExportVisible_Click);
             // 
             // buttonItemExportPDF
             // 
@@ -692,6 +708,7 @@ namespace Welretix
             // 
             this.buttonExportSummary.Name = "buttonExportSummary";
             this.buttonExportSummary.Text = "Summary";
+            this.buttonExportSummary.Click += new System.EventHandler(this.buttonExportSummary_Click);
             // 
             // buttonRibbonExport
             // 
@@ -703,11 +720,13 @@ namespace Welretix
             this.buttonItemExportPDF,
             this.buttonExportSummary});
             this.buttonRibbonExport.ImagePosition = DevComponents.DotNetBar.eImagePosition.Top;
+            this.buttonRibbonExport.Click += new System.EventHandler(this.buttonRibbonExport_Click);
             // 
             // buttonItemFileSaveAs
             // 
             this.buttonItemFileSaveAs.Name = "buttonItemFileSaveAs";
             this.buttonItemFileSaveAs.Text = "Save As";
+            this.buttonItemFileSaveAs.Click += new System.EventHandler(this.buttonItemFileSaveAs_Click);
             // 
             // buttonClose
             // 
@@ -861,26 +880,31 @@ namespace Welretix
             // 
             this.chkShowLineMeasurements.Name = "chkShowLineMeasurements";
             this.chkShowLineMeasurements.Text = "Line Lengths";
+            this.chkShowLineMeasurements.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowLineMeasurements_CheckedChanged);
             // 
             // chkShowPathMeasurements
             // 
             this.chkShowPathMeasurements.Name = "chkShowPathMeasurements";
             this.chkShowPathMeasurements.Text = "Path Lengths";
+            this.chkShowPathMeasurements.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowPathMeasurements_CheckedChanged);
             // 
             // chkShowAreaMeasurements
             // 
             this.chkShowAreaMeasurements.Name = "chkShowAreaMeasurements";
             this.chkShowAreaMeasurements.Text = "Areas";
+            this.chkShowAreaMeasurements.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowAreaMeasurements_CheckedChanged);
             // 
             // chkShowCountMeasurement
             // 
             this.chkShowCountMeasurement.Name = "chkShowCountMeasurement";
             this.chkShowCountMeasurement.Text = "Counts";
+            this.chkShowCountMeasurement.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowCountMeasurement_CheckedChanged);
             // 
             // chkShowHeight
             // 
             this.chkShowHeight.Name = "chkShowHeight";
             this.chkShowHeight.Text = "Heights";
+            this.chkShowHeight.CheckedChanged += new DevComponents.DotNetBar.CheckBoxChangeEventHandler(this.chkShowHeight_CheckedChanged);
             // 
             // ribbonBarShowMeasurements
             // 
@@ -914,6 +938,8 @@ namespace Welretix
             // 
             this.buttonZoomArea.Name = "buttonZoomArea";
             this.buttonZoomArea.Text = "Zoom Area";
+            this.buttonZoomArea.AutoCheckOnClick = true;
+            this.buttonZoomArea.Click += new System.EventHandler(this.buttonZoomArea_Click);
             // 
             // buttonZoomActual
             // 
@@ -949,11 +975,19 @@ namespace Welretix
             // 
             this.buttonItemTransform.Name = "buttonItemTransform";
             this.buttonItemTransform.Text = "Transform";
+            this.buttonItemTransform.Click += new System.EventHandler(this.buttonItemTransform_Click);
             // 
             // comboBoxTransformation
             // 
             this.comboBoxTransformation.Name = "comboBoxTransformation";
             this.comboBoxTransformation.ComboWidth = 90;
+            this.comboBoxTransformation.Items.AddRange(new object[] {
+            Welretix.ElementData.eRotationType.ROTATE,
+            Welretix.ElementData.eRotationType.FLIP_X,
+            Welretix.ElementData.eRotationType.FLIP_Y,
+            Welretix.ElementData.eRotationType.ROTATE_FLIP_X,
+            Welretix.ElementData.eRotationType.ROTATE_FLIP_Y});
+            this.comboBoxTransformation.SelectedIndex = 0;
             // 
             // ribbonBarZoom
             // 
@@ -1047,21 +1081,25 @@ namespace Welretix
             // 
             this.buttonItemManageCategory.Name = "buttonItemManageCategory";
             this.buttonItemManageCategory.Text = "Manage";
+            this.buttonItemManageCategory.Click += new System.EventHandler(this.buttonItemManageCategory_Click);
             // 
             // buttonItemEditCategory
             // 
             this.buttonItemEditCategory.Name = "buttonItemEditCategory";
             this.buttonItemEditCategory.Text = "Edit";
+            this.buttonItemEditCategory.Click += new System.EventHandler(this.buttonItemEditCategory_Click);
             // 
             // buttonItemOpenCategory
             // 
             this.buttonItemOpenCategory.Name = "buttonItemOpenCategory";
             this.buttonItemOpenCategory.Text = "Open";
+            this.buttonItemOpenCategory.Click += new System.EventHandler(this.buttonItemOpenCategory_Click);
             // 
             // buttonItemDownload
             // 
             this.buttonItemDownload.Name = "buttonItemDownload";
             this.buttonItemDownload.Text = "Download";
+            this.buttonItemDownload.Click += new System.EventHandler(this.buttonItemDownload_Click);
             // 
             // ribbonBarShowCategory
             // 
@@ -1101,6 +1139,7 @@ namespace Welretix
             // 
             this.comboPrintScale.Name = "comboPrintScale";
             this.comboPrintScale.ComboWidth = 110;
+            this.comboPrintScale.SelectedIndexChanged += new System.EventHandler(this.comboPrintScale_SelectedIndexChanged);
             // 
             // itemContainerPrintScale
             // 
@@ -1368,6 +1407,7 @@ namespace Welretix
             this.colorCombControlLineColour.Cursor = System.Windows.Forms.Cursors.Hand;
             this.colorCombControlLineColour.MouseEnter += new System.EventHandler(this.colorCombControl_MouseEnter);
             this.colorCombControlLineColour.MouseLeave += new System.EventHandler(this.colorCombControl_MouseLeave);
+            this.colorCombControlLineColour.Click += new System.EventHandler(this.colorCombControl_Click);
             // 
             // colorCombControlPathColour
             // 
@@ -1377,6 +1417,7 @@ namespace Welretix
             this.colorCombControlPathColour.Cursor = System.Windows.Forms.Cursors.Hand;
             this.colorCombControlPathColour.MouseEnter += new System.EventHandler(this.colorCombControl_MouseEnter);
             this.colorCombControlPathColour.MouseLeave += new System.EventHandler(this.colorCombControl_MouseLeave);
+            this.colorCombControlPathColour.Click += new System.EventHandler(this.colorCombControl_Click);
             // 
             // colorCombControlAreaColour
             // 
@@ -1386,6 +1427,7 @@ namespace Welretix
             this.colorCombControlAreaColour.Cursor = System.Windows.Forms.Cursors.Hand;
             this.colorCombControlAreaColour.MouseEnter += new System.EventHandler(this.colorCombControl_MouseEnter);
             this.colorCombControlAreaColour.MouseLeave += new System.EventHandler(this.colorCombControl_MouseLeave);
+            this.colorCombControlAreaColour.Click += new System.EventHandler(this.colorCombControl_Click);
             // 
             // colorCombControlCount
             // 
@@ -1395,6 +1437,7 @@ namespace Welretix
             this.colorCombControlCount.Cursor = System.Windows.Forms.Cursors.Hand;
             this.colorCombControlCount.MouseEnter += new System.EventHandler(this.colorCombControl_MouseEnter);
             this.colorCombControlCount.MouseLeave += new System.EventHandler(this.colorCombControl_MouseLeave);
+            this.colorCombControlCount.Click += new System.EventHandler(this.colorCombControl_Click);
             // 
             // colorCombControlAnnotation
             // 
@@ -1404,6 +1447,7 @@ namespace Welretix
             this.colorCombControlAnnotation.Cursor = System.Windows.Forms.Cursors.Hand;
             this.colorCombControlAnnotation.MouseEnter += new System.EventHandler(this.colorCombControl_MouseEnter);
             this.colorCombControlAnnotation.MouseLeave += new System.EventHandler(this.colorCombControl_MouseLeave);
+            this.colorCombControlAnnotation.Click += new System.EventHandler(this.colorCombControl_Click);
             // 
             // colorCombControlFont
             // 
@@ -1501,6 +1545,7 @@ namespace Welretix
             this.warningBox.Image = ((System.Drawing.Image)(resources.GetObject("warningBox.Image")));
             this.warningBox.Size = new System.Drawing.Size(1024, 28);
             this.warningBox.Visible = false;
+            this.warningBox.OptionsClick += new System.EventHandler(this.warningBox_OptionsClick);
             // 
             // pagesViewer
             // 
@@ -1514,6 +1559,10 @@ namespace Welretix
             this.pagesViewer.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pagesViewer_MouseDown);
             this.pagesViewer.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pagesViewer_MouseMove);
             this.pagesViewer.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pagesViewer_MouseUp);
+            this.pagesViewer.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pagesViewer_ZoomAreaMouseDown);
+            this.pagesViewer.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pagesViewer_ZoomAreaMouseMove);
+            this.pagesViewer.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pagesViewer_ZoomAreaMouseUp);
+            this.pagesViewer.OnPostPaint += new Welretix.PostPaintEventHandler(this.pagesViewer_ZoomAreaPostPaint);
             // 
             // topRulerControl
             // 
@@ -1604,6 +1653,7 @@ namespace Welretix
             // timerAutoScroll
             // 
             this.timerAutoScroll.Interval = 100;
+            this.timerAutoScroll.Tick += new System.EventHandler(this.timerAutoScroll_Tick);
             // 
             // MainForm
             // 

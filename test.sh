@@ -3,7 +3,7 @@
 set -e
 cd "$(dirname "$0")"
 need=""
-for p in mono-complete xvfb xauth gcc make libx11-dev; do
+for p in mono-complete xvfb xauth gcc make libx11-dev xdotool; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then

@@ -101,7 +101,7 @@ namespace Welretix.Classes
 					lParamValue = (uint)System.Math.Round(measurement * 100, 0);
 					wpUnitType = 4;
 					break;
-				case "millimetres":
+				case "Millimetres":
 					lParamValue = (uint)System.Math.Round(measurement, 0);
 					wpUnitType = 1;
 					break;

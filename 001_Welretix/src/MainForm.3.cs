@@ -67,7 +67,7 @@ namespace Welretix
                         else
                         {
                             if (MainFormData.Controller.CustomMode == CustomMode.Selection
-                                && MainFormData.Controller.ActiveTool == null)
+                                && MainFormData.Controller.ActiveTool == null && !buttonZoomArea.Checked)
                             {
                                 EnterPanMode();
                             }

@@ -389,7 +389,6 @@ namespace Welretix
                 Cursor = Cursors.Default;
                 MessageBox.Show(this, "Invalid PDF file.", AppName);
 
-                MainFormData = null;
                 CloseFile();
             }
             catch (Exception exception)

@@ -36,11 +36,6 @@ namespace Welretix.UI
         Annotation = 6,
 
         /// <summary>
-        /// No tool: the mode after a file is loaded or once no tool is active.
-        /// </summary>
-        Zoom = 7,
-
-        /// <summary>
         /// No tool: the mode on leaving the print view.
         /// </summary>
         MovementTool = 8,
@@ -50,6 +45,9 @@ namespace Welretix.UI
         Line = LineTool,
         Calibration = CalibrationTool,
         Selection = SelectTool,
+        // No tool: the mode after a file is loaded or once no tool is active, in which a drag on
+        // an empty spot pans (MainForm.EnterPanMode).
+        Zoom = SelectTool,
         Area = AreaTool,
         Count = CountTool
     }

@@ -1,0 +1,260 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using TallComponents.PDF;
+using Welretix.ElementData;
+using Welretix.UI;
+using Orientation = TallComponents.PDF.Orientation;
+using Path = System.IO.Path;
+using Xunit;
+
+namespace Welretix.Tests
+{
+    // The jobs of a drawing, done in the program's own main form as a user does them: open a PDF
+    // made here, measure with the mouse on the pages viewer, and read the summary list.
+    public class DrawingJobTests : IDisposable
+    {
+        private readonly TestDrawing _drawing = new TestDrawing();
+
+        public void Dispose()
+        {
+            _drawing.Dispose();
+        }
+
+        [Fact]
+        public void OpenADrawing()
+        {
+            string path = _drawing.MakePdf("plan.pdf", null, new SizeF(842, 595), new SizeF(595, 842));
+            MainForm form = _drawing.Open(path);
+
+            Assert.Equal("plan - WelreTix", form.Text);
+            Document document = _drawing.Get<Document>("document");
+            Assert.Equal(2, document.Pages.Count);
+            Assert.Equal(842, document.Pages[0].Width, 1);
+            Assert.Equal(0, _drawing.Viewer.CurrentPageIndex);
+            Assert.True(_drawing.Get<DevComponents.DotNetBar.ButtonItem>("buttonPathTool").Enabled);
+        }
+
+        [Fact]
+        public void MeasureAPathAnAreaALineAndACountAtAPageScale()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+
+            // 144 points = 2 inches on paper = 5.08 m at 1:100
+            _drawing.Press("buttonPathTool");
+            _drawing.Click(100, 100);
+            _drawing.Click(172, 100);
+            _drawing.Click(172, 172);
+            // a 72-point square: 1 square inch = 6.4516 m²
+            _drawing.Press("buttonAreaTool");
+            foreach (PointF p in new[] { new PointF(300, 100), new PointF(372, 100), new PointF(372, 172), new PointF(300, 172), new PointF(300, 100) })
+                _drawing.Click(p.X, p.Y);
+            _drawing.Press("buttonSingleLineTool");
+            _drawing.Click(100, 300);
+            _drawing.Click(244, 300);
+            _drawing.Press("buttonItemCount");
+            _drawing.Click(500, 300);
+            _drawing.Click(520, 300);
+            _drawing.Click(540, 300);
+            _drawing.Press("buttonSelectTool");
+
+            // clicks land on whole pixels: the values agree to a pixel's width
+            _drawing.AssertRows("5.08 m", "6.4516 m²", "5.08 m", "3 No.");
+        }
+
+        [Fact]
+        public void CalibrateByDrawingALineOfKnownLength()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.Press("buttonCalibrationTool");
+            _drawing.Click(100, 100);
+            // the second click ends the line: the program asks for its real length, 2 m
+            var asked = TestDrawing.Answer(f => f is CustomCalibrationForm, () => _drawing.Click(172, 100), dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().Single().SelectedItem = LengthUnits.Metres;
+                dialog.Controls.OfType<TextBox>().Single().Text = "2";
+                TestDrawing.ClickButton("OK")(dialog);
+            });
+            Assert.Contains("Enter the actual measured length", asked.Single());
+
+            // 72 points are 2 m: the page's scale is 2000 mm / 25.4 mm
+            Assert.Equal(2000 / 25.4, _drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).PageScale.Value, 1);
+            _drawing.Press("buttonSingleLineTool");
+            _drawing.Click(100, 300);
+            _drawing.Click(244, 300);
+            _drawing.Press("buttonSelectTool");
+            _drawing.AssertRows("4 m");
+        }
+
+        // A path of three points, 5.08 m at 1:100.
+        private void DrawPath()
+        {
+            _drawing.SetPageScale(100);
+            _drawing.Press("buttonPathTool");
+            _drawing.Click(100, 100);
+            _drawing.Click(172, 100);
+            _drawing.Click(172, 172);
+        }
+
+        [Fact]
+        public void UndoAndRedoADrawnPoint()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            DrawPath();
+            _drawing.AssertRows("5.08 m");
+
+            _drawing.Press("buttonUndo");
+            _drawing.AssertRows("2.54 m");
+            Assert.Equal(2, ((PathTool)_drawing.Controller.Tools.Tools.Single(t => t.GetType() == typeof(PathTool))).Measurement.PathPoints.Count);
+            _drawing.Press("buttonRedo");
+            _drawing.AssertRows("5.08 m");
+            // the path goes on from the point redone
+            _drawing.Click(100, 172);
+            _drawing.Press("buttonSelectTool");
+            _drawing.AssertRows("7.62 m");
+        }
+
+        [Fact]
+        public void ZoomAndPanStillHitTheSamePagePoint()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            TallPdfView view = _drawing.Form.MainFormData.TallPdfView;
+            PointF at = _drawing.ClientOf(100, 300);
+            double zoom = _drawing.Viewer.ZoomFactor;
+
+            // the zoom-in tool zooms where it is clicked, keeping that point under the mouse once
+            // the page is larger than the view
+            _drawing.Press("buttonZoomIn");
+            _drawing.ClickClient(at);
+            at = _drawing.ClientOf(100, 300);
+            _drawing.ClickClient(at);
+            Assert.Equal(zoom * 1.25 * 1.25, _drawing.Viewer.ZoomFactor, 6);
+            Assert.Equal(100, view.Client2Page(at).PageX, 0);
+            Assert.Equal(300, view.Client2Page(at).PageY, 0);
+
+            // a drag on an empty spot with the selection tool pans the page with the mouse
+            _drawing.Press("buttonSelectTool");
+            _drawing.ClickClient(at, new PointF(at.X - 40, at.Y - 30));
+            at = new PointF(at.X - 40, at.Y - 30);
+            Assert.Equal(100, view.Client2Page(at).PageX, 0);
+            Assert.Equal(300, view.Client2Page(at).PageY, 0);
+            Assert.Equal(TallComponents.Interaction.WinForms.CursorMode.Custom, _drawing.Viewer.CursorMode);
+
+            _drawing.Press("buttonSingleLineTool");
+            _drawing.ClickClient(at);
+            _drawing.Click(244, 300);
+            _drawing.Press("buttonSelectTool");
+            _drawing.AssertRows("5.08 m");
+        }
+
+        [Fact]
+        public void RotateAPageMeasureItAndKeepTheTurnOnSave()
+        {
+            string path = _drawing.MakePdf("plan.pdf");
+            _drawing.Open(path);
+            _drawing.Press("buttonRotateClockwise");
+            Page page = _drawing.Get<Document>("document").Pages[0];
+            Assert.Equal(Orientation.Rotate90, page.Orientation);
+
+            // the page stands on its side: a line along the page runs down the screen
+            PointF start = _drawing.ClientOf(100, 300), end = _drawing.ClientOf(244, 300);
+            Assert.Equal(start.X, end.X, 0);
+            Assert.True(end.Y > start.Y);
+            _drawing.SetPageScale(100);
+            _drawing.Press("buttonSingleLineTool");
+            _drawing.Click(100, 300);
+            _drawing.Click(244, 300);
+            _drawing.AssertRows("5.08 m");
+
+            _drawing.Press("buttonSave");
+            _drawing.Open(path);
+            Assert.Equal(Orientation.Rotate90, _drawing.Get<Document>("document").Pages[0].Orientation);
+        }
+
+        [Fact]
+        public void SaveReopenAndFindTheSameMeasurements()
+        {
+            string path = _drawing.MakePdf("plan.pdf");
+            _drawing.Open(path);
+            DrawPath();
+            _drawing.Press("buttonCalibrationTool");
+            _drawing.Click(100, 300);
+            TestDrawing.Answer(f => f is CustomCalibrationForm, () => _drawing.Click(244, 300), dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().Single().SelectedItem = LengthUnits.Millimetres;
+                dialog.Controls.OfType<TextBox>().Single().Text = "5080";
+                TestDrawing.ClickButton("OK")(dialog);
+            });
+            _drawing.Press("buttonSelectTool");
+            _drawing.AssertRows("5080 mm");
+            double scale = _drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).PageScale.Value;
+            _drawing.Press("buttonSave");
+            Assert.False(_drawing.Controller.IsDirty);
+
+            _drawing.Press("buttonClose");
+            Assert.Null(_drawing.Form.MainFormData);
+            Assert.Empty(_drawing.Rows());
+            Assert.False(File.Exists(Path.ChangeExtension(path, ".qs~")));
+
+            _drawing.Open(path);
+            _drawing.AssertRows("5080 mm");
+            Assert.Equal(scale, _drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).PageScale.Value, 6);
+            Assert.Equal(new[] { "Path", "Calibration Line" }, _drawing.Controller.Tools.Tools.Where(t => !(t is CalibrationToolUserDefined)).Select(t => t.GetName()));
+            Assert.False(_drawing.Controller.IsDirty);
+        }
+
+        [Fact]
+        public void RecoverAnAutosave()
+        {
+            string path = _drawing.MakePdf("plan.pdf"), autosave = Path.ChangeExtension(path, ".qs~");
+            _drawing.Open(path);
+            DrawPath();
+            // the autosave timer's tick writes <drawing>.qs~
+            typeof(Timer).GetMethod("OnTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Get<Timer>("timerAutoSave"), new object[] { EventArgs.Empty });
+            string saved = File.ReadAllText(autosave);
+            // the program ends without a save (closing drops the autosave, a crash leaves it)
+            TestDrawing.Answer(TestDrawing.IsMessageBox, () => _drawing.Press("buttonClose"), TestDrawing.ClickButton("No"));
+            Assert.False(File.Exists(autosave));
+            File.WriteAllText(autosave, saved);
+
+            var asked = TestDrawing.Answer(TestDrawing.IsMessageBox, () => _drawing.Open(path), TestDrawing.ClickButton("Yes"));
+            Assert.Contains("Do you want to load auto-saved measurements for this plan?", asked.Single());
+            _drawing.AssertRows("5.08 m");
+            Assert.True(_drawing.Controller.IsDirty);
+        }
+
+        [Fact]
+        public void AnEncryptedDrawingAsksForItsPassword()
+        {
+            string path = _drawing.MakePdf("secret.pdf", "open sesame");
+            Action<Form> wrong = dialog => { dialog.Controls.OfType<TextBox>().Single().Text = "guess"; TestDrawing.ClickButton("OK")(dialog); };
+            Action<Form> right = dialog => { dialog.Controls.OfType<TextBox>().Single().Text = "open sesame"; TestDrawing.ClickButton("OK")(dialog); };
+            var asked = TestDrawing.Answer(f => f is Welretix.Dialogs.PasswordForm, () => _drawing.Open(path), wrong, right);
+
+            Assert.Equal(2, asked.Count);
+            Assert.Contains("The password is not correct", asked[1]);
+            Assert.Equal("secret - WelreTix", _drawing.Form.Text);
+            Assert.Equal(1, _drawing.Get<Document>("document").Pages.Count);
+        }
+
+        [Fact]
+        public void AFileThatIsNotAPdfSaysSoAndLeavesNothingOpen()
+        {
+            string path = Path.Combine(_drawing.Folder, "notes.pdf");
+            File.WriteAllText(path, "These are not drawings.");
+            var said = TestDrawing.Answer(TestDrawing.IsMessageBox, () => _drawing.Open(path), TestDrawing.ClickButton("OK"));
+
+            Assert.Contains("Invalid PDF file.", said.Single());
+            Assert.Null(_drawing.Form.MainFormData);
+            Assert.Equal("WelreTix", _drawing.Form.Text);
+            Assert.False(_drawing.Get<DevComponents.DotNetBar.ButtonItem>("buttonPathTool").Enabled);
+            // the file is not held open
+            using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        }
+    }
+}

@@ -35,6 +35,7 @@ namespace Welretix.Tests
             Assert.Equal(2, document.Pages.Count);
             Assert.Equal(842, document.Pages[0].Width, 1);
             Assert.Equal(0, _drawing.Viewer.CurrentPageIndex);
+            Assert.Equal(2, _drawing.Get<QSThumbnailsViewer>("thumbnailsViewer1").Document.Pages.Count);
             Assert.True(_drawing.Get<DevComponents.DotNetBar.ButtonItem>("buttonPathTool").Enabled);
         }
 
@@ -234,10 +235,14 @@ namespace Welretix.Tests
             string path = _drawing.MakePdf("secret.pdf", "open sesame");
             Action<Form> wrong = dialog => { dialog.Controls.OfType<TextBox>().Single().Text = "guess"; TestDrawing.ClickButton("OK")(dialog); };
             Action<Form> right = dialog => { dialog.Controls.OfType<TextBox>().Single().Text = "open sesame"; TestDrawing.ClickButton("OK")(dialog); };
-            var asked = TestDrawing.Answer(f => f is Welretix.Dialogs.PasswordForm, () => _drawing.Open(path), wrong, right);
-
-            Assert.Equal(2, asked.Count);
+            Func<Form, bool> passwordForm = f => f is Welretix.Dialogs.PasswordForm;
+            // a wrong password is asked again; Cancel leaves nothing open
+            var asked = TestDrawing.Answer(passwordForm, () => _drawing.Open(path), wrong, TestDrawing.ClickButton("Cancel"));
             Assert.Contains("The password is not correct", asked[1]);
+            Assert.Null(_drawing.Form.MainFormData);
+            using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+
+            TestDrawing.Answer(passwordForm, () => _drawing.Open(path), right);
             Assert.Equal("secret - WelreTix", _drawing.Form.Text);
             Assert.Equal(1, _drawing.Get<Document>("document").Pages.Count);
         }

@@ -351,6 +351,7 @@ namespace Welretix
                 if (!LoadPdf(path))
                 {
                     Cursor = Cursors.Default;
+                    CloseFile();   // the password was not given: nothing stays open
                     return;
                 }
 

@@ -34,6 +34,10 @@ namespace Welretix.Tests
             Document document = _drawing.Get<Document>("document");
             Assert.Equal(2, document.Pages.Count);
             Assert.Equal(842, document.Pages[0].Width, 1);
+            // the first page is shown whole, fitted to the view
+            PointF topLeft = _drawing.ClientOf(0, 0), bottomRight = _drawing.ClientOf(842, 595);
+            Assert.True(_drawing.Viewer.ClientRectangle.Contains(Point.Round(topLeft)) && _drawing.Viewer.ClientRectangle.Contains(Point.Round(bottomRight)));
+            Assert.True(bottomRight.X - topLeft.X > _drawing.Viewer.ClientSize.Width * 0.8);
             Assert.Equal(0, _drawing.Viewer.CurrentPageIndex);
             Assert.Equal(2, _drawing.Get<QSThumbnailsViewer>("thumbnailsViewer1").Document.Pages.Count);
             Assert.True(_drawing.Get<DevComponents.DotNetBar.ButtonItem>("buttonPathTool").Enabled);
@@ -84,6 +88,9 @@ namespace Welretix.Tests
 
             // 72 points are 2 m: the page's scale is 2000 mm / 25.4 mm
             Assert.Equal(2000 / 25.4, _drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).PageScale.Value, 1);
+            // the line is listed among the page's calibrations
+            ListView calibrations = _drawing.Get<ucDimensionsView>("summaryView").Controls.OfType<ListView>().Single(l => l.GetType().Name == "ucCalibrationView");
+            Assert.Equal("2 m", calibrations.Items.Cast<ListViewItem>().Single().SubItems[1].Text + " " + calibrations.Items[0].SubItems[2].Text);
             _drawing.Press("buttonSingleLineTool");
             _drawing.Click(100, 300);
             _drawing.Click(244, 300);

@@ -144,10 +144,14 @@ namespace Welretix.Tests
             Assert.Equal("Hello", note.Measurement.AnnotationText);
             Assert.Contains("Hello", note.Measurement.Material);
 
-            // Edit Text (the note's context menu): the editor starts from the note's own text.
+            // Edit Text in the note's context menu: the editor starts from the note's own text.
             Controller.ActiveTool = note;
-            MethodInfo editText = typeof(MainForm).GetMethod("EditToolText", BindingFlags.Instance | BindingFlags.NonPublic);
-            Action edit = () => editText.Invoke(_form, new object[] { null, EventArgs.Empty });
+            MethodInfo menu = typeof(MainForm).GetMethod("GenerateContextMenu", BindingFlags.Instance | BindingFlags.NonPublic);
+            Action edit = () =>
+            {
+                menu.Invoke(_form, new object[] { new Point(300, 300) });
+                Get<ContextMenuStrip>("_contextMenu").Items.Cast<ToolStripItem>().Single(i => i.Text == "Edit Text").PerformClick();
+            };
             AtDialog("Annotation", "xdotool key End type --delay 60 ' there' && " + AnnotationOK, edit);
             Assert.Equal("Hello there", note.Measurement.AnnotationText);
 

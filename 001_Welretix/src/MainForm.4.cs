@@ -298,6 +298,7 @@ namespace Welretix
         {
             if ((MainFormData.Controller.ActiveTools.Count > 0) && (MainFormData.Controller.ActiveTool.CanBeReOpened))
             {
+                _contextMenu.Capture = false;   // the editor is another program: let it have the mouse
                 MainFormData.Controller.ReEditTool(false,-1);
             }
         }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using TallComponents.PDF;
 using Welretix.ElementData;
+using Welretix.ElementData.Interfaces;
 using Welretix.UI;
 using Orientation = TallComponents.PDF.Orientation;
 using Path = System.IO.Path;
@@ -234,6 +235,8 @@ namespace Welretix.Tests
             Assert.Contains("Do you want to load auto-saved measurements for this plan?", asked.Single());
             _drawing.AssertRows("5.08 m");
             Assert.True(_drawing.Controller.IsDirty);
+            // the scale chosen from the list is still the only source: provisional, not confirmed
+            Assert.Equal(CalibrationStatus.OneScale, _drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).GetCalibrationStatus());
         }
 
         [Fact]

@@ -122,9 +122,9 @@ namespace Welretix.Tests
             Mouse("MouseUp", MouseButtons.Left, at);
         }
 
-        public void Click(double x, double y)
+        public void Click(double x, double y, int page = 0)
         {
-            ClickClient(ClientOf(x, y));
+            ClickClient(ClientOf(x, y, page));
         }
 
         // The summary list's rows: value and unit of each measurement.

@@ -267,6 +267,8 @@ namespace Welretix
         public void AddCalibration(object addedTool)
         {
             CalibrationTool ct = addedTool as CalibrationTool;
+            if (calibrations.Contains(ct))
+                return; // counted already (an autosave's tools are loaded twice): one source is not two
 
             calibrations.Add(ct);
             ct.IMeasurement.OnMeasurementModified += IMeasurement_OnMeasurementModified;

@@ -121,8 +121,12 @@ namespace Welretix.Tests
         // dialog), while `action` (which opens it and waits for it) runs here.
         private static void AtDialog(string title, string commands, Action action)
         {
-            string script = "W=$(xdotool search --sync --onlyvisible --name '^" + title + "$' | head -1) && sleep 0.5"
-                + " && xdotool mousemove --window $W 20 60 && sleep 0.3 && " + commands;
+            string find = "xdotool search --onlyvisible --name '^" + title + "$' 2>/dev/null";
+            // A dialog left open (the user's steps failed) is closed, so the test fails and does not hang.
+            string script = "for i in $(seq 150); do W=$(" + find + " | head -1); test ${#W} -gt 0 && break; sleep 0.2; done;"
+                + " test ${#W} -gt 0 && sleep 0.5 && xdotool mousemove --window $W 20 60 && sleep 0.3 && " + commands
+                + "; S=$?; for i in $(seq 50); do " + find + " >/dev/null || exit $S; sleep 0.2; done;"
+                + " pkill -f WelretixDialogs.exe; exit 1";
             Process user = Process.Start(new ProcessStartInfo("sh", "-c \"" + script + "\"") { UseShellExecute = false });
             action();
             bool ended = user.WaitForExit(20000);

@@ -458,7 +458,7 @@ namespace Welretix
         }
 
         /// <summary>
-        /// Exports the current page with its measurements as an image: to a PNG file the user
+        /// Exports the current page with its measurements as an image: to a PDF file the user
         /// names, or else to the clipboard.
         /// </summary>
         private void ExportPage(bool toFile)
@@ -474,8 +474,8 @@ namespace Welretix
             if (toFile)
             {
                 SaveFileDialog dialog = new SaveFileDialog();
-                dialog.Filter = "PNG image (*.png)|*.png";
-                dialog.FileName = GetFileNameNoExtension() + " - page " + (pageIndex + 1) + ".png";
+                dialog.Filter = "PDF file (*.pdf)|*.pdf";
+                dialog.FileName = GetFileNameNoExtension() + " - page " + (pageIndex + 1) + ".pdf";
                 if (dialog.ShowDialog(this) != DialogResult.OK)
                     return;
                 fileName = dialog.FileName;
@@ -487,7 +487,7 @@ namespace Welretix
                 using (Bitmap image = RenderPage(pageIndex))
                 {
                     if (fileName != null)
-                        image.Save(fileName, ImageFormat.Png);
+                        SaveAsPdf(image, fileName);
                     else
                         Clipboard.SetImage(image);
                 }
@@ -499,6 +499,24 @@ namespace Welretix
             finally
             {
                 Cursor = Cursors.Default;
+            }
+        }
+
+        /// <summary>The image as the one page of a PDF, as large as the page it shows.</summary>
+        private static void SaveAsPdf(Bitmap image, string fileName)
+        {
+            using (PdfSharp.Pdf.PdfDocument pdf = new PdfSharp.Pdf.PdfDocument())
+            using (System.IO.MemoryStream png = new System.IO.MemoryStream())
+            {
+                image.Save(png, ImageFormat.Png);
+                png.Position = 0;
+                PdfSharp.Pdf.PdfPage page = pdf.AddPage();
+                page.Width = PdfSharp.Drawing.XUnit.FromPoint(image.Width * 72.0 / image.HorizontalResolution);
+                page.Height = PdfSharp.Drawing.XUnit.FromPoint(image.Height * 72.0 / image.VerticalResolution);
+                using (PdfSharp.Drawing.XGraphics graphics = PdfSharp.Drawing.XGraphics.FromPdfPage(page))
+                using (PdfSharp.Drawing.XImage picture = PdfSharp.Drawing.XImage.FromStream(png))
+                    graphics.DrawImage(picture, 0, 0, page.Width.Point, page.Height.Point);
+                pdf.Save(fileName);
             }
         }
 

@@ -703,6 +703,7 @@ namespace Welretix
             // 
             this.buttonItemExportPDF.Name = "buttonItemExportPDF";
             this.buttonItemExportPDF.Text = "PDF";
+            this.buttonItemExportPDF.Click += new System.EventHandler(this.buttonItemPrintToFile_Click);
             // 
             // buttonExportSummary
             // 
@@ -1186,6 +1187,7 @@ namespace Welretix
             this.buttonPageLayout.Text = "Page Layout";
             this.buttonPageLayout.AutoCheckOnClick = true;
             this.buttonPageLayout.OptionGroup = "printArea";
+            this.buttonPageLayout.Checked = true;
             this.buttonPageLayout.ImagePosition = DevComponents.DotNetBar.eImagePosition.Top;
             this.buttonPageLayout.Click += new System.EventHandler(this.buttonPageLayout_Click);
             // 

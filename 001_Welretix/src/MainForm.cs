@@ -442,6 +442,7 @@ namespace Welretix
             else
             {
                 MainFormData.PrintTool.PaperChanged += PaperChaneged_eventHandler;
+                LoadPrintTab(); // the margins kept in the settings
                 TallComponents.Interaction.Collection<Page> pageSelection = new TallComponents.Interaction.Collection<Page>();
                 pageSelection.Add(document.Pages[0]);
                 pagesViewer.PageSelection = pageSelection;

@@ -189,7 +189,6 @@ namespace Welretix
 
          using (new GraphicsStateSaver(graphics))
          {
-            graphics.SetClip(clientRect);
             graphics.TranslateTransform(clientRect.Left, clientRect.Top);            
 
             graphics.ScaleTransform(widthScale, heightScale);
@@ -209,7 +208,13 @@ namespace Welretix
 				   graphics.FillRegion(transparentBrush, region);
 			   DrawTools(graphics, pageIndex, Tools, displayText);
          }
-		  
+         // The paper round the region is painted white again, in place of a clip (libgdiplus
+         // misplaces a clip once the transform changes).
+         using (var outside = new Region(new Rectangle(-100000, -100000, 200000, 200000)))
+         {
+            outside.Exclude(clientRect);
+            graphics.FillRegion(Brushes.White, outside);
+         }
       }
 
 	   internal List<ScaleSettings> AllScaleSettings

@@ -94,7 +94,9 @@ namespace Welretix.UI
     private void SetPageSettings()
     {
       m_margins = m_settings.Margins;
-      m_bounds = m_settings.Bounds;
+      // the whole paper, turned as printed (Mono's PageSettings.Bounds leaves the margins out)
+      PaperSize paper = m_settings.PaperSize;
+      m_bounds = m_settings.Landscape ? new Rectangle(0, 0, paper.Height, paper.Width) : new Rectangle(0, 0, paper.Width, paper.Height);
       m_landscape = m_settings.Landscape;
       m_paperSize = m_settings.PaperSize;
     }

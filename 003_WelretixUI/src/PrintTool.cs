@@ -269,6 +269,10 @@ namespace Welretix.UI
         private void PrintPage(object sender, PrintPageEventArgs ev)
         {
             PageCount++;
+            // Hundredths of an inch drawn as points scaled by 0.72: Mono's printer graphics place
+            // text in points whatever the page unit (its lines follow the unit).
+            ev.Graphics.PageUnit = GraphicsUnit.Point;
+            ev.Graphics.ScaleTransform(0.72f, 0.72f);
             PageSettings = new PageSettingsProxy(ev.PageSettings);
             int pageIndex = PDFView.GetCurrentPageIndex();
             if (pageIndex < 0) return;
@@ -616,7 +620,7 @@ namespace Welretix.UI
             try
             {
                 Rectangle paperBounds = PageSettings.Bounds;
-                double paperHeight = paperBounds.Height - PageSettings.Margins.Top - PageSettings.Margins.Bottom;
+                double paperHeight = paperBounds.Height - PageSettings.Margins.Top - PageSettings.Margins.Bottom - m_SummaryHeight; // the footer's band is not drawing
                 double paperWidth = paperBounds.Width - PageSettings.Margins.Left - PageSettings.Margins.Right;
 
                 // transform from document to paper coordinate system
@@ -961,7 +965,7 @@ namespace Welretix.UI
         public double PaperSizeRatio()
         {
             Rectangle paperRect = PageSettings.Bounds;
-            double paperHeight = paperRect.Height - PageSettings.Margins.Top - PageSettings.Margins.Bottom;
+            double paperHeight = paperRect.Height - PageSettings.Margins.Top - PageSettings.Margins.Bottom - m_SummaryHeight;
             double paperWidth = paperRect.Width - PageSettings.Margins.Left - PageSettings.Margins.Right;
             double paperRatio = 0.0;
             if (paperHeight != 0.0)
@@ -1164,7 +1168,7 @@ namespace Welretix.UI
             // create the rect with these dimentions, then check 
             double scale = 0;
             Rectangle PrintArea = PageSettings.Bounds;
-            double printPaperWorkingHeight = PrintArea.Height - PageSettings.Margins.Top - PageSettings.Margins.Bottom;
+            double printPaperWorkingHeight = PrintArea.Height - PageSettings.Margins.Top - PageSettings.Margins.Bottom - m_SummaryHeight;
             double printPaperWorkingWidth = PrintArea.Width - PageSettings.Margins.Left - PageSettings.Margins.Right;
             double pageScale = this.PDFView.ScaleSettings(pageIndex).PageScale.Value;
             // check with the pagescale, correct width and height

@@ -1,0 +1,148 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Graphics;
+using Welretix.UI;
+using Xunit;
+
+namespace Welretix.Tests
+{
+    // Printing at scale from the Scale & Print tab, to the PDF printer that test.sh installs (CUPS
+    // with cups-pdf, the default printer, writing each job as a PDF in ~/PDF), read back with PdfPig.
+    public class PrintJobTests : IDisposable
+    {
+        private readonly TestDrawing _drawing = new TestDrawing();
+
+        public void Dispose()
+        {
+            _drawing.Dispose();
+        }
+
+        // A 842 × 595 pt drawing at 1:100 (measured: with a 144 pt line, 5.08 m), on the Scale & Print tab.
+        private PrintTool OpenMeasuredDrawing(bool measured = true)
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            if (measured)
+            {
+                _drawing.Press("buttonSingleLineTool");
+                _drawing.Click(100, 300);
+                _drawing.Click(244, 300);
+                _drawing.Press("buttonSelectTool");
+            }
+            _drawing.Get<RibbonTabItem>("ribbonTabScalePrint").Checked = true;
+            Application.DoEvents();
+            return _drawing.Form.MainFormData.PrintTool;
+        }
+
+        // Presses the button, answers the print dialog with OK and returns the PDF printed.
+        private static PdfDocument Print(Action press)
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            DateTime start = DateTime.Now.AddSeconds(-1);
+            TestDrawing.Answer(f => f.Text == "Print", press, TestDrawing.ClickButton("OK"));
+            for (int i = 0; i < 300; i++)
+            {
+                FileInfo printed = Directory.Exists(folder) ? new DirectoryInfo(folder).GetFiles("*.pdf").FirstOrDefault(f => f.LastWriteTime >= start) : null;
+                if (printed != null && i > 0)
+                {
+                    Thread.Sleep(500); // written in full
+                    return PdfDocument.Open(File.ReadAllBytes(printed.FullName));
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("nothing printed to " + folder);
+        }
+
+        [Fact]
+        public void PrintAtOneToAHundredOnA4()
+        {
+            PrintTool tool = OpenMeasuredDrawing();
+            Assert.Equal(100, tool.PrintScale);
+            Assert.Equal("A4", _drawing.Get<LabelItem>("labelPaperSize").Text);
+            _drawing.Get<TextBoxItem>("textBoxColumns").Text = "2";
+            Application.DoEvents();
+
+            // one sheet a tile; the footer ("Print ratio: 1:100") and the labels are printed as images
+            // (the translucent boxes behind them are not PostScript), the drawing and measurements as lines
+            using (PdfDocument printed = Print(() => _drawing.Press("buttonPrint")))
+            {
+                Assert.Equal(2, printed.NumberOfPages);
+                foreach (Page page in printed.GetPages())
+                {
+                    Assert.Equal(595, page.Width, 1.0);
+                    Assert.Equal(842, page.Height, 1.0);
+                    Assert.NotEmpty(page.GetImages());
+                }
+                // the 5.08 m line, 144 pt on the drawing at 1:100, is 144 pt long on the paper at 1:100
+                var lines = printed.GetPage(1).Paths.Where(p => p.IsStroked).Select(p => PdfSubpath.GetBoundingRectangle(p).Value);
+                Assert.Contains(lines, r => Math.Abs(r.Width - 144) < 1 && r.Height < 1);
+            }
+        }
+
+        [Fact]
+        public void MarginPresetAndLandscapeChangeThePageSettingsAndAreKept()
+        {
+            PrintTool tool = OpenMeasuredDrawing(false);
+            _drawing.Press("buttonMarginsNarrow");
+            _drawing.Press("buttonOrientationHorizontal");
+
+            PageSettings settings = tool.PageSettings.GetInternalSettings();
+            Assert.True(settings.Landscape && tool.PageSettings.Landscape);
+            Assert.Equal(new Rectangle(0, 0, 1169, 827), tool.PageSettings.Bounds);
+            Assert.Equal(new[] { 50, 50, 50, 50 }, new[] { settings.Margins.Left, settings.Margins.Right, settings.Margins.Top, settings.Margins.Bottom });
+            Assert.True(_drawing.Get<ButtonItem>("buttonMarginsNarrow").Checked && _drawing.Get<ButtonItem>("buttonOrientationHorizontal").Checked);
+            // the print page is the paper within the margins (less the footer) at 1:100, in points
+            Assert.Equal((1169 - 100) * 0.72, tool.PrintPageRect.Width, 1);
+            Assert.Equal((827 - 100 - 15) * 0.72, tool.PrintPageRect.Height, 1);
+
+            // the margins are kept in the settings for the next start
+            string path = Path.Combine(_drawing.Folder, "plan.pdf");
+            TestDrawing.Answer(TestDrawing.IsMessageBox, _drawing.Form.Close, TestDrawing.ClickButton("No"));
+            _drawing.Form.Dispose();
+            _drawing.Form = null;
+            _drawing.Open(path);
+            Assert.Equal(50, Program.ConfigSettings.CurrentMargin.Left);
+            Assert.Equal(50, _drawing.Form.MainFormData.PrintTool.PageSettings.Margins.Top);
+        }
+
+        [Fact]
+        public void PrintToFileWritesThePageWithItsMeasurementsAsAPdf()
+        {
+            OpenMeasuredDrawing();
+            string file = Path.Combine(_drawing.Folder, "page.pdf");
+            TestDrawing.Answer(f => f.Text == "Save As", () => _drawing.Press("buttonItemPrintToFile"), dialog =>
+            {
+                Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                TestDrawing.ClickButton("Save")(dialog);
+            });
+
+            using (PdfDocument written = PdfDocument.Open(file))
+            {
+                Page page = written.GetPage(1);
+                Assert.Equal(1, written.NumberOfPages);
+                Assert.Equal(842, page.Width, 1.0);
+                Assert.Equal(595, page.Height, 1.0);
+                Assert.Single(page.GetImages());
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Controls(child))
+                    yield return grandChild;
+            }
+        }
+    }
+}

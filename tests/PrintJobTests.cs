@@ -89,6 +89,21 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void DraggingThePrintAreaInThePreviewMovesIt()
+        {
+            PrintTool tool = OpenMeasuredDrawing(false);
+            Assert.Equal(TallComponents.Interaction.WinForms.CursorMode.PanGrab, _drawing.Viewer.CursorMode);
+            RectangleF before = tool.PrintPageRect;
+            PointF inside = _drawing.ClientOf(before.X + 100, before.Y + 100);
+            _drawing.ClickClient(inside, new PointF(inside.X + 40, inside.Y + 20));
+
+            double zoom = _drawing.Viewer.ZoomFactor;
+            Assert.Equal(before.X + 40 / zoom, tool.PrintPageRect.X, 0);
+            Assert.Equal(before.Y + 20 / zoom, tool.PrintPageRect.Y, 0);
+            Assert.Equal(before.Size, tool.PrintPageRect.Size);
+        }
+
+        [Fact]
         public void MarginPresetAndLandscapeChangeThePageSettingsAndAreKept()
         {
             PrintTool tool = OpenMeasuredDrawing(false);

@@ -118,7 +118,7 @@ namespace Welretix
 
                     Cursor cursor;
 
-                    if (PrintPreview && pagesViewer.CursorMode == CursorMode.Custom)
+                    if (PrintPreview) // as on mouse down and up: the preview is in PanGrab mode
                     {
                         MainFormData.PrintTool.OnMouseMove(e);
 

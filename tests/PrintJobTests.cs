@@ -55,7 +55,9 @@ namespace Welretix.Tests
                 if (printed != null && i > 0)
                 {
                     Thread.Sleep(500); // written in full
-                    return PdfDocument.Open(File.ReadAllBytes(printed.FullName));
+                    byte[] pdf = File.ReadAllBytes(printed.FullName);
+                    File.Delete(printed.FullName);
+                    return PdfDocument.Open(pdf);
                 }
                 Thread.Sleep(100);
             }

@@ -362,21 +362,9 @@ namespace Welretix
                 return;
 
             Page page = document.Pages[pageIndex];
-            PointF[] corners = {
-                new PointF(0, 0), new PointF((float)page.Width, 0),
-                new PointF(0, (float)page.Height), new PointF((float)page.Width, (float)page.Height) };
-            MainFormData.TallPdfView.Page2ClientTransform(page).TransformPoints(corners);
-
-            float left = float.MaxValue, top = float.MaxValue, right = float.MinValue, bottom = float.MinValue;
-            foreach (PointF corner in corners)
-            {
-                left = Math.Min(left, corner.X);
-                top = Math.Min(top, corner.Y);
-                right = Math.Max(right, corner.X);
-                bottom = Math.Max(bottom, corner.Y);
-            }
-            Point screenTopLeft = pagesViewer.PointToScreen(new Point((int)left, (int)top));
-            Point screenBottomRight = pagesViewer.PointToScreen(new Point((int)right, (int)bottom));
+            RectangleF shown = PageClientBounds(page, MainFormData.TallPdfView.Page2ClientTransform(page));
+            Point screenTopLeft = pagesViewer.PointToScreen(new Point((int)shown.Left, (int)shown.Top));
+            Point screenBottomRight = pagesViewer.PointToScreen(new Point((int)shown.Right, (int)shown.Bottom));
 
             // The page's width and height as shown, in the page's units at a scale of 1:1.
             IScaleSettings settings = MainFormData.TallPdfView.ScaleSettings(pageIndex);
@@ -527,7 +515,32 @@ namespace Welretix
         {
             Page page = document.Pages[pageIndex];
             Matrix pageToClient = MainFormData.TallPdfView.Page2ClientTransform(page);
+            RectangleF shown = PageClientBounds(page, pageToClient);
 
+            // The page as the viewer shows it, its top left corner at the image's, in points scaled
+            // to ExportDpi (the viewer's client pixels are points times the zoom).
+            float scale = (float)(ExportDpi / 72 / pagesViewer.ZoomFactor);
+            Bitmap image = new Bitmap((int)Math.Ceiling(shown.Width * scale), (int)Math.Ceiling(shown.Height * scale));
+            image.SetResolution(ExportDpi, ExportDpi);
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.White);
+                graphics.SmoothingMode = SmoothingMode.AntiAlias;
+                graphics.ScaleTransform(scale, scale);
+                graphics.TranslateTransform(-shown.Left, -shown.Top);
+                graphics.MultiplyTransform(pageToClient);
+                TallPdfView.DrawPage(page, graphics);
+                MainFormData.TallPdfView.DrawTools(graphics, pageIndex, MainFormData.Controller.Tools.ToListITool(),
+                    Program.ConfigSettings.ShowMeasurments);
+            }
+            return image;
+        }
+
+        /// <summary>
+        /// The client rectangle that holds the page as shown (turned as on screen).
+        /// </summary>
+        private static RectangleF PageClientBounds(Page page, Matrix pageToClient)
+        {
             PointF[] corners = {
                 new PointF(0, 0), new PointF((float)page.Width, 0),
                 new PointF(0, (float)page.Height), new PointF((float)page.Width, (float)page.Height) };
@@ -540,24 +553,7 @@ namespace Welretix
                 right = Math.Max(right, corner.X);
                 bottom = Math.Max(bottom, corner.Y);
             }
-
-            // The page as the viewer shows it, its top left corner at the image's, in points scaled
-            // to ExportDpi (the viewer's client pixels are points times the zoom).
-            float scale = (float)(ExportDpi / 72 / pagesViewer.ZoomFactor);
-            Bitmap image = new Bitmap((int)Math.Ceiling((right - left) * scale), (int)Math.Ceiling((bottom - top) * scale));
-            image.SetResolution(ExportDpi, ExportDpi);
-            using (Graphics graphics = Graphics.FromImage(image))
-            {
-                graphics.Clear(Color.White);
-                graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                graphics.ScaleTransform(scale, scale);
-                graphics.TranslateTransform(-left, -top);
-                graphics.MultiplyTransform(pageToClient);
-                TallPdfView.DrawPage(page, graphics);
-                MainFormData.TallPdfView.DrawTools(graphics, pageIndex, MainFormData.Controller.Tools.ToListITool(),
-                    Program.ConfigSettings.ShowMeasurments);
-            }
-            return image;
+            return RectangleF.FromLTRB(left, top, right, bottom);
         }
 
         #endregion

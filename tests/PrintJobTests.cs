@@ -136,11 +136,7 @@ namespace Welretix.Tests
         {
             OpenMeasuredDrawing();
             string file = Path.Combine(_drawing.Folder, "page.pdf");
-            TestDrawing.Answer(f => f.Text == "Save As", () => _drawing.Press("buttonItemPrintToFile"), dialog =>
-            {
-                Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                TestDrawing.ClickButton("Save")(dialog);
-            });
+            TestDrawing.Answer(f => f.Text == "Save As", () => _drawing.Press("buttonItemPrintToFile"), TestDrawing.SaveAs(file));
 
             using (PdfDocument written = PdfDocument.Open(file))
             {
@@ -149,16 +145,6 @@ namespace Welretix.Tests
                 Assert.Equal(842, page.Width, 1.0);
                 Assert.Equal(595, page.Height, 1.0);
                 Assert.Single(page.GetImages());
-            }
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Controls(child))
-                    yield return grandChild;
             }
         }
     }

@@ -258,6 +258,24 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void AnEncryptedDrawingIsSavedWithItsPassword()
+        {
+            string path = _drawing.MakePdf("secret.pdf", "open sesame");
+            Func<Form, bool> passwordForm = f => f is Welretix.Dialogs.PasswordForm;
+            Action<Form> right = dialog => { dialog.Controls.OfType<TextBox>().Single().Text = "open sesame"; TestDrawing.ClickButton("OK")(dialog); };
+            TestDrawing.Answer(passwordForm, () => _drawing.Open(path), right);
+            DrawPath();
+            _drawing.Press("buttonSelectTool");
+            _drawing.Press("buttonSave");
+            Assert.False(_drawing.Controller.IsDirty);
+
+            _drawing.Press("buttonClose");
+            // the saved file asks for the same password and holds the path
+            Assert.Contains("password", TestDrawing.Answer(passwordForm, () => _drawing.Open(path), right).Single());
+            _drawing.AssertRows("5.08 m");
+        }
+
+        [Fact]
         public void AFileThatIsNotAPdfSaysSoAndLeavesNothingOpen()
         {
             string path = Path.Combine(_drawing.Folder, "notes.pdf");

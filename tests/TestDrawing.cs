@@ -92,7 +92,10 @@ namespace Welretix.Tests
                     }
                 }
                 if (password != null)
+                {
                     document.SecuritySettings.UserPassword = password;
+                    document.SecuritySettings.OwnerPassword = "owner's " + password;   // the user knows only the user password
+                }
                 document.Save(path);
             }
             return path;

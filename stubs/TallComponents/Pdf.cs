@@ -73,7 +73,7 @@ namespace TallComponents.PDF
     {
         byte[] _bytes;
         string _password;
-        bool _encrypted, _readOnly;
+        bool _encrypted;
         string _xmp;
         readonly PageCollection _pages = new PageCollection();
         internal UglyToad.PdfPig.PdfDocument _pig;
@@ -109,7 +109,6 @@ namespace TallComponents.PDF
             Close();
             _bytes = bytes;
             _password = password;
-            _readOnly = readOnly;
             _encrypted = !string.IsNullOrEmpty(password); // a password opened it: it is kept on Write
             PdfDictionary meta = pdf.Internals.Catalog.Elements.GetDictionary("/Metadata");
             if (meta != null && meta.Stream != null)
@@ -120,7 +119,7 @@ namespace TallComponents.PDF
 
         /// <summary>
         /// Opens the bytes with PDFsharp for changing; an encrypted file opened without its owner
-        /// password opens read-only (it can be shown but not written).
+        /// password opens read-only (Save copies its pages into a new document).
         /// </summary>
         static PdfDocument Load(byte[] bytes, string password, out bool readOnly)
         {
@@ -172,10 +171,17 @@ namespace TallComponents.PDF
 
         byte[] Save()
         {
-            if (_readOnly)
-                throw new InvalidOperationException("The document was opened without its owner password and cannot be saved.");
             bool readOnly;
             PdfDocument pdf = Load(_bytes, _password, out readOnly);
+            if (readOnly)
+            {
+                // opened with the user password only: PDFsharp writes no such document, so its
+                // pages go into a new one, which gets the same user password below
+                PdfDocument source = pdf;
+                pdf = new PdfDocument();
+                foreach (PdfPage page in source.Pages)
+                    pdf.AddPage(page);
+            }
             for (int i = 0; i < _pages.Count; i++)
                 pdf.Pages[i].Rotate = 90 * ((4 - (int)_pages[i].Orientation) % 4);
             if (_encrypted)
@@ -226,7 +232,7 @@ namespace TallComponents.PDF
         public void Close()
         {
             bool had = _bytes != null;
-            _bytes = null; _password = null; _xmp = null; _encrypted = _readOnly = false;
+            _bytes = null; _password = null; _xmp = null; _encrypted = false;
             if (_pig != null) { _pig.Dispose(); _pig = null; }
             _pages.Set(new List<Page>());
             if (had)

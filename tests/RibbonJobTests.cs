@@ -238,6 +238,21 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void SaveAsWaitsForTheShapeBeingDrawn()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.Press("buttonAreaTool");
+            _drawing.Click(100, 100);
+            _drawing.Click(200, 100);
+            string copy = Path.Combine(_drawing.Folder, "copy.pdf");
+
+            var said = TestDrawing.Answer(f => f.Text == "Save As" || TestDrawing.IsMessageBox(f), () => _drawing.Press("buttonPearlSaveAs"), TestDrawing.SaveAs(copy), TestDrawing.ClickButton("OK"));
+            Assert.Contains("Please complete the Area", said[1]);
+            Assert.False(File.Exists(copy));
+            Assert.StartsWith("plan - ", _drawing.Form.Text);
+        }
+
+        [Fact]
         public void CloseAsksToSaveAChangedDrawing()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

@@ -946,15 +946,6 @@ namespace Welretix
             {
                 try
                 {
-                    if (HasPathChanged(path))
-                    {
-                        MainFormData.DocumentStream.Close();
-                        MainFormData.DocumentStream = File.Open(path, FileMode.Create,
-                            FileAccess.ReadWrite, FileShare.Read);
-                        MainFormData.DocumentName = path;
-                        SetWindowTitle();
-                    }
-
                     // Don't save if Active Tool is incomplete
                     if ((MainFormData.Controller.ActiveTool != null))
                     {
@@ -972,6 +963,15 @@ namespace Welretix
                             MessageBox.Show("Please complete the " + tooltype + " you are working on before saving your changes", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return saved;
                         }
+                    }
+
+                    if (HasPathChanged(path))
+                    {
+                        MainFormData.DocumentStream.Close();
+                        MainFormData.DocumentStream = File.Open(path, FileMode.Create,
+                            FileAccess.ReadWrite, FileShare.Read);
+                        MainFormData.DocumentName = path;
+                        SetWindowTitle();
                     }
 
                     AutoSave();

@@ -253,6 +253,21 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void SaveAsToAPathThatCannotBeOpenedKeepsTheDrawingOnItsFile()
+        {
+            string path = _drawing.MakePdf("plan.pdf");
+            _drawing.Open(path);
+            DrawPath(100, 100, 244, 100);
+
+            var said = TestDrawing.Answer(f => f.Text == "Save As" || TestDrawing.IsMessageBox(f), () => _drawing.Press("buttonPearlSaveAs"),
+                TestDrawing.SaveAs(Path.Combine(_drawing.Folder, "nowhere", "copy.pdf")), TestDrawing.ClickButton("OK"));
+            Assert.Contains("nowhere", said[1]);
+            Assert.Equal(path, _drawing.Form.MainFormData.DocumentName);
+            _drawing.Press("buttonSave");
+            Assert.False(_drawing.Controller.IsDirty);
+        }
+
+        [Fact]
         public void CloseAsksToSaveAChangedDrawing()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

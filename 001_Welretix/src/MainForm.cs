@@ -967,9 +967,18 @@ namespace Welretix
 
                     if (HasPathChanged(path))
                     {
+                        FileStream stream;
+                        try
+                        {
+                            stream = File.Open(path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                        }
+                        catch (Exception exception)   // the drawing stays on its file
+                        {
+                            MessageBox.Show(this, exception.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            return saved;
+                        }
                         MainFormData.DocumentStream.Close();
-                        MainFormData.DocumentStream = File.Open(path, FileMode.Create,
-                            FileAccess.ReadWrite, FileShare.Read);
+                        MainFormData.DocumentStream = stream;
                         MainFormData.DocumentName = path;
                         SetWindowTitle();
                     }

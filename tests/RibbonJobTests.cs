@@ -226,11 +226,16 @@ namespace Welretix.Tests
             _drawing.SetPageScale(100);
             DrawPath(100, 100, 244, 100);
             string copy = Path.Combine(_drawing.Folder, "copy.pdf");
+            // the autosave timer ticks: plan.qs~
+            typeof(Timer).GetMethod("OnTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Get<Timer>("timerAutoSave"), new object[] { EventArgs.Empty });
 
             Assert.Single(TestDrawing.Answer(f => f.Text == "Save As", () => _drawing.Press("buttonPearlSaveAs"), TestDrawing.SaveAs(copy)));
             Assert.Equal(copy, _drawing.Form.MainFormData.DocumentName);
             Assert.StartsWith("copy - ", _drawing.Form.Text);
             Assert.False(_drawing.Controller.IsDirty);
+            // the autosave follows the drawing to its new name
+            Assert.True(File.Exists(Path.ChangeExtension(copy, ".qs~")));
+            Assert.False(File.Exists(Path.ChangeExtension(path, ".qs~")));
 
             _drawing.Press("buttonItemFileClose");
             _drawing.Form.OpenFile(copy);

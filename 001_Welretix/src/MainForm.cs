@@ -980,6 +980,8 @@ namespace Welretix
                         MainFormData.DocumentStream.Close();
                         MainFormData.DocumentStream = stream;
                         MainFormData.DocumentName = path;
+                        MainFormData.Autosaver.DeleteAutoSaveData();
+                        MainFormData.Autosaver = new AutoSaver(MainFormData.Controller, path, MainFormData.TallPdfView, this);
                         SetWindowTitle();
                     }
 

@@ -399,6 +399,22 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void PrecisionAppliesAfterARestart()
+        {
+            string path = _drawing.MakePdf("plan.pdf");
+            _drawing.Open(path);
+            _drawing.Get<ComboBoxItem>("comboBoxUnitPrecision").SelectedItem = "3";
+            _drawing.Form.Close();
+            _drawing.Form = null;
+            LengthUnits.Metres.Precision = 2;   // as a new start has it
+
+            _drawing.Open(path);
+            _drawing.SetPageScale(100);
+            DrawPath(100, 100, 244, 100);
+            Assert.Matches(@"^5\.0\d\d$", Values().Single());   // 5.080 to a pixel
+        }
+
+        [Fact]
         public void LabelTogglesAreKept()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

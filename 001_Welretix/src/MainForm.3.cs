@@ -652,6 +652,7 @@ namespace Welretix
                 return;
             Program.ConfigSettings.UnitPrecision = int.Parse(comboBoxUnitPrecision.SelectedItem.ToString());
             Program.SaveSettings();
+            ((LengthUnits)comboBoxUnits.SelectedItem).Precision = Program.ConfigSettings.UnitPrecision;   // also at the start, with no drawing open
             comboBoxUnits_SelectedIndexChanged(sender, e);
             if (MainFormData != null)
             {

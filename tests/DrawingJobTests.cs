@@ -78,14 +78,22 @@ namespace Welretix.Tests
             _drawing.Open(_drawing.MakePdf("plan.pdf"));
             _drawing.Press("buttonCalibrationTool");
             _drawing.Click(100, 100);
-            // the second click ends the line: the program asks for its real length, 2 m
-            var asked = TestDrawing.Answer(f => f is CustomCalibrationForm, () => _drawing.Click(172, 100), dialog =>
+            // the second click ends the line: the program asks for its real length, 2 m; an empty
+            // length is refused, and the dialog stays for another
+            TextBox length = null;
+            var asked = TestDrawing.Answer(f => f is CustomCalibrationForm || TestDrawing.IsMessageBox(f), () => _drawing.Click(172, 100), dialog =>
             {
                 dialog.Controls.OfType<ComboBox>().Single().SelectedItem = LengthUnits.Metres;
-                dialog.Controls.OfType<TextBox>().Single().Text = "2";
+                length = dialog.Controls.OfType<TextBox>().Single();
+                length.Text = "";
+                TestDrawing.ClickButton("OK")(dialog);
+            }, TestDrawing.ClickButton("OK"), dialog =>
+            {
+                length.Text = "2";
                 TestDrawing.ClickButton("OK")(dialog);
             });
-            Assert.Contains("Enter the actual measured length", asked.Single());
+            Assert.Contains("Enter the actual measured length", asked[0]);
+            Assert.Contains("Please enter the dimension as a numeric value", asked[1]);
 
             // 72 points are 2 m: the page's scale is 2000 mm / 25.4 mm
             Assert.Equal(2000 / 25.4, _drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).PageScale.Value, 1);

@@ -324,12 +324,15 @@ namespace Welretix.Tests
 
             // A summary of the first path (made from the measurement's context menu).
             _drawing.Controller.ActiveTool = shown;
-            Assert.Single(TestDrawing.Answer(f => f.Text == "Measurement Summary",
-                () => typeof(MainForm).GetMethod("OnCreateSummary", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Form, new object[] { null, EventArgs.Empty }), dialog =>
+            // OK without a name is refused (the message has the dialog's title), the dialog stays for it.
+            var asked = TestDrawing.Answer(f => f.Text == "Measurement Summary",
+                () => typeof(MainForm).GetMethod("OnCreateSummary", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Form, new object[] { null, EventArgs.Empty }),
+                TestDrawing.ClickButton("OK"), TestDrawing.ClickButton("OK"), dialog =>
             {
                 TestDrawing.All(dialog).OfType<TextBox>().Single().Text = "Walls";
                 TestDrawing.ClickButton("OK")(dialog);
-            }));
+            });
+            Assert.Contains("Please enter a name for the summary", asked[1]);
             string summary = ExportTo("buttonExportSummary");
             Assert.StartsWith("Item,Sub Item,Length (m),Area (m²),Volume", summary);
             Assert.Contains("Walls,,5.08", summary);
@@ -374,6 +377,24 @@ namespace Welretix.Tests
             Assert.NotEqual(before, swatch.BackColor);
             Assert.Equal(swatch.BackColor, Program.ConfigSettings.LastUsedAreaColour.Value);
             Assert.Equal(swatch.BackColor, area.Colour);
+        }
+
+        [Fact]
+        public void HeightBoxRefusesANonNumberAndTakesTheNextEntry()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetUnits(LengthUnits.Metres);
+            Control box = _drawing.Get<Control>("WallHeightInput");
+            Func<string, Action<Form>> type = text => dialog =>
+            {
+                dialog.Controls.OfType<TextBox>().Single().Text = text;
+                TestDrawing.ClickButton("OK")(dialog);
+            };
+            var asked = TestDrawing.Answer(f => f.Text == "Height", () => TestDrawing.Raise(TestDrawing.All(box).OfType<TextBox>().Single(), "Click", EventArgs.Empty),
+                type("abc"), TestDrawing.ClickButton("OK"), type("2.5"));
+            Assert.Contains("Please enter the height as a numeric value", asked[1]);
+            Assert.Equal(2500, Program.ConfigSettings.Height, 6);
+            Assert.Equal("2.5", box.Controls[0].Text);
         }
 
         [Fact]

@@ -210,6 +210,8 @@ namespace Welretix.Tests
 
         // Answers the modal dialogs the action opens (forms satisfying `which`), in turn, with the
         // answers given, from a timer that ticks in each dialog's message loop; returns their texts.
+        // An answer runs after the tick, so that a dialog it opens (a message) is answered in turn,
+        // and a dialog is answered again once another has been.
         public static List<string> Answer(Func<Form, bool> which, Action action, params Action<Form>[] answers)
         {
             List<string> seen = new List<string>();
@@ -218,12 +220,13 @@ namespace Welretix.Tests
             {
                 timer.Tick += delegate
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && which(f) && !answered.Contains(f));
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && which(f) && f != answered.LastOrDefault());
                     if (dialog == null || seen.Count == answers.Length)
                         return;
                     answered.Add(dialog);
                     seen.Add(Texts(dialog));
-                    answers[seen.Count - 1](dialog);
+                    Action<Form> answer = answers[seen.Count - 1];
+                    dialog.BeginInvoke((Action)(() => answer(dialog)));
                 };
                 timer.Start();
                 action();

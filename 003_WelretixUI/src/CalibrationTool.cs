@@ -134,6 +134,7 @@ namespace Welretix.UI
                         CalibrationCancelled(this, e);
                     }
                 }
+                calibratForm.Dispose();
             }
         }
 

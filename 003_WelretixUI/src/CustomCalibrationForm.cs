@@ -112,8 +112,8 @@ namespace Welretix.UI
         } 
       
 		/// <summary>
-		/// btnOK already carries DialogResult.OK, so setting None on invalid input is what keeps
-		/// the dialog open.
+		/// btnOK carries no DialogResult (Mono closes the dialog on one): OK is set once the text
+		/// is valid.
 		/// </summary>
 		private void btnOK_Click(object sender, EventArgs e)
         {
@@ -238,7 +238,6 @@ namespace Welretix.UI
 			// btnOK
 			// 
 			this.btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			this.btnOK.DialogResult = DialogResult.OK;
 			this.btnOK.Location = new Point(123, 81);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new Size(75, 23);

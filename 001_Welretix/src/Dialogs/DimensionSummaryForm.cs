@@ -28,7 +28,7 @@ namespace Welretix.Dialogs
 		}
 
 		/// <summary>
-		/// btnOK carries DialogResult.OK, so setting None on an empty name keeps the dialog open.
+		/// btnOK carries no DialogResult (Mono closes the dialog on one): OK is set once there is a name.
 		/// </summary>
 		private void btnOK_Click(object sender, EventArgs e)
 		{
@@ -37,6 +37,8 @@ namespace Welretix.Dialogs
 				MessageBox.Show(this, "Please enter a name for the summary", Text);
 				DialogResult = DialogResult.None;
 			}
+			else
+				DialogResult = DialogResult.OK;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -75,7 +77,6 @@ namespace Welretix.Dialogs
 			// 
 			// btnOK
 			// 
-			this.btnOK.DialogResult = DialogResult.OK;
 			this.btnOK.Location = new Point(135, 81);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new Size(75, 23);

@@ -50,7 +50,7 @@ namespace Welretix.Dialogs
 		}
 
 		/// <summary>
-		/// btnOK carries DialogResult.OK, so setting None on invalid input keeps the dialog open.
+		/// btnOK carries no DialogResult (Mono closes the dialog on one): OK is set once the input is valid.
 		/// </summary>
 		private void btnOK_Click(object sender, EventArgs e)
 		{
@@ -64,6 +64,8 @@ namespace Welretix.Dialogs
 					MessageBox.Show(this, "Please enter the height as a numeric value", Text);
 				DialogResult = DialogResult.None;
 			}
+			else
+				DialogResult = DialogResult.OK;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -109,7 +111,6 @@ namespace Welretix.Dialogs
 			// 
 			// btnOK
 			// 
-			this.btnOK.DialogResult = DialogResult.OK;
 			this.btnOK.Location = new Point(57, 69);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new Size(75, 23);

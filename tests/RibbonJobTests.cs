@@ -380,6 +380,20 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void WeightBoxShowsTheWeightPicked()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            Control box = _drawing.Get<Control>("LineWeightInput");
+            TestDrawing.Answer(f => f is Welretix.Dialogs.LineWidthForm, () => TestDrawing.Raise(TestDrawing.All(box).OfType<TextBox>().Single(), "Click", EventArgs.Empty), dialog =>
+            {
+                TestDrawing.All(dialog).OfType<ListBox>().Single().SelectedItem = 5;
+                TestDrawing.ClickButton("OK")(dialog);
+            });
+            Assert.Equal(5, Program.ConfigSettings.LineWidth);
+            Assert.Equal("5", box.Controls[0].Text);
+        }
+
+        [Fact]
         public void HeightBoxRefusesANonNumberAndTakesTheNextEntry()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

@@ -88,6 +88,7 @@ namespace Welretix
             }
             comboBoxUnitPrecision.SelectedIndex = Math.Max(0, Math.Min(settings.UnitPrecision, comboBoxUnitPrecision.Items.Count - 1));
 
+            LineWeightInput.LengthUnit = LengthUnits.Millimetres;   // a weight is a plain number: shown as is
             LineWeightInput.MeasurementHeight = settings.LineWidth;
             WallHeightInput.LengthUnit = DefaultUnits;
             WallHeightInput.MeasurementHeight = settings.Height;

@@ -412,6 +412,25 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void UntickingAKindUnderShowAllHidesItsMeasurements()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            PathTool path = DrawPath(100, 100, 244, 100);
+            _drawing.Press("buttonSingleLineTool");
+            _drawing.Click(100, 300);
+            _drawing.Click(244, 300);
+            _drawing.Press("buttonSelectTool");
+            SingleLineTool line = _drawing.Controller.Tools.Tools.OfType<SingleLineTool>().Single();
+            Assert.True(_drawing.Get<CheckBoxItem>("chkShowAll").Checked);
+
+            _drawing.Get<CheckBoxItem>("chkShowLines").Checked = false;
+            Assert.True(line.Hidden);
+            Assert.False(path.Hidden);
+            _drawing.Get<CheckBoxItem>("chkShowLines").Checked = true;
+            Assert.False(line.Hidden);
+        }
+
+        [Fact]
         public void PrecisionAndFractionsShowInTheList()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

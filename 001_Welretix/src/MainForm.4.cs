@@ -156,12 +156,12 @@ namespace Welretix
                     if (imeasurementTool is AreaTool)
                     {
                         if (actionChanged == ShowToolAction.All || actionChanged == ShowToolAction.Areas)
-                            imeasurementTool.Hidden = !Program.ConfigSettings.showMeasurmentLines && !Program.ConfigSettings.ShowAreas;
+                            imeasurementTool.Hidden = !(Program.ConfigSettings.showMeasurmentLines & Program.ConfigSettings.ShowAreas);
                     }
                     else if (imeasurementTool is AnnotationTool)
                     {
                         if (actionChanged == ShowToolAction.All || actionChanged == ShowToolAction.Annotations)
-                            imeasurementTool.Hidden = !Program.ConfigSettings.showMeasurmentLines && !Program.ConfigSettings.ShowAnnotations;
+                            imeasurementTool.Hidden = !(Program.ConfigSettings.showMeasurmentLines & Program.ConfigSettings.ShowAnnotations);
                     }
                     else if (imeasurementTool is CalibrationTool)
                     {
@@ -170,17 +170,17 @@ namespace Welretix
                     else if (imeasurementTool is SingleLineTool)
                     {
                         if (actionChanged == ShowToolAction.All || actionChanged == ShowToolAction.Lines)
-                            imeasurementTool.Hidden = !Program.ConfigSettings.showMeasurmentLines && !Program.ConfigSettings.ShowLines;
+                            imeasurementTool.Hidden = !(Program.ConfigSettings.showMeasurmentLines & Program.ConfigSettings.ShowLines);
                     }
                     else if (imeasurementTool is PathTool)
                     {
                         if (actionChanged == ShowToolAction.All || actionChanged == ShowToolAction.Paths)
-                            imeasurementTool.Hidden = !Program.ConfigSettings.showMeasurmentLines && !Program.ConfigSettings.ShowPaths;
+                            imeasurementTool.Hidden = !(Program.ConfigSettings.showMeasurmentLines & Program.ConfigSettings.ShowPaths);
                     }
                     else if (imeasurementTool is CountTool)
                     {
                         if (actionChanged == ShowToolAction.All || actionChanged == ShowToolAction.Counts)
-                            imeasurementTool.Hidden = !Program.ConfigSettings.showMeasurmentLines && !Program.ConfigSettings.ShowCounts;
+                            imeasurementTool.Hidden = !(Program.ConfigSettings.showMeasurmentLines & Program.ConfigSettings.ShowCounts);
                     }
 
                 }

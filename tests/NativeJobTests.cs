@@ -54,6 +54,29 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void TurnANoteFromItsContextMenuAndKeepItsAngleOnSave()
+        {
+            string path = _drawing.MakePdf("plan.pdf");
+            _drawing.Open(path);
+            _drawing.Press("buttonAnnotationTool");
+            TestDrawing.AtDialog("Annotation", "xdotool type --delay 60 Hello && " + AnnotationOK,
+                () => _drawing.ClickClient(_drawing.ClientOf(100, 100), _drawing.ClientOf(300, 160)));
+            _drawing.Press("buttonSelectTool");
+            _drawing.Press("buttonSave");
+
+            // The note fits its text (from 100, 100 to about 137, 113). A quarter turn about its first
+            // corner: it then lies left of that corner, downwards.
+            _drawing.ContextMenu(110, 106, "Rotate Right");
+            Assert.Equal(90, _drawing.Controller.Tools.Tools.OfType<AnnotationTool>().Single().Measurement.RotationAngle);
+            Assert.True(_drawing.Controller.IsDirty);
+            _drawing.ContextMenu(95, 120, "Rotate Right");
+            _drawing.Press("buttonSave");
+
+            _drawing.Open(path);
+            Assert.Equal(180, _drawing.Controller.Tools.Tools.OfType<AnnotationTool>().Single().Measurement.RotationAngle);
+        }
+
+        [Fact]
         public void CategoriesLoadOnOpenFilterTheMeasurementsAndAreEdited()
         {
             string lists = Environment.GetEnvironmentVariable("WELRETIX_CATEGORY_DIR");

@@ -118,6 +118,31 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void HideAndShowOneMeasurementFromItsContextMenu()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            _drawing.SetUnits(LengthUnits.Metres);
+            DrawPath(100, 100, 244, 100);
+            PathTool path = DrawPath(100, 400, 172, 400);
+
+            _drawing.ContextMenu(136, 400, "Hide");
+            Assert.True(path.Hidden);
+            Assert.StartsWith("Hidden", _drawing.List.Items[1].ToolTipText);
+            Assert.Equal(2, Lines(ExportTo("buttonItemExportVisible")).Length);
+            _drawing.Press("buttonUndo");
+            Assert.False(path.Hidden);
+            Assert.StartsWith("Visible", _drawing.List.Items[1].ToolTipText);
+
+            // A hidden measurement selected (in the list) is offered Show.
+            _drawing.Press("buttonRedo");
+            _drawing.Controller.ActiveTool = path;
+            typeof(MainForm).GetMethod("GenerateContextMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Form, new object[] { new Point(300, 300) });
+            _drawing.Get<ContextMenuStrip>("_contextMenu").Items.Cast<ToolStripItem>().Single(i => i.Text == "Show").PerformClick();
+            Assert.False(path.Hidden);
+        }
+
+        [Fact]
         public void ClearAllEmptiesThePageOnly()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf", null, TestDrawing.A4, TestDrawing.A4));

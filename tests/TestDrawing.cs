@@ -175,6 +175,19 @@ namespace Welretix.Tests
             ClickClient(ClientOf(x, y, page));
         }
 
+        // A right click at a page point, then the item chosen in the context menu it opens.
+        public void ContextMenu(double x, double y, string item)
+        {
+            PointF at = ClientOf(x, y);
+            Mouse("MouseMove", MouseButtons.None, at);
+            Mouse("MouseDown", MouseButtons.Right, at);
+            Mouse("MouseUp", MouseButtons.Right, at);
+            ContextMenuStrip menu = Get<ContextMenuStrip>("_contextMenu");
+            Assert.True(menu.Visible, "no context menu");
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+            Application.DoEvents();
+        }
+
         public SummaryView List { get { return Get<ucDimensionsView>("summaryView").SummaryView; } }
 
         // The summary list's rows: value and unit of each measurement.

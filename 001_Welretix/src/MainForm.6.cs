@@ -289,6 +289,14 @@ namespace Welretix
                 _contextMenu.Items.Add("Link", null, delegate { controller.LinkTools(); });
             if (annotationSelected)
                 _contextMenu.Items.Add("Unlink", null, delegate { controller.UnLinkTools(); });
+            AnnotationTool note = selected.Count == 1 ? controller.ActiveTool as AnnotationTool : null;
+            if (note != null)
+            {
+                _contextMenu.Items.Add("Rotate Left", null, delegate { note.Rotate(false); controller.IsDirty = true; pagesViewer.Invalidate(true); });
+                _contextMenu.Items.Add("Rotate Right", null, delegate { note.Rotate(true); controller.IsDirty = true; pagesViewer.Invalidate(true); });
+            }
+            bool hidden = controller.ActiveTool.Hidden;
+            _contextMenu.Items.Add(hidden ? "Show" : "Hide", null, delegate { controller.SetActiveToolVisibility(!hidden); });
             _contextMenu.Items.Add("Create Summary...", null, OnCreateSummary);
             if (_dalvolio != null)
             {

@@ -390,17 +390,27 @@ namespace Welretix.Tests
             _drawing.Controller.ActiveTool = area;
             Control swatch = _drawing.Get<Control>("colorCombControlAreaColour");
             Color before = swatch.BackColor;
-
-            Assert.Single(TestDrawing.Answer(f => f.Text == "Color", () => TestDrawing.Raise(swatch, "Click", EventArgs.Empty), dialog =>
+            // The swatch clicked, and one of the dialog's colours (not an empty custom one) other
+            // than its own and the area swatch's picked.
+            Func<Control, Color> colourOf = c => (Color)c.GetType().GetProperty("InternalColor").GetValue(c);
+            Action<Control> pick = clicked => Assert.Single(TestDrawing.Answer(f => f.Text == "Color", () => TestDrawing.Raise(clicked, "Click", EventArgs.Empty), dialog =>
             {
-                Control colour = TestDrawing.All(dialog).First(c => c.GetType().Name == "SmallColorControl" && c.BackColor != before);
+                Control colour = TestDrawing.All(dialog).First(c => c.GetType().Name == "SmallColorControl" && colourOf(c).A == 255
+                    && colourOf(c).ToArgb() != clicked.BackColor.ToArgb() && colourOf(c).ToArgb() != swatch.BackColor.ToArgb());
                 TestDrawing.Raise(colour, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
                 TestDrawing.Raise(colour, "Click", EventArgs.Empty);
                 TestDrawing.ClickButton("OK")(dialog);
             }));
 
+            pick(swatch);
             Assert.NotEqual(before, swatch.BackColor);
             Assert.Equal(swatch.BackColor, Program.ConfigSettings.LastUsedAreaColour.Value);
+            Assert.Equal(swatch.BackColor, area.Colour);
+
+            // The count swatch leaves the selected area as it is.
+            Control countSwatch = _drawing.Get<Control>("colorCombControlCount");
+            pick(countSwatch);
+            Assert.Equal(countSwatch.BackColor, Program.ConfigSettings.LastUsedCountColour.Value);
             Assert.Equal(swatch.BackColor, area.Colour);
         }
 

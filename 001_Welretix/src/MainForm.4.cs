@@ -597,7 +597,7 @@ namespace Welretix
 
         /// <summary>
         /// The colour swatches under the tool buttons: the colour of new tools of that kind, and of
-        /// the selected tools.
+        /// the selected tools of that kind.
         /// </summary>
         private void colorCombControl_Click(object sender, EventArgs e)
         {
@@ -608,30 +608,36 @@ namespace Welretix
                 Program.ConfigSettings.CustomColours = colourDialog.CustomColors;
                 swatch.BackColor = colourDialog.Color;
                 CustomMode mode;
+                Type kind;   // the tools this swatch colours
                 if (swatch == colorCombControlAreaColour)
                 {
                     Program.ConfigSettings.LastUsedAreaColour = colourDialog.Color;
                     mode = CustomMode.Area;
+                    kind = typeof(AreaTool);
                 }
                 else if (swatch == colorCombControlPathColour)
                 {
                     Program.ConfigSettings.LastUsedPathColour = colourDialog.Color;
                     mode = CustomMode.Path;
+                    kind = typeof(PathTool);
                 }
                 else if (swatch == colorCombControlLineColour)
                 {
                     Program.ConfigSettings.LastUsedLineColour = colourDialog.Color;
                     mode = CustomMode.Line;
+                    kind = typeof(SingleLineTool);
                 }
                 else if (swatch == colorCombControlCount)
                 {
                     Program.ConfigSettings.LastUsedCountColour = colourDialog.Color;
                     mode = CustomMode.Count;
+                    kind = typeof(CountTool);
                 }
                 else
                 {
                     Program.ConfigSettings.LastUsedAnnotationColour = colourDialog.Color;
                     mode = CustomMode.Annotation;
+                    kind = typeof(AnnotationTool);
                 }
                 Program.SaveSettings();
 
@@ -639,7 +645,7 @@ namespace Welretix
                 {
                     if (MainFormData.Controller.CustomMode == mode)
                         MainFormData.Controller.ToolColour = colourDialog.Color;
-                    MainFormData.Controller.SetToolColour(colourDialog.Color);
+                    MainFormData.Controller.SetToolColour(colourDialog.Color, kind);
                     pagesViewer.Invalidate(true);
                 }
             }

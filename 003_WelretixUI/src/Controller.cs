@@ -1047,11 +1047,13 @@ namespace Welretix.UI
 
 		#region Public Methods
 
-		public void SetToolColour(Color colour)
+		/// <param name="kind">When given, only the selected tools of this type are coloured.</param>
+		public void SetToolColour(Color colour, Type kind = null)
 		{
-			if (ActiveTool != null)
+			List<IMeasurementTool> tools = this.ActiveTools.FindAll(t => kind == null || t.GetType() == kind);
+			if (tools.Count > 0)
 			{
-                PDFView.ActionRecorder.Add(new ChangeToolColourAction(this, this.ActiveTools, colour), true);
+                PDFView.ActionRecorder.Add(new ChangeToolColourAction(this, tools, colour), true);
 			}
 		}
 

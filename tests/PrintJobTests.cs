@@ -87,7 +87,16 @@ namespace Welretix.Tests
                 // the 5.08 m line, 144 pt on the drawing at 1:100, is 144 pt long on the paper at 1:100
                 var lines = printed.GetPage(1).Paths.Where(p => p.IsStroked).Select(p => PdfSubpath.GetBoundingRectangle(p).Value);
                 Assert.Contains(lines, r => Math.Abs(r.Width - 144) < 1 && r.Height < 1);
+                // the second sheet at the same scale: its footer where the first one's is
+                Assert.Equal(Footer(printed.GetPage(1)).Bottom, Footer(printed.GetPage(2)).Bottom, 0);
+                Assert.Equal(Footer(printed.GetPage(1)).Left, Footer(printed.GetPage(2)).Left, 0);
             }
+        }
+
+        // the footer: the sheet's lowest image
+        private static PdfRectangle Footer(Page page)
+        {
+            return page.GetImages().Select(i => i.Bounds).OrderBy(b => b.Bottom).First();
         }
 
         [Fact]

@@ -272,6 +272,7 @@ namespace Welretix.UI
             // Hundredths of an inch drawn as points scaled by 0.72: Mono's printer graphics place
             // text in points whatever the page unit (its lines follow the unit).
             ev.Graphics.PageUnit = GraphicsUnit.Point;
+            ev.Graphics.ResetTransform(); // Mono hands each sheet the same Graphics: the scale is not to add up
             ev.Graphics.ScaleTransform(0.72f, 0.72f);
             PageSettings = new PageSettingsProxy(ev.PageSettings);
             int pageIndex = PDFView.GetCurrentPageIndex();

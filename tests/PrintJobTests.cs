@@ -100,6 +100,24 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void PrintLandscape()
+        {
+            OpenMeasuredDrawing();
+            _drawing.Press("buttonOrientationHorizontal");
+
+            // a landscape sheet with the 5.08 m line 144 pt long (1:100), the ribbon still on Landscape
+            using (PdfDocument printed = Print(() => _drawing.Press("buttonPrint")))
+            {
+                Page page = printed.GetPage(1);
+                Assert.Equal(842, page.Width, 1.0);
+                Assert.Equal(595, page.Height, 1.0);
+                var lines = page.Paths.Where(p => p.IsStroked).Select(p => PdfSubpath.GetBoundingRectangle(p).Value);
+                Assert.Contains(lines, r => Math.Abs(r.Width - 144) < 1 && r.Height < 1);
+            }
+            Assert.True(_drawing.Get<ButtonItem>("buttonOrientationHorizontal").Checked);
+        }
+
+        [Fact]
         public void DraggingThePrintAreaInThePreviewMovesIt()
         {
             PrintTool tool = OpenMeasuredDrawing(false);

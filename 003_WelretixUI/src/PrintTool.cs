@@ -197,6 +197,9 @@ namespace Welretix.UI
             printDialog.AllowSomePages = true;
             printDialog.Document = printDocument;
 
+            // the dialog starts from the document's paper and orientation (Mono's printer settings keep A4 portrait)
+            printDocument.PrinterSettings.DefaultPageSettings.PaperSize = printDocument.DefaultPageSettings.PaperSize;
+            printDocument.PrinterSettings.DefaultPageSettings.Landscape = printDocument.DefaultPageSettings.Landscape;
             printResult = printDialog.ShowDialog(); // Get result, if not okay then exit
 
             if (printResult == DialogResult.OK)

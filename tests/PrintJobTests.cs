@@ -121,15 +121,27 @@ namespace Welretix.Tests
         public void DraggingThePrintAreaInThePreviewMovesIt()
         {
             PrintTool tool = OpenMeasuredDrawing(false);
+            _drawing.Press("buttonPrintZoomIn");
+            _drawing.Click(421, 297);
+            // back on the tab, zoomed in and in its select (PanGrab) mode
+            _drawing.Get<RibbonTabItem>("ribbonTabHome").Checked = true;
+            _drawing.Get<RibbonTabItem>("ribbonTabScalePrint").Checked = true;
+            Application.DoEvents();
             Assert.Equal(TallComponents.Interaction.WinForms.CursorMode.PanGrab, _drawing.Viewer.CursorMode);
             RectangleF before = tool.PrintPageRect;
+            double left = _drawing.Viewer.VisibleLeft, zoom = _drawing.Viewer.ZoomFactor;
             PointF inside = _drawing.ClientOf(before.X + 100, before.Y + 100);
             _drawing.ClickClient(inside, new PointF(inside.X + 40, inside.Y + 20));
 
-            double zoom = _drawing.Viewer.ZoomFactor;
+            Assert.Equal(left, _drawing.Viewer.VisibleLeft);
             Assert.Equal(before.X + 40 / zoom, tool.PrintPageRect.X, 0);
             Assert.Equal(before.Y + 20 / zoom, tool.PrintPageRect.Y, 0);
             Assert.Equal(before.Size, tool.PrintPageRect.Size);
+
+            // off the sheet the drag pans
+            PointF outside = _drawing.ClientOf(tool.PrintPageRect.Right + 50, before.Y + 100);
+            _drawing.ClickClient(outside, new PointF(outside.X - 40, outside.Y));
+            Assert.Equal(left + 40 / zoom, _drawing.Viewer.VisibleLeft, 0);
         }
 
         [Fact]

@@ -537,6 +537,9 @@ namespace TallComponents.Interaction.WinForms.Controls
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            bool panMode = e.Button == MouseButtons.Left && (_cursorMode == CursorMode.Default || _cursorMode == CursorMode.PanGrab);
+            if (panMode)
+                Capture = false; // a press that the program's handlers capture is theirs (not a pan)
             base.OnMouseDown(e); // the program's handlers first: they may change the mode
             if (e.Button != MouseButtons.Left)
                 return;
@@ -545,6 +548,8 @@ namespace TallComponents.Interaction.WinForms.Controls
             {
                 case CursorMode.Default:
                 case CursorMode.PanGrab:
+                    if (panMode && Capture)
+                        break;
                     _panning = true;
                     _panStart = e.Location;
                     _panLeft = VisibleLeft;

@@ -118,6 +118,20 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void FitWidthAndBestFitShowTheFittedScale()
+        {
+            PrintTool tool = OpenMeasuredDrawing(false);
+            ComboBoxItem list = _drawing.Get<ComboBoxItem>("comboPrintScale");
+            _drawing.Press("buttonItemPrintFitWidth");
+            _drawing.Press("buttonItemPrintBestFit");
+
+            // 842 pt wide at 1:100 across the 6.27 in of A4 within normal margins: 1:187, listed once
+            Assert.Equal(187, tool.PrintScale);
+            Assert.Equal("1:187", list.SelectedItem.ToString());
+            Assert.Single(list.Items.Cast<object>(), i => i.ToString() == "1:187");
+        }
+
+        [Fact]
         public void DraggingThePrintAreaInThePreviewMovesIt()
         {
             PrintTool tool = OpenMeasuredDrawing(false);

@@ -484,6 +484,12 @@ namespace Welretix
       // Set the Combo-box to the selected scale        
       ScaleComboBoxItem selScale = new ScaleComboBoxItem();
       selScale.ActualScaleFactor = Math.Ceiling(printScale);
+      foreach (ScaleComboBoxItem item in comboPrintScale.Items)
+        if (item.ActualScaleFactor == selScale.ActualScaleFactor)
+          selScale = item;
+      if (!comboPrintScale.Items.Contains(selScale))
+        comboPrintScale.Items.Add(selScale);
+      comboPrintScale.SelectedItem = selScale;
 
       MainFormData.PrintTool.ResetPrintPageRect();
 

@@ -170,6 +170,28 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void TheThumbnailsFrameTheWholePageShownTurnedOrNot()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf", null, new SizeF(842, 595), new SizeF(595, 842)));
+            QSThumbnailsViewer thumbnails = _drawing.Get<QSThumbnailsViewer>("thumbnailsViewer1");
+            Page page = _drawing.Get<Document>("document").Pages[0];
+            foreach (string turn in new[] { null, "buttonRotateClockwise" })
+            {
+                if (turn != null)
+                    _drawing.Press(turn);
+                _drawing.Press("buttonZoomAll");
+                // the frame painted in the thumbnails is the page's thumbnail
+                using (Bitmap painted = new Bitmap(thumbnails.Width, thumbnails.Height))
+                    thumbnails.DrawToBitmap(painted, thumbnails.ClientRectangle);
+                RectangleF frame = (RectangleF)typeof(QSThumbnailsViewer).GetField("viewRect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(thumbnails);
+                PointF[] corners = { new PointF(0, 0), new PointF((float)page.Width, (float)page.Height) };
+                thumbnails.GetPageToDocumentTransform(page).CreateGdiMatrix().TransformPoints(corners);
+                RectangleF slot = RectangleF.FromLTRB(Math.Min(corners[0].X, corners[1].X), Math.Min(corners[0].Y, corners[1].Y), Math.Max(corners[0].X, corners[1].X), Math.Max(corners[0].Y, corners[1].Y));
+                Assert.True(Math.Abs(frame.Left - slot.Left) < 0.5 && Math.Abs(frame.Top - slot.Top) < 0.5 && Math.Abs(frame.Right - slot.Right) < 0.5 && Math.Abs(frame.Bottom - slot.Bottom) < 0.5, frame + " " + slot);
+            }
+        }
+
+        [Fact]
         public void RotateAPageMeasureItAndKeepTheTurnOnSave()
         {
             string path = _drawing.MakePdf("plan.pdf");

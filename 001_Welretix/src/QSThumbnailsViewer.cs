@@ -88,21 +88,16 @@ namespace Welretix
 			pageCoords.Invert();
 			pageCoords.TransformPoints(points);
 
+			var pageheight = Document.Pages[pageIndex].Height;
+			var pagewidth = Document.Pages[pageIndex].Width;
+
+			for (int i = 0; i < points.Length; ++i)
+				points[i] = new PointF((float)Math.Max(0, Math.Min(points[i].X, pagewidth)), (float)Math.Max(0, Math.Min(points[i].Y, pageheight)));
+
 			thumbnailCoords.TransformPoints(points);
 
-			float height = points[1].Y - points[0].Y;
-			float width = points[1].X - points[0].X;
-
-			var pageheight = PagesViewer.CurrentDestination.Page.Height;
-			var pagewidth = PagesViewer.CurrentDestination.Page.Width;
-
-			if (height > pageheight)
-				height = (float) pageheight;
-
-			if (width > pagewidth)
-				width = (float)pagewidth;
-
-			return new RectangleF(points[0].X, points[0].Y, width, height);
+			return RectangleF.FromLTRB(Math.Min(points[0].X, points[1].X), Math.Min(points[0].Y, points[1].Y),
+				Math.Max(points[0].X, points[1].X), Math.Max(points[0].Y, points[1].Y));
 
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -167,6 +168,36 @@ namespace Welretix.Tests
             _drawing.Click(244, 300);
             _drawing.Press("buttonSelectTool");
             _drawing.AssertRows("5.08 m");
+        }
+
+        // A click (press, release) on the middle of the page's thumbnail, as Mono delivers it: the
+        // control holds the mouse capture from the press to the release.
+        private void ClickThumbnail(int page)
+        {
+            QSThumbnailsViewer thumbnails = _drawing.Get<QSThumbnailsViewer>("thumbnailsViewer1");
+            Page shown = _drawing.Get<Document>("document").Pages[page];
+            PointF[] at = { new PointF((float)shown.Width / 2, (float)shown.Height / 2) };
+            using (Matrix toClient = thumbnails.DocumentToClientTransform.CreateGdiMatrix())
+            {
+                toClient.Multiply(thumbnails.GetPageToDocumentTransform(shown).CreateGdiMatrix());
+                toClient.TransformPoints(at);
+            }
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            IntPtr where = (IntPtr)(((int)at[0].Y << 16) | (int)at[0].X);
+            foreach (int message in new[] { 0x201, 0x202 })   // WM_LBUTTONDOWN, WM_LBUTTONUP
+                wndProc.Invoke(thumbnails, new object[] { Message.Create(thumbnails.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), where) });
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void TurnToAnotherPageFromTheThumbnails()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf", null, new SizeF(842, 595), new SizeF(595, 842)));
+            _drawing.SetPageScale(100);
+            ClickThumbnail(1);
+            Assert.Equal(1, _drawing.Viewer.CurrentPageIndex);
+            ClickThumbnail(0);
+            Assert.Equal(0, _drawing.Viewer.CurrentPageIndex);
         }
 
         [Fact]

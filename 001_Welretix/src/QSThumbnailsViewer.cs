@@ -15,6 +15,7 @@ namespace Welretix
         Point dragOrigin;
         double dragStartVisibleLeft;
         double dragStartVisibleTop;
+        bool dragging;   // a drag of the frame (the control holds the capture during any click)
 
     	private PostPaintEventHandler cw;
         public event PostPaintEventHandler OnPostPaint
@@ -106,6 +107,7 @@ namespace Welretix
             if (IsInViewRect(e.Location))
             {
                 Capture = true;
+                dragging = true;
                 dragOrigin = e.Location;
                 UpdateCursor(e.Location);
                 dragStartVisibleLeft = PagesViewer.VisibleLeft;
@@ -115,7 +117,7 @@ namespace Welretix
 
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
-            if (Capture)
+            if (dragging)
             {
                 PointF[] pts = new PointF[]
                                    {
@@ -138,7 +140,7 @@ namespace Welretix
 
         private void UpdateCursor(Point mouseLocation)
         {
-            if (Capture)
+            if (dragging)
             {
                 SetCursor(TallComponents.Interaction.WinForms.Cursors.HandClosedCursor);
             }
@@ -163,8 +165,9 @@ namespace Welretix
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-            if (Capture)
+            if (dragging)
             {
+                dragging = false;
                 Capture = false;
             }
             else

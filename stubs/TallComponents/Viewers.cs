@@ -478,7 +478,7 @@ namespace TallComponents.Interaction.WinForms.Controls
                 if (value == null || value.Count == 0 || Document == null)
                     return;
                 _current = value[0].Index;
-                VisibleTop = double.MinValue;
+                VisibleTop = 0;   // the top, once clamped (the view may be painted before: no MinValue)
             }
         }
 

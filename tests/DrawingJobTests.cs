@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Controls;
 using TallComponents.PDF;
 using Welretix.ElementData;
 using Welretix.ElementData.Interfaces;
@@ -190,14 +192,40 @@ namespace Welretix.Tests
         }
 
         [Fact]
-        public void TurnToAnotherPageFromTheThumbnails()
+        public void TurnToAnotherPageFromTheThumbnailsAndFindItsScaleAndMeasurements()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf", null, new SizeF(842, 595), new SizeF(595, 842)));
             _drawing.SetPageScale(100);
+            _drawing.Press("buttonSingleLineTool");
+            _drawing.Click(100, 300);
+            _drawing.Click(244, 300);
+            _drawing.Press("buttonSelectTool");
+            ComboBoxItem scale = _drawing.Get<ComboBoxItem>("comboBoxPageScale");
+            WarningBox warning = _drawing.Get<WarningBox>("warningBox");
+
             ClickThumbnail(1);
             Assert.Equal(1, _drawing.Viewer.CurrentPageIndex);
+            // page 2 has no scale yet, nor measurements
+            Assert.True(double.IsNaN(((ScaleComboBoxItem)scale.SelectedItem).ActualScaleFactor));
+            Assert.Contains("Scale has not been set", warning.Text);
+            _drawing.AssertRows();
+            // a scale chosen for page 2 is followed
+            _drawing.SetPageScale(50);
+            Assert.Contains("Scale is provisional", warning.Text);
+            _drawing.Press("buttonSingleLineTool");
+            _drawing.Click(100, 300, 1);
+            _drawing.Click(244, 300, 1);
+            _drawing.Press("buttonSelectTool");
+            _drawing.AssertRows("2.54 m");
+
             ClickThumbnail(0);
             Assert.Equal(0, _drawing.Viewer.CurrentPageIndex);
+            Assert.Equal(100, ((ScaleComboBoxItem)scale.SelectedItem).ActualScaleFactor);
+            _drawing.AssertRows("5.08 m");
+            // page 1's scale given to page 2 leaves the ribbon on page 1's (its drawing's opacity here)
+            _drawing.Get<SliderItem>("sliderPdfAlpha").Value = 50;
+            _drawing.Press("buttonCalibrateApplyTo");
+            Assert.Equal(50, _drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).PdfAlpha);
         }
 
         [Fact]

@@ -497,6 +497,18 @@ namespace Welretix
             }
         }
 
+        // After a click on a thumbnail that turned the page: the ribbon's scale, units and scale
+        // state and the lists follow the page now shown.
+        private void thumbnailsViewer1_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (MainFormData == null || MainFormData.PreviousPageIndex == pagesViewer.CurrentPageIndex)
+                return;
+            MainFormData.PreviousPageIndex = pagesViewer.CurrentPageIndex;
+            UpdatePageScaleSettings();
+            summaryView.ClearItems();
+            summaryView.Load(MainFormData.Controller.Tools, pagesViewer.CurrentPageIndex);
+        }
+
         #endregion
 
         #region Page Viewer

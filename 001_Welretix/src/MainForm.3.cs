@@ -670,7 +670,7 @@ namespace Welretix
 
         private void ScaleSettingsChanged(IScaleSettings scaleSettings)
         {
-            if (MainFormData.LoadComplete)
+            if (MainFormData.LoadComplete && scaleSettings.PageNo == MainFormData.TallPdfView.GetCurrentPageIndex())
             {
                 if (_operationMode != eOperationMode.MeasureOnly)
                     SetupWarningBox(scaleSettings);

@@ -1593,6 +1593,7 @@ namespace Welretix
             this.thumbnailsViewer1.Document = this.document;
             this.thumbnailsViewer1.PagesViewer = this.pagesViewer;
             this.thumbnailsViewer1.OnPostPaint += new Welretix.PostPaintEventHandler(this.thumbnailViewer_OnPostPaint);
+            this.thumbnailsViewer1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.thumbnailsViewer1_MouseUp);
             // 
             // barPages
             // 

@@ -369,6 +369,8 @@ namespace Welretix
                 EnterToolMode(CustomMode.Zoom);
                 IScaleSettings settings = MainFormData.TallPdfView.ScaleSettings(0);
                 settings.Changed += ScaleSettingsChanged;
+                for (int page = 1; page < document.Pages.Count; page++)
+                    MainFormData.TallPdfView.ScaleSettings(page).Changed += ScaleSettingsChanged;
 
                 if (sliderPdfAlpha.Value > 20) settings.PdfAlpha = sliderPdfAlpha.Value;
 

@@ -187,6 +187,7 @@ namespace Welretix
                     PagesViewer.PageSelection = selection;
                 }
             }
+            base.OnMouseUp(e);   // the form follows a page turned
 		}
 
         private bool IsInViewRect(Point point)

@@ -139,6 +139,21 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void CtrlZAndCtrlYDoNothingPastTheEnds()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            DrawPath();
+            _drawing.Press("buttonSelectTool");
+            // more presses than there are actions: the greyed buttons' keys do nothing
+            for (int i = 0; i < 10; i++)
+                TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
+            _drawing.AssertRows();
+            for (int i = 0; i < 10; i++)
+                TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Control | Keys.Y));
+            _drawing.AssertRows("5.08 m");
+        }
+
+        [Fact]
         public void ZoomAndPanStillHitTheSamePagePoint()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

@@ -431,14 +431,16 @@ namespace Welretix
                     case Keys.Z:
                     if (e.Control == true)
                     {
-                        buttonUndo_Click(this, new EventArgs());
+                        if (buttonUndo.Enabled)
+                            buttonUndo_Click(this, new EventArgs());
                         e.SuppressKeyPress = true;
                     }
                     break;
                     case Keys.Y:
                     if (e.Control == true)
                     {
-                        buttonRedo_Click(this, new EventArgs());
+                        if (buttonRedo.Enabled)
+                            buttonRedo_Click(this, new EventArgs());
                         e.SuppressKeyPress = true;
                     }
                     break;

@@ -139,6 +139,32 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void EditInTheContextMenuReopensAPathAnAreaAndACount()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            DrawPath();
+            _drawing.Press("buttonAreaTool");
+            foreach (PointF p in new[] { new PointF(300, 100), new PointF(372, 100), new PointF(372, 172), new PointF(300, 172), new PointF(300, 100) })
+                _drawing.Click(p.X, p.Y);
+            _drawing.Press("buttonItemCount");
+            _drawing.Click(500, 300);
+            _drawing.Click(520, 300);
+            _drawing.Press("buttonSelectTool");
+
+            // right click on the shape, Edit, a click on the page, Escape
+            Action<double, double, double, double> addByEdit = (x, y, toX, toY) =>
+            {
+                _drawing.ContextMenu(x, y, "Edit");
+                _drawing.Click(toX, toY);
+                TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Escape));
+            };
+            addByEdit(136, 100, 100, 172);   // the path goes on from its end
+            addByEdit(336, 136, 264, 136);   // a point on the area's outline: a triangle of a quarter square inch more
+            addByEdit(500, 300, 540, 300);   // a third marker
+            _drawing.AssertRows("7.62 m", "8.0645 m²", "3 No.");
+        }
+
+        [Fact]
         public void CtrlZAndCtrlYDoNothingPastTheEnds()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

@@ -292,7 +292,12 @@ namespace Welretix.UI
             {
                 path.DeletePoint(end);
             }
+            else if (end != null && path.PathPoints.Count > 3 && end.PointF == path.StartPagePoint.PointF)
+            {
+                path.PathPoints.RemoveAt(path.PathPoints.Count - 1);   // closed by a click on its start: a copy of it
+            }
             Measurement.IsClosed = false;
+            ((AreaModifier)Modifier).ReturnedToStart = false;
         }
 
         public void ReOpenToolToInsert(int pointIndex)

@@ -973,6 +973,8 @@ namespace Welretix.UI
                 else if (this.ActiveTool is AreaTool)
                 {
                     AreaTool areaTool = (AreaTool)this.ActiveTool;
+                    this.m_toolMode = CustomMode.AreaTool;   // clicks add points to it, as while it was drawn
+                    areaTool.AllowSelection = false;
                     if (insert)
                     {
                         areaTool.ReOpenToolToInsert(pointIndex);
@@ -985,6 +987,8 @@ namespace Welretix.UI
                 else if (this.ActiveTool is PathTool)
                 {
                     PathTool pathTool = (PathTool)this.ActiveTool;
+                    this.m_toolMode = CustomMode.PathTool;   // clicks add points to it, as while it was drawn
+                    pathTool.AllowSelection = false;
                     if (insert)
                     {
                         pathTool.ReOpenToolToInsert(pointIndex);
@@ -997,6 +1001,8 @@ namespace Welretix.UI
                 else if (this.ActiveTool is CountTool)
                 {
                     CountTool countTool = (CountTool)this.ActiveTool;
+                    this.m_toolMode = CustomMode.CountTool;   // clicks add points to it, as while it was drawn
+                    countTool.AllowSelection = false;
                     countTool.ReOpenToolToAddPoints();
                 }
             }

@@ -169,11 +169,13 @@ namespace Welretix.Tests
             Assert.Equal(points[0].PageX, points[1].PageX, 0);
             Assert.InRange(points[1].PageY, 440, 460);
 
+            // pressed again, both are off: the points stay where they are clicked
             _drawing.Press("buttonMagnet");
             _drawing.Press("buttonSetSquare");
-            points = DrawPath(200, 303, 260, 450).Measurement.PathPoints;
+            Assert.False(_drawing.Get<ButtonItem>("buttonMagnet").Checked || _drawing.Get<ButtonItem>("buttonSetSquare").Checked);
+            points = DrawPath(300, 303, 360, 450).Measurement.PathPoints;
             Assert.InRange(points[0].PageY, 302, 304);
-            Assert.Equal(260, points[1].PageX, 0);
+            Assert.InRange(points[1].PageX, 359, 361);
         }
 
         [Fact]

@@ -160,7 +160,7 @@ namespace DevComponents.DotNetBar
         internal override void OnUserClick()
         {
             if (AutoCheckOnClick)
-                Checked = string.IsNullOrEmpty(OptionGroup) || !Checked;
+                Checked = !string.IsNullOrEmpty(OptionGroup) || !Checked;
             base.OnUserClick();
         }
     }

@@ -50,6 +50,14 @@ namespace Welretix.Tests
             return _drawing.List.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToList();
         }
 
+        // A click on a cell of the measurement list; the column's in-place editor.
+        private Control ClickCell(int row, int column)
+        {
+            Rectangle cell = _drawing.List.Items[row].SubItems[column].Bounds;
+            TestDrawing.Raise(_drawing.List, "MouseClick", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + cell.Height / 2, 0));
+            return _drawing.List.Editors[column];
+        }
+
         private string ExportTo(string item)
         {
             string csv = Path.Combine(_drawing.Folder, item + ".csv");
@@ -115,6 +123,21 @@ namespace Welretix.Tests
             TestDrawing.Raise(_drawing.List, "KeyDown", new KeyEventArgs(Keys.Back));
             Assert.Empty(Paths());
             Assert.Empty(Values());
+        }
+
+        [Fact]
+        public void KeysWorkAgainAfterACellEditIsCancelled()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            DrawPath(100, 100, 244, 100);
+            const int element = 5;
+            Control editor = ClickCell(0, element);
+            TestDrawing.Raise(editor, "KeyPress", new KeyPressEventArgs((char)Keys.Escape));
+
+            // the edit is over: the keys are the program's again, Ctrl+Z undoes
+            TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
+            Assert.True(_drawing.Get<ButtonItem>("buttonRedo").Enabled);
         }
 
         [Fact]

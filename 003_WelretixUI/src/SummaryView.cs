@@ -683,9 +683,9 @@ namespace Welretix.UI
 
 		private void OnSubItemEndEditing(object sender, SubItemEndEditingEventArgs e)
 		{
+			this.Editing = false;
 			if (!e.Cancel)
 			{
-				this.Editing = false;
 				switch (this.Columns[e.SubItem].Text)
 				{
 					case COLUMN_HEADING_ELEMENT:

@@ -141,6 +141,33 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void CellEditorsOpenOverTheListAgainAndAgain()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            DrawPath(100, 100, 244, 100);
+            DrawPath(100, 400, 244, 400);
+            const int element = 5;
+            Control editor = ClickCell(0, element);
+            editor.Text = "Wall";
+            TestDrawing.Raise(editor, "KeyPress", new KeyPressEventArgs('\r'));
+            Assert.Equal("Wall", Paths()[0].Measurement.Description);
+
+            // the next editor shows too: the user's click on it lands in it, not in the list below
+            editor = ClickCell(1, element);
+            bool reached = false;
+            editor.MouseDown += delegate { reached = true; };
+            Point centre = editor.PointToScreen(new Point(editor.Width / 2, editor.Height / 2));
+            Process.Start("xdotool", "mousemove --sync " + centre.X + " " + centre.Y + " click 1").WaitForExit();
+            for (int i = 0; i < 100 && !reached; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.True(reached);
+        }
+
+        [Fact]
         public void HideAndShowOneMeasurementFromItsContextMenu()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

@@ -139,10 +139,14 @@ namespace Welretix.UI
                 bounds.Width = ClientSize.Width - bounds.Left;
             }
 
-            if (editor.Parent != this)
+            // Laid over the list from its parent: Mono keeps a list's own child controls under the
+            // rows it draws once they are shown again, so the editor would open unseen.
+            Control host = Parent ?? this;
+            if (editor.Parent != host)
             {
-                Controls.Add(editor);
+                host.Controls.Add(editor);
             }
+            bounds.Offset(host.PointToClient(PointToScreen(System.Drawing.Point.Empty)));
             editor.Bounds = bounds;
             ComboBox comboBox = editor as ComboBox;
             if (comboBox == null || comboBox.SelectedIndex < 0)

@@ -233,12 +233,16 @@ namespace Welretix.Tests
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));
             List<PagePoint> points = DrawPath(100, 50, 200, 50).Measurement.PathPoints;
-            ComboBoxItem transformation = _drawing.Get<ComboBoxItem>("comboBoxTransformation");
-            transformation.SelectedItem = eRotationType.FLIP_X;
+            // Ctrl+Alt+R shows the Repair bar with the transformation and its button
+            RibbonBar repair = _drawing.Get<RibbonBar>("ribbonBarRepair");
+            Assert.False(repair.Visible);
+            TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Control | Keys.Alt | Keys.R));
+            Assert.True(repair.Visible);
+            repair.Items.OfType<ComboBoxItem>().Single().SelectedItem = eRotationType.FLIP_X;
 
             PagePoint start = new PagePoint(0, points[0].PageX, points[0].PageY);
 
-            _drawing.Press("buttonItemTransform");
+            repair.Items.OfType<ButtonItem>().Single().PerformClick();
             Assert.Equal(842 - start.PageX, points[0].PageX, 3);
             Assert.Equal(start.PageY, points[0].PageY, 3);
         }

@@ -670,7 +670,8 @@ namespace Welretix
             this.ribbonBarRepair.Location = new System.Drawing.Point(700, 2);
             this.ribbonBarRepair.Size = new System.Drawing.Size(100, 92);
             this.ribbonBarRepair.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
-            });
+            this.buttonItemTransform,
+            this.comboBoxTransformation});
             this.ribbonBarRepair.Visible = false;
             // 
             // buttonRibbonOpen
@@ -1004,9 +1005,7 @@ namespace Welretix
             this.buttonZoomWidth,
             this.buttonZoomAll,
             this.buttonRotateAntiClockwise,
-            this.buttonRotateClockwise,
-            this.buttonItemTransform,
-            this.comboBoxTransformation});
+            this.buttonRotateClockwise});
             // 
             // sliderPdfAlpha
             // 

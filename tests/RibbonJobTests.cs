@@ -372,7 +372,10 @@ namespace Welretix.Tests
             string server = Path.Combine(_drawing.Folder, "server"), downloads = Path.Combine(_drawing.Folder, "downloads");
             Directory.CreateDirectory(server);
             File.Move(_drawing.MakePdf("site.pdf"), Path.Combine(server, "site.pdf"));
-            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.Open(null);
+            ButtonItem download = _drawing.Get<ButtonItem>("buttonItemDownload");
+            // With no drawing open, in the File menu.
+            Assert.True(download.Parent == _drawing.Get<BaseItem>("applicationButton1") && download.Visible && download.Enabled);
 
             // The download list shows the server's drawings, the first chosen: OK.
             TestDrawing.AtDialog("Download a drawing", "xdotool mousemove --window $W 338 318 click 1", () => _drawing.Press("buttonItemDownload"));

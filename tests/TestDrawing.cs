@@ -102,7 +102,7 @@ namespace Welretix.Tests
         }
 
         // Starts the program (in the operation mode given, with the settings Program reads) and opens
-        // the file as the user would from the Open dialog.
+        // the file as the user would from the Open dialog (none when the path is null).
         public MainForm Open(string path, eOperationMode mode = eOperationMode.STANDARD)
         {
             if (Form == null)
@@ -118,7 +118,8 @@ namespace Welretix.Tests
                 Form.Show();
                 Application.DoEvents();
             }
-            Form.OpenFile(path);
+            if (path != null)
+                Form.OpenFile(path);
             Application.DoEvents();
             return Form;
         }

@@ -316,6 +316,7 @@ namespace Welretix
             this.applicationButton1.Text = "File";
             this.applicationButton1.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.fileOpenMenu,
+            this.buttonItemDownload,
             this.buttonItemFileSave,
             this.buttonPearlSaveAs,
             this.buttonItemFileExport,
@@ -1111,8 +1112,7 @@ namespace Welretix
             this.itemContainerCategoryList,
             this.buttonItemManageCategory,
             this.buttonItemEditCategory,
-            this.buttonItemOpenCategory,
-            this.buttonItemDownload});
+            this.buttonItemOpenCategory});
             this.ribbonBarShowCategory.Visible = false;
             // 
             // buttonItemHelp

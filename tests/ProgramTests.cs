@@ -123,6 +123,8 @@ namespace Welretix.Tests
                 foreach (string tool in new[] { "buttonPathTool", "buttonAreaTool", "buttonSingleLineTool", "buttonItemCount", "buttonAnnotationTool", "buttonCalibrationTool", "buttonSave" })
                     Assert.False(Visible(form, tool), tool);
                 Assert.True(Visible(form, "buttonSelectTool"));
+                // nor the list's Visible column
+                Assert.Equal(0, Control<Welretix.UI.ucDimensionsView>(form, "summaryView").SummaryView.Columns["Visible"].Width);
             }
         }
 

@@ -96,6 +96,7 @@ namespace Welretix
         {
             _operationMode = operationMode;
             InitializeComponent();
+            summaryView.OperationMode = operationMode;
 
             // The thumbnails get the program's document interactor, which ignores clicks on them.
             new ReaderControlsAnnotationLayer().Attach(thumbnailsViewer1, new ReaderControlsDocumentInteractorFactory(thumbnailsViewer1));

@@ -6,6 +6,7 @@
  */
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Welretix.ElementData;
 
 namespace Welretix.UI
 {
@@ -151,6 +152,18 @@ namespace Welretix.UI
         public bool DisplayCategories
         {
             set { summaryView.DisplayCategories = value; }
+        }
+
+        /// <summary>
+        /// The program's mode: the table and the calibration list hide what the mode does not show.
+        /// </summary>
+        public eOperationMode OperationMode
+        {
+            set
+            {
+                summaryView.OperationMode = value;
+                calibrationView.OperationMode = value;
+            }
         }
     }
 }

@@ -107,6 +107,17 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void AReportedErrorIsShownToTheUser()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            // The list exported into a folder that does not exist: the report's message shows, OK.
+            string csv = Path.Combine(_drawing.Folder, "gone", "list.csv");
+            TestDrawing.AtDialog("Error report", "xdotool key Return",
+                () => TestDrawing.Answer(f => f.Text == "Save As", () => _drawing.Press("buttonItemExportAll"), TestDrawing.SaveAs(csv)));
+            Assert.Contains("whilst exporting the measurements", File.ReadAllText(Path.Combine(_drawing.Folder, "error-reports.log")));
+        }
+
+        [Fact]
         public void CalibrationLengthIsTypedKeyByKey()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

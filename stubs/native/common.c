@@ -286,3 +286,18 @@ int append_error_report(const char *report)
 	free(dir);
 	return r;
 }
+
+void show_error_report(const char *report)
+{
+	char *tmp = make_temp_dir();
+	if (!tmp)
+		return;
+	char *in = path_join(tmp, "in.txt");
+	if (write_file(in, report ? report : "", 0) == 0) {
+		const char *args[] = { "report", tmp, "Error report", NULL };
+		run_dialog(args);
+	}
+	free(in);
+	remove_tree(tmp);
+	free(tmp);
+}

@@ -41,6 +41,8 @@ void remove_tree(const char *dir);
 
 /* Appends an error report, with the time, to error-reports.log in home_dir() (0 on success). */
 int append_error_report(const char *report);
+/* Shows the error report's message to the user (WelretixDialogs.exe "report") until it is closed. */
+void show_error_report(const char *report);
 /* "YYYY-MM-DD HH:MM:SS" local time into buf (at least 20 bytes). */
 void now_text(char *buf);
 #endif

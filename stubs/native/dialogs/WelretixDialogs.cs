@@ -1,13 +1,15 @@
 /*
  * Stand-in dialogs for the native stand-ins in stubs/native (not part of any Windows library): the
- * annotation editor (qsAnnEdt), the category-list editor and list-file picker (qsCategories) and
- * the drawing picker of the download server (qsFileDownload). A library runs
+ * annotation editor (qsAnnEdt), the category-list editor and list-file picker (qsCategories), the
+ * drawing picker of the download server (qsFileDownload) and the error report's message (qsRptErr).
+ * A library runs
  *   mono WelretixDialogs.exe <mode> <folder> [arguments]
  * and reads the answer from files in <folder>; the file "ok" is written last, and only on OK.
  *   annotation <folder>                 in.rtf -> out.rtf, out.txt, colour.txt (ARGB hex), size.txt
  *   list <folder> <title>               name.txt, in.txt -> name.txt, out.txt (one category a line)
  *   open <folder> <title> <filter>      -> out.txt (the chosen file)
  *   pick <folder> <title> <server>      -> out.txt (the chosen drawing under <server>)
+ *   report <folder> <title>             in.txt (an error report in XML, or a plain message), shown
  */
 using System;
 using System.Drawing;
@@ -15,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using System.Xml;
 
 namespace WelretixDialogs
 {
@@ -36,6 +39,7 @@ namespace WelretixDialogs
 				case "list": ok = EditList(args[2]); break;
 				case "open": ok = OpenFile(args[2], args[3]); break;
 				case "pick": ok = PickDrawing(args[2], args[3]); break;
+				case "report": ok = ShowReport(args[2]); break;
 				default: return 2;
 			}
 			if (!ok)
@@ -256,6 +260,25 @@ namespace WelretixDialogs
 				Write("out.txt", dialog.FileName);
 				return true;
 			}
+		}
+
+		// An error report's message, and the error's details when the report has them.
+		static bool ShowReport(string title)
+		{
+			string text = Read("in.txt");
+			try
+			{
+				XmlDocument report = new XmlDocument();
+				report.LoadXml(text);
+				XmlNode message = report.DocumentElement.SelectSingleNode("Message"), details = report.DocumentElement.SelectSingleNode("Exception");
+				text = (message == null ? "" : message.InnerText) + (details == null ? "" : "\n\n" + details.InnerText.Trim());
+			}
+			catch (XmlException)
+			{
+				// not XML: the report is the message itself
+			}
+			MessageBox.Show(text, title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			return true;
 		}
 
 		// Lists the PDF drawings under the server folder; the chosen one is answered.

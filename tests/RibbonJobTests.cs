@@ -421,11 +421,19 @@ namespace Welretix.Tests
             Assert.StartsWith("Item,Sub Item,Length (m),Area (m²),Volume", summary);
             Assert.Contains("Walls,,5.08", summary);
 
-            // Export itself hands the list and the summaries to the outside system.
+            // Export only opens its menu; External System, in either Export menu, hands the list and
+            // the summaries to the outside system.
+            string export = Path.ChangeExtension(pdf, ".export.txt");
             _drawing.Press("buttonRibbonExport");
-            string exported = File.ReadAllText(Path.ChangeExtension(pdf, ".export.txt"));
+            TestDrawing.CloseMenus();
+            Assert.False(File.Exists(export));
+            _drawing.Press("buttonItemExportSystem");
+            string exported = File.ReadAllText(export);
             Assert.StartsWith(all.TrimEnd(), exported);
             Assert.Contains("\"Walls\",,\"5.08\"", exported);
+            File.Delete(export);
+            _drawing.Press("buttonItemFileExportSystem");
+            Assert.Equal(exported, File.ReadAllText(export));
         }
 
         private static string[] Lines(string text)

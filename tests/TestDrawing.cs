@@ -286,6 +286,14 @@ namespace Welretix.Tests
             }
         }
 
+        // The user clicks elsewhere in the program: the menus open close, as Mono closes them on a
+        // click (which also gives the keyboard back to the program's windows).
+        public static void CloseMenus()
+        {
+            typeof(ToolStripManager).GetMethod("FireAppClicked", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            Application.DoEvents();
+        }
+
         public static bool IsMessageBox(Form form)
         {
             return form.GetType().Name == "MessageBoxForm";

@@ -276,7 +276,8 @@ namespace Welretix
         }
 
         /// <summary>
-        /// Export: the measurements and their summaries go to the outside system (qsExport).
+        /// Export > External System (in either Export menu): the measurements and their summaries go
+        /// to the outside system (qsExport).
         /// </summary>
         private void buttonRibbonExport_Click(object sender, EventArgs e)
         {

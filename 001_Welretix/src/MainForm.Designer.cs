@@ -43,6 +43,7 @@ namespace Welretix
             this.buttonPearlSaveAs = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFileExportAll = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFileExportVisible = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonItemFileExportSystem = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFileExport = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFilePrint = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFileClose = new DevComponents.DotNetBar.ButtonItem();
@@ -101,6 +102,7 @@ namespace Welretix
             this.buttonItemExportVisible = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemExportPDF = new DevComponents.DotNetBar.ButtonItem();
             this.buttonExportSummary = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonItemExportSystem = new DevComponents.DotNetBar.ButtonItem();
             this.buttonRibbonExport = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFileSaveAs = new DevComponents.DotNetBar.ButtonItem();
             this.buttonClose = new DevComponents.DotNetBar.ButtonItem();
@@ -282,14 +284,21 @@ namespace Welretix
             this.buttonItemFileExportVisible.Text = "Visible";
             this.buttonItemFileExportVisible.Click += new System.EventHandler(this.buttonItemExportVisible_Click);
             // 
+            // buttonItemFileExportSystem
+            // 
+            this.buttonItemFileExportSystem.Name = "buttonItemFileExportSystem";
+            this.buttonItemFileExportSystem.Text = "External System";
+            this.buttonItemFileExportSystem.BeginGroup = true;
+            this.buttonItemFileExportSystem.Click += new System.EventHandler(this.buttonRibbonExport_Click);
+            // 
             // buttonItemFileExport
             // 
             this.buttonItemFileExport.Name = "buttonItemFileExport";
             this.buttonItemFileExport.Text = "Export";
-            this.buttonItemFileExport.Click += new System.EventHandler(this.buttonRibbonExport_Click);
             this.buttonItemFileExport.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItemFileExportAll,
-            this.buttonItemFileExportVisible});
+            this.buttonItemFileExportVisible,
+            this.buttonItemFileExportSystem});
             // 
             // buttonItemFilePrint
             // 
@@ -713,6 +722,13 @@ namespace Welretix
             this.buttonExportSummary.Text = "Summary";
             this.buttonExportSummary.Click += new System.EventHandler(this.buttonExportSummary_Click);
             // 
+            // buttonItemExportSystem
+            // 
+            this.buttonItemExportSystem.Name = "buttonItemExportSystem";
+            this.buttonItemExportSystem.Text = "External System";
+            this.buttonItemExportSystem.BeginGroup = true;
+            this.buttonItemExportSystem.Click += new System.EventHandler(this.buttonRibbonExport_Click);
+            // 
             // buttonRibbonExport
             // 
             this.buttonRibbonExport.Name = "buttonRibbonExport";
@@ -721,9 +737,9 @@ namespace Welretix
             this.buttonItemExportAll,
             this.buttonItemExportVisible,
             this.buttonItemExportPDF,
-            this.buttonExportSummary});
+            this.buttonExportSummary,
+            this.buttonItemExportSystem});
             this.buttonRibbonExport.ImagePosition = DevComponents.DotNetBar.eImagePosition.Top;
-            this.buttonRibbonExport.Click += new System.EventHandler(this.buttonRibbonExport_Click);
             // 
             // buttonItemFileSaveAs
             // 
@@ -1718,6 +1734,7 @@ namespace Welretix
         private DevComponents.DotNetBar.ButtonItem buttonPearlSaveAs;
         private DevComponents.DotNetBar.ButtonItem buttonItemFileExportAll;
         private DevComponents.DotNetBar.ButtonItem buttonItemFileExportVisible;
+        private DevComponents.DotNetBar.ButtonItem buttonItemFileExportSystem;
         private DevComponents.DotNetBar.ButtonItem buttonItemFileExport;
         private DevComponents.DotNetBar.ButtonItem buttonItemFilePrint;
         private DevComponents.DotNetBar.ButtonItem buttonItemFileClose;
@@ -1776,6 +1793,7 @@ namespace Welretix
         private DevComponents.DotNetBar.ButtonItem buttonItemExportVisible;
         private DevComponents.DotNetBar.ButtonItem buttonItemExportPDF;
         private DevComponents.DotNetBar.ButtonItem buttonExportSummary;
+        private DevComponents.DotNetBar.ButtonItem buttonItemExportSystem;
         private DevComponents.DotNetBar.ButtonItem buttonRibbonExport;
         private DevComponents.DotNetBar.ButtonItem buttonItemFileSaveAs;
         private DevComponents.DotNetBar.ButtonItem buttonClose;

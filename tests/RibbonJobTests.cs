@@ -58,6 +58,18 @@ namespace Welretix.Tests
             return _drawing.List.Editors[column];
         }
 
+        // A summary of the measurement, named, made from its context menu's Create Summary.
+        private void Summarise(IMeasurementTool tool, string name)
+        {
+            _drawing.Controller.ActiveTool = tool;
+            Assert.Single(TestDrawing.Answer(f => f.Text == "Measurement Summary",
+                () => typeof(MainForm).GetMethod("OnCreateSummary", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Form, new object[] { null, EventArgs.Empty }), dialog =>
+            {
+                TestDrawing.All(dialog).OfType<TextBox>().Single().Text = name;
+                TestDrawing.ClickButton("OK")(dialog);
+            }));
+        }
+
         private string ExportTo(string item)
         {
             string csv = Path.Combine(_drawing.Folder, item + ".csv");
@@ -190,6 +202,30 @@ namespace Welretix.Tests
             typeof(MainForm).GetMethod("GenerateContextMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Form, new object[] { new Point(300, 300) });
             _drawing.Get<ContextMenuStrip>("_contextMenu").Items.Cast<ToolStripItem>().Single(i => i.Text == "Show").PerformClick();
             Assert.False(path.Hidden);
+        }
+
+        [Fact]
+        public void ARowOrASummaryClickedInTheListsSelectsOnThePage()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            PathTool first = DrawPath(100, 100, 244, 100), second = DrawPath(100, 400, 244, 400);
+            Summarise(first, "Walls");
+
+            _drawing.List.SelectedItems.Clear();
+            _drawing.List.Items[1].Selected = true;
+            TestDrawing.Raise(_drawing.List, "MouseClick", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+            Assert.Equal(new IMeasurementTool[] { second }, _drawing.Controller.ActiveTools);
+
+            // A right-click on the summary selects its measurement and opens the measurement's menu.
+            ListView tree = TestDrawing.All(_drawing.Get<ucDimensionsView>("summaryView").DimensionSummaryView).OfType<ListView>().Single();
+            tree.Items[0].Selected = true;
+            Point node = tree.Items[0].Bounds.Location + new Size(20, 5);
+            TestDrawing.Raise(tree, "MouseClick", new MouseEventArgs(MouseButtons.Right, 1, node.X, node.Y, 0));
+            Assert.Equal(new IMeasurementTool[] { first }, _drawing.Controller.ActiveTools);
+            ContextMenuStrip menu = _drawing.Get<ContextMenuStrip>("_contextMenu");
+            Assert.True(menu.Visible && menu.Items.Cast<ToolStripItem>().Any(i => i.Text == "Delete"));
+            TestDrawing.CloseMenus();
         }
 
         [Fact]

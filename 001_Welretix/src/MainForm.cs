@@ -97,6 +97,7 @@ namespace Welretix
             _operationMode = operationMode;
             InitializeComponent();
             summaryView.OperationMode = operationMode;
+            summaryView.DimensionSummaryView.ItemRightClick += delegate(object sender, MouseEventArgs e) { GenerateContextMenu(e.Location); };
 
             // The thumbnails get the program's document interactor, which ignores clicks on them.
             new ReaderControlsAnnotationLayer().Attach(thumbnailsViewer1, new ReaderControlsDocumentInteractorFactory(thumbnailsViewer1));

@@ -5,8 +5,10 @@
  * and supplies the table's in-place editors.
  */
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Welretix.ElementData;
+using Welretix.ElementData.Interfaces;
 
 namespace Welretix.UI
 {
@@ -17,6 +19,7 @@ namespace Welretix.UI
         private ucDimensionSummaryView dimensionSummaryView;
         private Splitter calibrationSplitter;
         private Splitter summarySplitter;
+        private Controller controller;
 
         public ucDimensionsView()
         {
@@ -36,6 +39,10 @@ namespace Welretix.UI
             };
 
             summaryView.KeyDown += delegate(object sender, KeyEventArgs e) { summaryView.OnKeyPress(e.KeyCode); };
+            summaryView.MouseClick += delegate
+            {
+                SelectOnPage(summaryView.SelectedItems.Cast<ListViewItem>().Select(i => controller.Tools.FindMeasurementTool(i.Tag as IMeasurement)));
+            };
 
             calibrationView = new ucCalibrationView();
             calibrationView.Dock = DockStyle.Bottom;
@@ -44,6 +51,12 @@ namespace Welretix.UI
             dimensionSummaryView = new ucDimensionSummaryView();
             dimensionSummaryView.Dock = DockStyle.Bottom;
             dimensionSummaryView.Height = 120;
+            // A summary clicked selects the measurements it sums up.
+            dimensionSummaryView.SelectedIndexChanged += delegate
+            {
+                List<string> ids = dimensionSummaryView.SelectedItems.SelectMany(i => ((MeasurementSummary)i.Tag).ItemIDs).ToList();
+                SelectOnPage(controller.Tools.Tools.Where(t => ids.Contains(t.IMeasurement.ID)));
+            };
 
             calibrationSplitter = new Splitter();
             calibrationSplitter.Dock = DockStyle.Bottom;
@@ -70,11 +83,23 @@ namespace Welretix.UI
         {
             set
             {
+                controller = value;
                 summaryView.Controller = value;
                 calibrationView.Controller = value;
                 dimensionSummaryView.Controller = value;
                 value.toolChange += new ActiveToolChange(ActiveToolChange);
             }
+        }
+
+        // The measurements picked in a list become the selection on the page.
+        private void SelectOnPage(IEnumerable<IMeasurementTool> tools)
+        {
+            List<IMeasurementTool> selected = tools.Where(t => t != null).ToList();
+            if (selected.Count == 0)
+                return;
+            controller.SelectAll(selected[0]);
+            controller.AddActiveTool(selected);
+            controller.PDFView.Invalidate(null);
         }
 
         private void ActiveToolChange(List<IMeasurementTool> tools)

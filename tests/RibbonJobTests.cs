@@ -628,14 +628,29 @@ namespace Welretix.Tests
             string file = Path.Combine(_drawing.Folder, "Finishes.txt");
             File.WriteAllText(file, "Walls\nDoors\n");
             _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            // The category list in sight (View tab, Categories ▾), each entry's text as painted while the
+            // list is loaded (later paints of the area the dialog covered left out).
+            _drawing.Press("ribbonTabView");
+            _drawing.Get<CheckBoxItem>("chkShowCategory").Checked = true;
+            _drawing.Get<RibbonBar>("ribbonBarShowCategory").Controls.OfType<Button>().Single(b => b.Visible).PerformClick();
+            ucCategoryList list = _drawing.Get<ucCategoryList>("ucCategoryList1");
+            string[] painted = null;
+            PaintEventHandler paint = delegate { painted = list.Items.Cast<object>().Select(list.GetItemText).ToArray(); };
+            list.Paint += paint;
 
             // The file dialog: the file's path typed as its name, then Enter.
             TestDrawing.AtDialog("Import a category list", "xdotool mousemove --window $W 200 100 && sleep 0.3 && xdotool type --delay 20 "
-                + file + " && sleep 0.3 && xdotool key Return", () => _drawing.Press("buttonItemOpenCategory"));
+                + file + " && sleep 0.3 && xdotool key Return", () =>
+            {
+                _drawing.Get<BaseItem>("buttonItemOpenCategory").PerformClick();
+                list.Paint -= paint;
+                TestDrawing.CloseMenus();
+            });
 
             Assert.Equal("Finishes", _drawing.Controller.DocumentCategoryID);
             Assert.True(_drawing.Controller.IsDirty);
-            Assert.Equal(new[] { "(Unassigned)", "Doors", "Walls" }, _drawing.Get<ucCategoryList>("ucCategoryList1").Items.Cast<Category>().Select(c => c.Description));
+            Assert.Equal(new[] { "(Unassigned)", "Doors", "Walls" }, list.Items.Cast<Category>().Select(c => c.Description));
+            Assert.Equal(new[] { "(Unassigned)", "Doors", "Walls" }, painted);
             Assert.True(File.Exists(Path.Combine(lists, "Finishes.txt")));
         }
 

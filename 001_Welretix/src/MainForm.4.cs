@@ -249,6 +249,7 @@ namespace Welretix
             List<Category> sortedCategories = new List<Category>();
             ucCategoryList1.SuspendLayout();
             ucCategoryList1.ClearList();
+            ucCategoryList1.DisplayMember = "Description";
             if (MainFormData != null)
             {
                 foreach (Category category in categories)
@@ -265,7 +266,6 @@ namespace Welretix
                     ucCategoryList1.Items.Add(category, category.Selected);
                 }
             }
-            ucCategoryList1.DisplayMember = "Description";
             _sortedCategoryList = sortedCategories;
             ucCategoryList1.ResumeLayout();
         }

@@ -205,6 +205,25 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void DeleteIsEnabledExactlyWhileSomethingIsSelected()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            DrawPath(100, 100, 244, 100);
+            ButtonItem delete = _drawing.Get<ButtonItem>("buttonDelete");
+            _drawing.Click(170, 300);
+            Assert.False(delete.Enabled);
+
+            _drawing.Click(170, 100, 0, MouseButtons.Right);   // selected by a right-click, its menu open
+            Assert.True(delete.Enabled);
+            TestDrawing.CloseMenus();
+            // Closed (the change not saved), then the next drawing opened: nothing is selected.
+            Assert.Single(TestDrawing.Answer(TestDrawing.IsMessageBox, () => _drawing.Press("buttonClose"), TestDrawing.ClickButton("No")));
+            Assert.False(delete.Enabled);
+            _drawing.Open(_drawing.MakePdf("other.pdf"));
+            Assert.False(delete.Enabled);
+        }
+
+        [Fact]
         public void ARowOrASummaryClickedInTheListsSelectsOnThePage()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

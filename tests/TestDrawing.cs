@@ -158,22 +158,23 @@ namespace Welretix.Tests
             Raise(Viewer, what, new MouseEventArgs(button, what == "MouseMove" ? 0 : 1, (int)Math.Round(at.X), (int)Math.Round(at.Y), 0));
         }
 
-        // A left click (press, release) at a client point; a drag when `to` is given.
-        public void ClickClient(PointF at, PointF? to = null)
+        // A click (press, release; left unless another button is given) at a client point; a drag
+        // when `to` is given.
+        public void ClickClient(PointF at, PointF? to = null, MouseButtons button = MouseButtons.Left)
         {
             Mouse("MouseMove", MouseButtons.None, at);
-            Mouse("MouseDown", MouseButtons.Left, at);
+            Mouse("MouseDown", button, at);
             if (to != null)
             {
-                Mouse("MouseMove", MouseButtons.Left, to.Value);
+                Mouse("MouseMove", button, to.Value);
                 at = to.Value;
             }
-            Mouse("MouseUp", MouseButtons.Left, at);
+            Mouse("MouseUp", button, at);
         }
 
-        public void Click(double x, double y, int page = 0)
+        public void Click(double x, double y, int page = 0, MouseButtons button = MouseButtons.Left)
         {
-            ClickClient(ClientOf(x, y, page));
+            ClickClient(ClientOf(x, y, page), null, button);
         }
 
         // A right click at a page point, then the item chosen in the context menu it opens.

@@ -498,6 +498,7 @@ namespace Welretix
 
         private void Controller_toolChange(System.Collections.Generic.List<Welretix.UI.IMeasurementTool> tools)
         {
+            SelectionChangedHandler(null);
             if (tools.Count == 0)
             {
                 if (MainFormData != null && MainFormData.Controller.CustomMode != CustomMode.Zoom)
@@ -1043,6 +1044,7 @@ namespace Welretix
                 MainFormData.DocumentStream.Close();
             }
             MainFormData = null;
+            SelectionChangedHandler(null);
             timerAutoSave.Enabled = false;
 
             summaryView.ClearItems();

@@ -438,6 +438,29 @@ namespace Welretix.Tests
             Assert.StartsWith("site - ", _drawing.Form.Text);
         }
 
+        [Fact]
+        public void RecentDocumentsAreOfferedInTheFileMenu()
+        {
+            string plan = _drawing.MakePdf("plan.pdf");
+            _drawing.Open(plan);
+            DrawPath(100, 100, 244, 100);
+            _drawing.Press("buttonSave");
+            ButtonItem recent = _drawing.Get<ButtonItem>("buttonItemRecentDocuments");
+            Assert.True(recent.Parent == _drawing.Get<BaseItem>("applicationButton1") && recent.Enabled);
+            Assert.Equal(new[] { plan }, recent.SubItems.Select(i => i.Text));
+
+            // After a restart, with another drawing open: the saved one opens from the menu.
+            _drawing.Press("buttonItemFileClose");
+            _drawing.Form.Dispose();
+            _drawing.Form = null;
+            _drawing.Open(_drawing.MakePdf("other.pdf"));
+            recent = _drawing.Get<ButtonItem>("buttonItemRecentDocuments");
+            Assert.Equal(new[] { plan }, recent.SubItems.Select(i => i.Text));
+            recent.SubItems[0].PerformClick();
+            Assert.Equal(plan, _drawing.Form.MainFormData.DocumentName);
+            Assert.Single(Paths());
+        }
+
         #endregion
 
         #region Export

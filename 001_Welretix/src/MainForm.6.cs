@@ -189,6 +189,22 @@ namespace Welretix
             if (recent.Count > MaxRecentDocuments)
                 recent.RemoveRange(MaxRecentDocuments, recent.Count - MaxRecentDocuments);
             Program.SaveSettings();
+            LoadRecentFiles();
+        }
+
+        /// <summary>
+        /// Lists the recent documents in the File menu; one clicked opens as Open opens it.
+        /// </summary>
+        private void LoadRecentFiles()
+        {
+            buttonItemRecentDocuments.SubItems.Clear();
+            foreach (string path in Program.ConfigSettings.RecentDocuments)
+            {
+                ButtonItem item = new ButtonItem(null, path);
+                item.Click += delegate { OpenFile(path); };
+                buttonItemRecentDocuments.SubItems.Add(item);
+            }
+            buttonItemRecentDocuments.Enabled = buttonItemRecentDocuments.SubItems.Count > 0;
         }
 
         private ColourDialogEx InitialiseColourDialog(Control colourSwatch)

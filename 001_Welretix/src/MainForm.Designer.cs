@@ -47,6 +47,7 @@ namespace Welretix
             this.buttonItemFileExport = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFilePrint = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemFileClose = new DevComponents.DotNetBar.ButtonItem();
+            this.buttonItemRecentDocuments = new DevComponents.DotNetBar.ButtonItem();
             this.fileExit = new DevComponents.DotNetBar.ButtonItem();
             this.buttonSave = new DevComponents.DotNetBar.ButtonItem();
             this.buttonItemClose = new DevComponents.DotNetBar.ButtonItem();
@@ -312,6 +313,11 @@ namespace Welretix
             this.buttonItemFileClose.Text = "Close";
             this.buttonItemFileClose.Click += new System.EventHandler(this.fileCloseMenu_Click);
             // 
+            // buttonItemRecentDocuments
+            // 
+            this.buttonItemRecentDocuments.Name = "buttonItemRecentDocuments";
+            this.buttonItemRecentDocuments.Text = "Recent Documents";
+            // 
             // fileExit
             // 
             this.fileExit.Name = "fileExit";
@@ -331,6 +337,7 @@ namespace Welretix
             this.buttonItemFileExport,
             this.buttonItemFilePrint,
             this.buttonItemFileClose,
+            this.buttonItemRecentDocuments,
             this.fileExit});
             // 
             // buttonSave
@@ -1738,6 +1745,7 @@ namespace Welretix
         private DevComponents.DotNetBar.ButtonItem buttonItemFileExport;
         private DevComponents.DotNetBar.ButtonItem buttonItemFilePrint;
         private DevComponents.DotNetBar.ButtonItem buttonItemFileClose;
+        private DevComponents.DotNetBar.ButtonItem buttonItemRecentDocuments;
         private DevComponents.DotNetBar.ButtonItem fileExit;
         private DevComponents.DotNetBar.ButtonItem buttonSave;
         private DevComponents.DotNetBar.ButtonItem buttonItemClose;

@@ -132,6 +132,7 @@ namespace Welretix
             LoadPrintTab();
             LoadOptions();
             LoadLayout();
+            LoadRecentFiles();
 
             SetupWarningBox(null);
             UpdateRibbonEnabledState();

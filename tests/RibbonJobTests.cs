@@ -428,12 +428,21 @@ namespace Welretix.Tests
             Directory.CreateDirectory(server);
             File.Move(_drawing.MakePdf("site.pdf"), Path.Combine(server, "site.pdf"));
             _drawing.Open(null);
-            ButtonItem download = _drawing.Get<ButtonItem>("buttonItemDownload");
-            // With no drawing open, in the File menu.
-            Assert.True(download.Parent == _drawing.Get<BaseItem>("applicationButton1") && download.Visible && download.Enabled);
 
-            // The download list shows the server's drawings, the first chosen: OK.
-            TestDrawing.AtDialog("Download a drawing", "xdotool mousemove --window $W 338 318 click 1", () => _drawing.Press("buttonItemDownload"));
+            // With no drawing open, all with the mouse: File ▾, Download (the second entry); the download
+            // list shows the server's drawings, the first chosen: OK.
+            Control file = TestDrawing.All(_drawing.Form).OfType<CheckBox>().Single(c => c.Text == "File ▾");
+            Point at = file.PointToScreen(new Point(file.Width / 2, file.Height));
+            string menu = string.Format("xdotool mousemove {0} {1} click 1 sleep 1 mousemove {2} {3} click 1", at.X, at.Y - 5, at.X + 40, at.Y + 35);
+            TestDrawing.AtDialog("Download a drawing", "xdotool mousemove --window $W 338 318 click 1", () =>
+            {
+                Process.Start("sh", "-c \"" + menu + "\"");
+                for (int i = 0; i < 300 && _drawing.Form.MainFormData == null; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(50);
+                }
+            });
             Assert.Equal(Path.Combine(downloads, "site.pdf"), _drawing.Form.MainFormData.DocumentName);
             Assert.StartsWith("site - ", _drawing.Form.Text);
         }

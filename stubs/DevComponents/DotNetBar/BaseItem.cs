@@ -239,8 +239,10 @@ namespace DevComponents.DotNetBar
                     }
                     else
                     {
+                        // The menu lets the mouse go before the command runs (which may open another
+                        // program's window, which could not be clicked while the menu holds the mouse).
                         BaseItem clicked = item;
-                        menuItem.Click += delegate { clicked.OnUserClick(); };
+                        menuItem.Click += delegate { menuItem.Owner.Capture = false; clicked.OnUserClick(); };
                     }
                     entry = menuItem;
                 }

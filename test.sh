@@ -21,4 +21,4 @@ export LD_LIBRARY_PATH="$PWD/stubs/native/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PAT
 packages="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
 export MONO_IOMAP=all
 timeout 2400 xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-  tests/bin/Debug/net48/Welretix.Tests.dll -noshadow -parallel none
+  tests/bin/Debug/net48/Welretix.Tests.dll -noshadow -parallel none -verbose

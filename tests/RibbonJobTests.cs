@@ -170,7 +170,7 @@ namespace Welretix.Tests
             bool reached = false;
             editor.MouseDown += delegate { reached = true; };
             Point centre = editor.PointToScreen(new Point(editor.Width / 2, editor.Height / 2));
-            Process.Start("xdotool", "mousemove --sync " + centre.X + " " + centre.Y + " click 1").WaitForExit();
+            Process.Start("xdotool", "mousemove --sync " + centre.X + " " + centre.Y + " click 1").WaitForExit(10000);
             for (int i = 0; i < 100 && !reached; i++)
             {
                 Application.DoEvents();

@@ -32,6 +32,10 @@ namespace Welretix.Tests
         public MainForm Form;
         // Written (in Helvetica) at the foot of each page of the PDFs made next, when set.
         public string PageText;
+        // A dialog that nobody answers (a message the test did not expect, a native library's window)
+        // is closed after half a minute, so that the test fails with its text instead of the run hanging.
+        private readonly System.Threading.Timer _watchdog;
+        private string _unanswered;
 
         public TestDrawing()
         {
@@ -43,10 +47,32 @@ namespace Welretix.Tests
                 _oldEnvironment[names[i]] = Environment.GetEnvironmentVariable(names[i]);
                 Environment.SetEnvironmentVariable(names[i], Path.Combine(Folder, folders[i]));
             }
+            _watchdog = new System.Threading.Timer(delegate { CloseUnanswered(); }, null, 30000, 10000);
+        }
+
+        private void CloseUnanswered()
+        {
+            Process kill = Process.Start("pkill", "-f WelretixDialogs.exe");
+            kill.WaitForExit();
+            if (kill.ExitCode == 0)
+                _unanswered += "\na window of the native libraries";
+            try
+            {
+                Form.BeginInvoke((Action)delegate
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        _unanswered += "\n" + Texts(dialog);
+                        dialog.Close();
+                    }
+                });
+            }
+            catch (Exception) { }   // no main form (yet, or any more)
         }
 
         public void Dispose()
         {
+            _watchdog.Dispose();
             if (Form != null)
                 Form.Dispose();
             foreach (KeyValuePair<string, string> old in _oldEnvironment)
@@ -56,6 +82,7 @@ namespace Welretix.Tests
             foreach (KeyValuePair<LengthUnits, int> precision in _precision)
                 precision.Key.Precision = precision.Value;
             Directory.Delete(Folder, true);
+            Assert.True(_unanswered == null, "left open:" + _unanswered);
         }
 
         // A PDF of the given pages (width × height in points, A4 landscape by default), each with a

@@ -1,9 +1,11 @@
 #!/bin/bash
 # Starts WelreTix on the current display: ./start.sh [drawing.pdf]
-# Builds the program first when it has not been built yet or its sources are newer than the build,
-# and the native stand-ins (stubs/native) when their Makefile is there. Runs it with mono.
+# Sets the machine up first (setup.sh, as root: the Debian packages it lacks, the printer), then builds
+# the program when it has not been built yet or its sources are newer than the build, and the native
+# stand-ins (stubs/native) when their Makefile is there. Runs it with mono.
 set -e
 here="$(cd "$(dirname "$0")" && pwd)"
+"$here/setup.sh"
 exe="$here/001_Welretix/bin/Debug/net48/Welretix.exe"
 
 newer=""

@@ -107,7 +107,7 @@ namespace Welretix.UI
                 minimumY = Math.Min(p.Y, minimumY);
             }
 
-            StringFormat format = new StringFormat();
+            using StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
             string text = GetMeasurementString(Area);
             int rotate = 0;
@@ -138,6 +138,7 @@ namespace Welretix.UI
         private void PaintValue(PaintEventArgs e, StringFormat format, string text, Font font)
         {
             using (Font superFont = Area.FontSettings.Font(font.Size / 1.7f))
+            using (SolidBrush brush = new SolidBrush(Path.FontSettings.FontColour))
             {
                 RectangleF[] rectangles = GetRectangles(e.Graphics, font, superFont, text);
 
@@ -147,10 +148,10 @@ namespace Welretix.UI
                     up = text.Length;
                 }
 
-                e.Graphics.DrawString(text.Substring(0, up), font, new SolidBrush(Path.FontSettings.FontColour), rectangles[0], format);
+                e.Graphics.DrawString(text.Substring(0, up), font, brush, rectangles[0], format);
                 if (up < text.Length)
                 {
-                    e.Graphics.DrawString(text.Substring(up + 1), superFont, new SolidBrush(Path.FontSettings.FontColour), rectangles[1], format);
+                    e.Graphics.DrawString(text.Substring(up + 1), superFont, brush, rectangles[1], format);
                 }
             }
         }

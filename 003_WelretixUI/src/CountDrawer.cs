@@ -352,6 +352,7 @@ namespace Welretix.UI
                 else
                 {
                     e.Graphics.DrawEllipse(pen, newRect.X, newRect.Y, newRect.Width, newRect.Height);
+                    brush.Dispose();
                 }
             }
             catch (Exception err)

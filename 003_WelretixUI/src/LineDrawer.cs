@@ -199,7 +199,7 @@ namespace Welretix.UI
                 var rect = GetRectangle(e.Graphics, font, page1, page2);
                 var angle = GetAngle(page1, page2);
 
-                var format = new StringFormat();
+                using var format = new StringFormat();
                 format.Alignment = StringAlignment.Center;
                 using (var graphicsState = new GraphicsStateSaver(e.Graphics))
                 {

@@ -398,7 +398,7 @@ namespace Welretix.UI
             if (currentPageIndex < 0) return;
 
 
-            Region region = new Region(e.ClipRectangle);
+            using Region region = new Region(e.ClipRectangle);
 
             if (PDFView.ScaleSettings(currentPageIndex).PageScale != null)
             {

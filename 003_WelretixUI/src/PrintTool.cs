@@ -158,7 +158,10 @@ namespace Welretix.UI
                 {
                     printDocument.Print();
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
             }
         }
 

@@ -328,9 +328,15 @@ namespace Welretix.UI
                      writer.WriteStartElement(key);
                      IMeasurement measurement = (IMeasurement)keyValue;
                      measurement.OnSerialisationError += HandleSerialisationError;
-                     measurement.WriteXml(writer);
+                     try
+                     {
+                         measurement.WriteXml(writer);
+                     }
+                     finally
+                     {
+                         measurement.OnSerialisationError -= HandleSerialisationError;
+                     }
                      writer.WriteEndElement();
-                     measurement.OnSerialisationError -= HandleSerialisationError;
                  }
                  else if (keyValue != null)
                  {
@@ -356,7 +362,7 @@ namespace Welretix.UI
       protected void RaiseSerialisationError(string propertyName, object propertyValue, string errMsg)
       {
           if (this._OnToolSerialisationError != null)
-              this._OnToolSerialisationError(this, propertyName, string.Empty, errMsg);
+              this._OnToolSerialisationError(this, propertyName, Convert.ToString(propertyValue), errMsg);
       }
       #endregion
    }

@@ -18,8 +18,6 @@ namespace Welretix.UI
             foreach (IMeasurementTool tool in tools)
             {
                 MeasurementTools[tool] = tool.LineWidth;
-                var mes = (tool.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement);
-                mes.OnModified();                
             }
         }
 
@@ -28,6 +26,7 @@ namespace Welretix.UI
             foreach (IMeasurementTool item in MeasurementTools.Keys)
             {   
                 item.LineWidth = _newLineWidth;                
+                (item.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement).OnModified();
             }
             Controller.PDFView.Invalidate();
         }
@@ -37,6 +36,7 @@ namespace Welretix.UI
             foreach (var item in MeasurementTools)
             {
                 item.Key.LineWidth = item.Value;
+                (item.Key.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement).OnModified();
             }
             Controller.PDFView.Invalidate();
         }

@@ -19,8 +19,6 @@ namespace Welretix.UI
             foreach (IMeasurementTool tool in tools)
             {
                 MeasurementTools[tool] = tool.Colour.Value;
-                var mes = (tool.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement);
-                mes.OnModified();                
             }
         }
 
@@ -29,6 +27,7 @@ namespace Welretix.UI
             foreach (IMeasurementTool item in MeasurementTools.Keys)
             {   
                 item.Colour = _newColour;                
+                (item.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement).OnModified();
             }
             Controller.PDFView.Invalidate();
         }
@@ -38,6 +37,7 @@ namespace Welretix.UI
             foreach (var item in MeasurementTools)
             {
                 item.Key.Colour = item.Value;
+                (item.Key.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement).OnModified();
             }
             Controller.PDFView.Invalidate();
         }

@@ -175,7 +175,7 @@ namespace Welretix.UI
 
                 foreach (IMeasurementTool tool in deleteAction.MeasurementTools)
                 {
-                    if (tool is CalibrationTool)
+                    if (!(tool is CalibrationToolUserDefined) && tool is CalibrationTool)
                     {
                         Load(tool.IMeasurement);
                     }

@@ -136,6 +136,19 @@ namespace Welretix.Tests
             _drawing.Click(100, 172);
             _drawing.Press("buttonSelectTool");
             _drawing.AssertRows("7.62 m");
+
+            // an area's third point undone, then Escape drops the area of one side: nothing is
+            // left to redo, and Undo takes back the path's last point
+            _drawing.Press("buttonAreaTool");
+            foreach (PointF p in new[] { new PointF(300, 300), new PointF(372, 300), new PointF(372, 372) })
+                _drawing.Click(p.X, p.Y);
+            _drawing.Press("buttonUndo");
+            TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Escape));
+            _drawing.Press("buttonSelectTool");
+            _drawing.AssertRows("7.62 m");
+            Assert.False(_drawing.Get<ButtonItem>("buttonRedo").Enabled);
+            _drawing.Press("buttonUndo");
+            _drawing.AssertRows("5.08 m");
         }
 
         [Fact]

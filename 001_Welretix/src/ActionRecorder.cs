@@ -75,8 +75,16 @@ namespace Welretix
 		{
 			int pos = m_actions.IndexOf(action);
 			m_actions.Remove(action);
-			if (pos != -1 && pos <= m_currentAction)
+			if (pos != -1 && pos < m_currentAction)
 				m_currentAction--;
+			if (pos != -1)	// the grouping follows the actions left: the one before joins the next only if the removed one did
+			{
+				if (pos > 0)
+					m_combineWithNext[pos - 1] &= m_combineWithNext[pos];
+				for (int i = pos; i < m_actions.Count; i++)
+					m_combineWithNext[i] = m_combineWithNext[i + 1];
+				m_combineWithNext.Remove(m_actions.Count);
+			}
 			if (m_currentAction > m_actions.Count)
 				m_currentAction = m_actions.Count;
 			if (m_actions.Count == 0)

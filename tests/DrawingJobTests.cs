@@ -419,7 +419,7 @@ namespace Welretix.Tests
         }
 
         [Fact]
-        public void AFileThatIsNotAPdfSaysSoAndLeavesNothingOpen()
+        public void AFileThatCannotBeOpenedSaysSoAndLeavesNothingOpen()
         {
             string path = Path.Combine(_drawing.Folder, "notes.pdf");
             File.WriteAllText(path, "These are not drawings.");
@@ -431,6 +431,14 @@ namespace Welretix.Tests
             Assert.False(_drawing.Get<DevComponents.DotNetBar.ButtonItem>("buttonPathTool").Enabled);
             // the file is not held open
             using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+
+            // a drawing another program holds: the error is reported, OK, and nothing is open
+            string held = _drawing.MakePdf("plan.pdf");
+            using (File.Open(held, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                TestDrawing.AtDialog("Error report", "xdotool key Return", () => _drawing.Open(held));
+            Assert.Contains("whilst attempting to open " + held, File.ReadAllText(Path.Combine(_drawing.Folder, "error-reports.log")));
+            Assert.Null(_drawing.Form.MainFormData);
+            Assert.Equal("WelreTix", _drawing.Form.Text);
         }
     }
 }

@@ -1039,7 +1039,7 @@ namespace Welretix
             }
             catch { }
 
-            if (MainFormData != null)
+            if (MainFormData != null && MainFormData.DocumentStream != null)   // none when the file could not be opened
             {
                 MainFormData.DocumentStream.Flush();
                 MainFormData.DocumentStream.Close();

@@ -361,6 +361,24 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void TheDrawingsDataInBinaryFormReadsBackAsItAndNothingElse()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            DataSerializer read = new DataSerializer();
+            read.DeserialiseBinary(new DataSerializer(null, _drawing.Form.MainFormData.TallPdfView, "1.0").SerialiseBinary());
+            PageScale scale = read.Data.PageScales.Single();
+            Assert.Equal(new object[] { 0, "Metres", 100.0, "1.0" }, new object[] { scale.PageNo, scale.UnitOfMeasure, scale.Scale, read.Data.QSVersion });
+
+            // another object in its place is refused before it is made
+            using (MemoryStream other = new MemoryStream())
+            {
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(other, new System.Collections.ArrayList { "data" });
+                Assert.Throws<System.Runtime.Serialization.SerializationException>(() => read.DeserialiseBinary(Convert.ToBase64String(other.ToArray())));
+            }
+        }
+
+        [Fact]
         public void RecoverAnAutosave()
         {
             string path = _drawing.MakePdf("plan.pdf"), autosave = Path.ChangeExtension(path, ".qs~");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using System.Collections.Generic;
@@ -38,6 +39,24 @@ namespace Welretix
         public int PageNo { get { return _PageNo; } set { _PageNo = value; } }
         public string UnitOfMeasure { get { return _UnitOfMeasure; } set { _UnitOfMeasure = value; } }
         public double? Scale { get { return _Scale; } set { _Scale = value; } }
+    }
+
+    /// <summary>
+    /// Lets the binary form be read back only as the types it is written with (the data, its page
+    /// scales and the types of their fields), so data altered outside cannot make any other object.
+    /// </summary>
+    internal class SerializedDataBinder : SerializationBinder
+    {
+        private static readonly List<Type> Allowed = new List<Type> { typeof(SerializedData), typeof(ToolCollection),
+            typeof(List<PageScale>), typeof(PageScale[]), typeof(PageScale), typeof(double?) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !Allowed.Contains(type))
+                throw new SerializationException("The data holds a type it is not written with: " + typeName);
+            return type;
+        }
     }
 
     public class DataSerializer
@@ -135,6 +154,7 @@ namespace Welretix
             using (MemoryStream memoryStream = new MemoryStream(binaryData))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new SerializedDataBinder();
                 memoryStream.Seek(0, SeekOrigin.Begin);
                 Data = (SerializedData)formatter.Deserialize(memoryStream);
             }

@@ -200,7 +200,7 @@ namespace Welretix
 				PointF pointTopLeft = new PointF( (float)ts.X, (float)ts.Y );
 				PointF pointBottomRight = new PointF( (float)ts.X + (float)ts.BoundingBox.Width, (float)ts.Y + (float)ts.BoundingBox.Height );
 				PointF[] points = new PointF[] { pointTopLeft, pointBottomRight };
-				rotateMatrix.TransformPoints(points);
+				combinedMatrix.TransformPoints(points);
 				pointTopLeft = points[0];
 				pointBottomRight = points[1];
 				SizeF boxSize = new SizeF(Math.Abs( pointBottomRight.X - pointTopLeft.X), Math.Abs( pointBottomRight.Y - pointTopLeft.Y));
@@ -226,7 +226,7 @@ namespace Welretix
 				}
 
 				prevPointTopLeft = pointTopLeft;
-				prevBoxWidth = ts.BoundingBox.Width;
+				prevBoxWidth = boxSize.Width;
 				lines.Add(ts.Text);
 			}
 

@@ -114,7 +114,7 @@ namespace Welretix
       // set the column count for the print layout
       try
       {
-        int i = (int)Convert.ToDouble(textBoxColumns.Text);
+        int i = (int)Convert.ToDouble(textBoxColumns.ControlText);
         MainFormData.PrintTool.Columns = i;
         pagesViewer.Invalidate( true );
       }

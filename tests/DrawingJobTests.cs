@@ -226,6 +226,34 @@ namespace Welretix.Tests
             _drawing.AssertRows("5.08 m");
         }
 
+        [Fact]
+        public void TheMagnetSnapsToLinesButNotToShortStrokes()
+        {
+            // a page with a stroke shorter than the lines the magnet takes (25 points) and a long line
+            string path = Path.Combine(_drawing.Folder, "strokes.pdf");
+            using (PdfSharp.Pdf.PdfDocument document = new PdfSharp.Pdf.PdfDocument())
+            {
+                PdfSharp.Pdf.PdfPage page = document.AddPage();
+                page.Width = PdfSharp.Drawing.XUnit.FromPoint(842);
+                page.Height = PdfSharp.Drawing.XUnit.FromPoint(595);
+                using (PdfSharp.Drawing.XGraphics g = PdfSharp.Drawing.XGraphics.FromPdfPage(page))
+                {
+                    g.DrawLine(PdfSharp.Drawing.XPens.Black, 400, 150, 420, 150);
+                    g.DrawLine(PdfSharp.Drawing.XPens.Black, 100, 300, 700, 300);
+                }
+                document.Save(path);
+            }
+            _drawing.Open(path);
+            _drawing.Press("buttonMagnet");
+            _drawing.Press("buttonPathTool");
+            _drawing.Click(410, 153);
+            _drawing.Click(600, 303);
+            _drawing.Press("buttonSelectTool");
+            var points = ((PathTool)_drawing.Controller.Tools.Tools.Single()).Measurement.PathPoints;
+            Assert.InRange(points[0].PageY, 152, 154);
+            Assert.Equal(300, points[1].PageY, 0);
+        }
+
         // A click (press, release) on the middle of the page's thumbnail, as Mono delivers it: the
         // control holds the mouse capture from the press to the release.
         private void ClickThumbnail(int page)

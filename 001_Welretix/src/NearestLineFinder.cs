@@ -178,12 +178,12 @@ namespace Welretix
 
         matrix.TransformPoints(floatPoints);
 
-        // Require this so that we don't end up adding zero length lines
+        // Require this so that we don't end up adding zero length lines, nor any up to the minimum length
         Welretix.ElementData.Line newLine = new Welretix.ElementData.Line(
                                     new ElementData.PagePoint(m_page.Index, floatPoints[0]),
                                     new ElementData.PagePoint(m_page.Index, floatPoints[1]));
 
-        if (newLine.GetVector().GetLength() > 1.0)
+        if (newLine.GetVector().GetLength() > MinimumLineLength)
         {
           m_lineMap.Add(newLine);
         }

@@ -375,7 +375,7 @@ namespace Welretix
 
         public void RemoveScaleSource(CalibrationInfo calibrationInfo)
         {
-            if (calibrationInfo.Source == ScaleSource.AutoDetect || calibrationInfo.Source == ScaleSource.UserTypedBoundingBox)
+            if (calibrationInfo.Source == ScaleSource.AutoDetect)
             {
                 NonCalibrationScale = null;
                 NonCalibrationSource = ScaleSource.None;

@@ -156,11 +156,13 @@ namespace Welretix
         {
             get
             {
-                return m_lengthUnits.Name;
+                return m_lengthUnits != null ? m_lengthUnits.Name : null;
             }
             set
             {
                 m_lengthUnitsName = value;
+                if (value != null)
+                    LengthUnits = LengthUnits.FromName(value);
             }
         }
 

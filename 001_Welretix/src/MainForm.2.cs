@@ -525,7 +525,7 @@ namespace Welretix
                 if (pageIndex < 0) return;
                 // The rulers (and the grid drawn from them) follow the page as it is scrolled and zoomed.
                 UpdateRulers();
-                var clipRegion = new Region(e.ClipRectangle);
+                using (var clipRegion = new Region(e.ClipRectangle))
                 using (Brush whiteBrush = new SolidBrush(Color.FromArgb(
                     (int)(2.55 * (100 - MainFormData.TallPdfView.ScaleSettings(pageIndex).PdfAlpha)), Color.White)))
                     e.Graphics.FillRegion(whiteBrush, clipRegion);
@@ -588,6 +588,7 @@ namespace Welretix
                 var oldClipRegion = graphics.Clip;
                 var newClipRegion = new Region(new Rectangle(rR.X, rL.Y, rR.Width, rL.Height));
                 graphics.Clip = newClipRegion;
+                newClipRegion.Dispose();   // the graphics keeps a copy
 
                 var h = pagesViewer.ClientRectangle.Height;
                 var w = pagesViewer.ClientRectangle.Width;
@@ -621,6 +622,7 @@ namespace Welretix
                 }
 
                 graphics.Clip = oldClipRegion;
+                oldClipRegion.Dispose();
             }
         }
 

@@ -278,6 +278,7 @@ namespace Welretix
         // Update the margins button, and all
         PaperChanged(setup.PageSettings);
       }
+      setup.Dispose();
     }
 
     private void UpdatePaperOrientation( bool landscape )

@@ -67,8 +67,8 @@ namespace Welretix
 
                 if (index != PagesViewer.CurrentPageIndex)
                 {
-                    Pen pen = new Pen(Color.Green, 24f);
-                    e.Graphics.DrawLine(pen, thisPageView.Left, thisPageView.Top, thisPageView.Left, thisPageView.Bottom);
+                    using (Pen pen = new Pen(Color.Green, 24f))
+                        e.Graphics.DrawLine(pen, thisPageView.Left, thisPageView.Top, thisPageView.Left, thisPageView.Bottom);
                 }
 			}
 		}

@@ -84,13 +84,14 @@ namespace Welretix
 
 	  public Matrix Page2ClientTransform(TallComponents.PDF.Page page)
 	  {
-		  Matrix matrix = new Matrix();
+		  Matrix matrix = null;
 		  if (page != null)
 		  {
 			  matrix = PagesViewer.DocumentToClientTransform.CreateGdiMatrix();
-			  matrix.Multiply(PagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix());
+			  using (Matrix pageToDocument = PagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix())
+				  matrix.Multiply(pageToDocument);
 		  }
-		  return matrix;
+		  return matrix ?? new Matrix();
 
 	  }
    
@@ -203,7 +204,7 @@ namespace Welretix
 
 			   // Draw a transparent white over the page so that we can try to see
 			   // more clearly the green and red annotations.
-			   var region = new Region(graphics.ClipBounds);
+			   using (var region = new Region(graphics.ClipBounds))
 			   using (var transparentBrush = new SolidBrush(System.Drawing.Color.FromArgb((int)(2.55*(100 - ScaleSettings(pageIndex).PdfAlpha)), System.Drawing.Color.White)))
 				   graphics.FillRegion(transparentBrush, region);
 			   DrawTools(graphics, pageIndex, Tools, displayText);

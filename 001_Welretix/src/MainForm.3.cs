@@ -454,6 +454,7 @@ namespace Welretix
                     buttonCalibrationTool.Checked = true;
                     buttonSingleLineTool.Checked = false;
                     buttonSelectTool.Checked = false;
+                    buttonItemCount.Checked = false;
                     buttonAnnotationTool.Checked = false;
                     break;
 

@@ -112,7 +112,7 @@ namespace Welretix
                 else
                 {
                     colorCombControlLineColour.Width = 9;
-                    colorCombControlLineColour.Height = buttonAreaTool.Size.Height - 2 * gap2;
+                    colorCombControlLineColour.Height = buttonSingleLineTool.Size.Height - 2 * gap2;
                     colorCombControlLineColour.Location = new Point(buttonSingleLineTool.DisplayRectangle.Location.X - 5, buttonSingleLineTool.DisplayRectangle.Location.Y + gap2);
                 }
 

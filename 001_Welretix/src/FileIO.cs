@@ -79,15 +79,12 @@ namespace Welretix
             }
             else
             {
-                // Example: "plan.tif" becomes "plan.PDF", because everything from the last dot
-                // onward is removed and ".PDF" is appended, so the caller goes on to work with the
-                // PDF.
+                // Example: "plan.tif" becomes "plan.PDF", because the file name's extension (if any)
+                // is replaced by ".PDF", so the caller goes on to work with the PDF.
                 if (ImgFile_IsAvailableAsPDF2(filename) == 0)
                 {
                     //Let grid and engine work on PDF is avail
-                    int i = filename.LastIndexOf(".");
-                    filename = filename.Remove(i);
-                    filename = filename + ".PDF";
+                    filename = System.IO.Path.ChangeExtension(filename, ".PDF");
                 }
                 else
                     ret = false;

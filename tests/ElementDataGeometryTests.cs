@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using Welretix.ElementData;
 using Welretix.ElementData.Interfaces;
 using Xunit;
@@ -174,6 +175,23 @@ namespace Welretix.Tests
                 Assert.Equal(x, p.PageX, 9);
                 Assert.Equal(y, p.PageY, 9);
             }
+        }
+
+        [Fact]
+        public void FullBoundsCoverEveryPointOfACountOrANote()
+        {
+            var count = new Count(0);
+            count.Add(new PagePoint(0, 10, 10), true);
+            count.Add(new PagePoint(0, 50, 30), true);
+            count.Add(new PagePoint(0, 20, 80), true);
+            Assert.Equal(new RectangleF(10, 10, 40, 70), count.BoundingRect(false));
+            Assert.Equal(new RectangleF(10, 10, 0, 0), count.BoundingRect(true));
+
+            var note = new Annotation(0);
+            Assert.Equal(RectangleF.Empty, note.BoundingRect(false)); // nothing drawn yet
+            note.Points.Add(new PagePoint(0, 50, 40));
+            note.Points.Add(new PagePoint(0, 10, 10)); // dragged up and to the left
+            Assert.Equal(new RectangleF(10, 10, 40, 30), note.BoundingRect(false));
         }
     }
 }

@@ -210,7 +210,7 @@ namespace Welretix.ElementData
         {
             RectangleF bounds;
 
-            if (initialPointOnly)
+            if (initialPointOnly || StartPagePoint == null)
             {
                 if (StartPagePoint == null)
                 {
@@ -223,7 +223,7 @@ namespace Welretix.ElementData
             }
             else
             {
-                bounds = new RectangleF((float)StartPagePoint.PageX, (float)StartPagePoint.PageY,
+                bounds = new RectangleF((float)Math.Min(StartPagePoint.PageX, EndPagePoint.PageX), (float)Math.Min(StartPagePoint.PageY, EndPagePoint.PageY),
                                    (float)Math.Abs(StartPagePoint.PageX - EndPagePoint.PageX),
                                    (float)Math.Abs(StartPagePoint.PageY - EndPagePoint.PageY));
             }

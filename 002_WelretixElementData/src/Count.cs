@@ -235,8 +235,15 @@ namespace Welretix.ElementData
         public override RectangleF BoundingRect(bool initialPointOnly)
         {
             // Gives a zero-size rectangle at the first point, or Empty when there are no points;
-            // initialPointOnly does not change the result.
+            // the full bounds are widened from there to take in every point.
             RectangleF r= StartPagePoint == null ? RectangleF.Empty : new RectangleF((float) StartPagePoint.PageX, (float) StartPagePoint.PageY, 0, 0);
+            if (!initialPointOnly)
+            {
+                foreach (PagePoint pPoint in Points)
+                {
+                    r = RectangleF.Union(r, new RectangleF((float) pPoint.PageX, (float) pPoint.PageY, 0, 0));
+                }
+            }
             return r;
         }
         public override bool CanChangeDimensions

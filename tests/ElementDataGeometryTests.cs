@@ -193,5 +193,29 @@ namespace Welretix.Tests
             note.Points.Add(new PagePoint(0, 10, 10)); // dragged up and to the left
             Assert.Equal(new RectangleF(10, 10, 40, 30), note.BoundingRect(false));
         }
+
+        [Fact]
+        public void ACopiedCountOrNoteIsEditedApartFromItsOriginal()
+        {
+            var count = new Count(0);
+            count.Add(new PagePoint(0, 2, 5), true);
+            count.Add(new PagePoint(0, 7, 5), true);
+            count.Close();
+            var countCopy = new Count(count);
+            countCopy.Add(new PagePoint(0, 9, 9), true);
+            countCopy.RotatePoints(100, 200, eRotationType.ROTATE_FLIP_X);
+            Assert.True(countCopy.IsClosed);
+            Assert.Equal(new[] { new PagePoint(0, 2, 5), new PagePoint(0, 7, 5) }, count.Points);
+
+            var note = new Annotation(0) { AnnotationText = "Skirting", RotationAngle = 90, IsClosed = true };
+            note.Points.Add(new PagePoint(0, 2, 5));
+            var noteCopy = new Annotation(note);
+            noteCopy.Points.Add(new PagePoint(0, 9, 9));
+            noteCopy.RotatePoints(100, 200, eRotationType.FLIP_Y);
+            Assert.Equal("Skirting", noteCopy.AnnotationText);
+            Assert.Equal(90, noteCopy.RotationAngle);
+            Assert.True(noteCopy.IsClosed);
+            Assert.Equal(new[] { new PagePoint(0, 2, 5) }, note.Points);
+        }
     }
 }

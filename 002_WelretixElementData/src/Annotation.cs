@@ -58,10 +58,13 @@ namespace Welretix.ElementData
         public Annotation(Annotation annotation)
         {
             PageIndex = annotation.PageIndex;
-            Points = annotation.Points;
+            Points = annotation.Points.ConvertAll(p => new PagePoint(p) { ToolModifiers = p.ToolModifiers, SnappedLine = p.SnappedLine });
             this.FontSettings = annotation.FontSettings;
             Description = annotation.Description;
             LinkedID = annotation.LinkedID;
+            AnnotationText = annotation.AnnotationText;
+            RotationAngle = annotation.RotationAngle;
+            IsClosed = annotation.IsClosed;
         }
 
         public PagePoint StartPagePoint

@@ -50,10 +50,11 @@ namespace Welretix.ElementData
         public Count(Count count)
         {
             PageIndex = count.PageIndex;
-            // Shares the same list instance, so points added to or removed from either copy appear
-            // in both.
-            Points = count.Points;
+            // Copies each point into a list of its own, so the copy is edited and rotated apart
+            // from the original.
+            Points = count.Points.ConvertAll(p => new PagePoint(p) { ToolModifiers = p.ToolModifiers, SnappedLine = p.SnappedLine });
             Colour = count.Colour;
+            IsClosed = count.IsClosed;
         }
 
         public PagePoint StartPagePoint

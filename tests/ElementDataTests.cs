@@ -76,6 +76,8 @@ namespace Welretix.Tests
         [InlineData("Inches", true, 2.5, 2, true, "2 1/2\"\u00B2")]
         [InlineData("Feet", true, 10.0, 1, true, "10' 0")]             // whole feet
         [InlineData("Feet", true, 10.99, 1, true, "11' 0")]            // 11.88 in rounds up to the next foot
+        [InlineData("Feet", true, -2.5, 1, true, "-2' 6\"")]           // negative lengths keep their inches
+        [InlineData("Feet", true, -0.5, 1, true, "-0' 6\"")]           // and, under a foot, their sign
         public void LengthTextFollowsUnitPrecisionAndDimensions(string unit, bool fractions, double value, int dimensions, bool showUnits, string text)
         {
             LengthUnits units = Unit(unit);

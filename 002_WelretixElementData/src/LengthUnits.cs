@@ -309,7 +309,7 @@ namespace Welretix.ElementData
             {
                 wholeNumberPart = (int)Math.Ceiling(length);
             }
-            double remainderPart = convertedLength - wholeNumberPart;
+            double remainderPart = convertedLength - Math.Abs(wholeNumberPart);
             if (remainderPart == 0)
             {
                 fractionalPart = "0";
@@ -334,7 +334,7 @@ namespace Welretix.ElementData
             {
                 fractionalPart = formatInch(remainderPart * 12);
             }
-            return wholeNumberPart.ToString() + Convert.ToChar(39) + " " + fractionalPart;
+            return (length < 0 && wholeNumberPart == 0 ? "-" : "") + wholeNumberPart.ToString() + Convert.ToChar(39) + " " + fractionalPart;
         }
 
         public string formatInch(double length)

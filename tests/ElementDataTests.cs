@@ -61,6 +61,8 @@ namespace Welretix.Tests
         [InlineData("Feet", "10 ft", true, 10)]             // feet as a word, no inches
         [InlineData("Feet", "10' x", false, 0)]             // a bad inch part
         [InlineData("Feet", "abc", false, 0)]               // no number at all
+        [InlineData("Inches", "1.2.5\"", false, 0)]          // two decimal separators
+        [InlineData("Feet", "1.5.", false, 0)]              // the same in feet, as typed key by key
         public void TypedLengthIsReadOrRefused(string unit, string input, bool accepted, double value)
         {
             Assert.Equal(accepted, Unit(unit).ValidateInput(input, out double read));

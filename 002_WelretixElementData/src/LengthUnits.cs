@@ -494,9 +494,10 @@ namespace Welretix.ElementData
                             string subStrVal = input.Substring(currentIndex - 1);
                             if (ValidateInchesInput(subStrVal, out value, decSeperator, lastChar))
                             {
-                                if (wholeNumberPart != string.Empty)
+                                if (wholeNumberPart != string.Empty && !double.TryParse(wholeNumberPart, out wholeNumberValue))
                                 {
-                                    wholeNumberValue = double.Parse(wholeNumberPart);
+                                    value = 0;
+                                    return false;
                                 }
                                 value = wholeNumberValue + (value / 12);
                                 return true;
@@ -519,9 +520,10 @@ namespace Welretix.ElementData
                             wholeNumberPart = tempStringVal;
                         }
                     }
-                    if (wholeNumberPart != string.Empty)
+                    if (wholeNumberPart != string.Empty && !double.TryParse(wholeNumberPart, out wholeNumberValue))
                     {
-                        wholeNumberValue = double.Parse(wholeNumberPart);
+                        value = 0;
+                        return false;
                     }
 
                     value = wholeNumberValue + (decimalValue / 12);
@@ -609,13 +611,16 @@ namespace Welretix.ElementData
             }
             double dec = 0;
             double whole = 0;
-            if (!string.IsNullOrEmpty(decimalpart) && !string.IsNullOrEmpty(denominator) && double.Parse(denominator) != 0)
+            double top = 0, bottom = 0;
+            if (!string.IsNullOrEmpty(decimalpart) && !string.IsNullOrEmpty(denominator) && !(double.TryParse(decimalpart, out top) && double.TryParse(denominator, out bottom))
+                || wholeNum != string.Empty && !double.TryParse(wholeNum, out whole))
             {
-                dec = double.Parse(decimalpart) / double.Parse(denominator);
+                value = 0;
+                return false;
             }
-            if (wholeNum != string.Empty)
+            if (bottom != 0)
             {
-                whole = double.Parse(wholeNum);
+                dec = top / bottom;
             }
             value = whole + dec;
             return true;

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Xml;
 using Welretix.ElementData;
+using Welretix.ElementData.Attributes;
 using Welretix.ElementData.Interfaces;
 using Xunit;
 
@@ -216,6 +219,40 @@ namespace Welretix.Tests
             Assert.Equal(90, noteCopy.RotationAngle);
             Assert.True(noteCopy.IsClosed);
             Assert.Equal(new[] { new PagePoint(0, 2, 5) }, note.Points);
+        }
+
+        // A measurement that lists other items, written as its SubItems and ItemIDs elements.
+        private class GroupedCount : Count
+        {
+            [CustomXMLSerialisable(Order = 20)]
+            public List<string> SubItems { get; set; }
+
+            [CustomXMLSerialisable(Order = 21)]
+            public List<string> ItemIDs { get; set; }
+        }
+
+        [Fact]
+        public void WritingListsOfItemsOverAndOverBuildsNoNewAssemblies()
+        {
+            var grouped = new GroupedCount { Points = new List<PagePoint>(), SubItems = new List<string> { "Walls" }, ItemIDs = new List<string> { "7" } };
+            Func<string> write = () =>
+            {
+                var text = new System.IO.StringWriter();
+                using (XmlWriter writer = XmlWriter.Create(text, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment }))
+                {
+                    grouped.WriteXml(writer);
+                }
+                return text.ToString();
+            };
+            string xml = write();
+            Assert.Contains("<SubItems><string>Walls</string></SubItems><ItemIDs><string>7</string></ItemIDs>", xml);
+
+            int assemblies = AppDomain.CurrentDomain.GetAssemblies().Length;
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Equal(xml, write());
+            }
+            Assert.Equal(assemblies, AppDomain.CurrentDomain.GetAssemblies().Length);
         }
     }
 }

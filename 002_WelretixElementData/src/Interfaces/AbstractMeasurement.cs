@@ -307,14 +307,14 @@ namespace Welretix.ElementData.Interfaces
                         {
                             var xns = new XmlSerializerNamespaces();
                             xns.Add("", "");
-                            var ser = new XmlSerializer(propertyTypeDic[key],new XmlRootAttribute("SubItems"));
+                            var ser = GetRootedSerializer(propertyTypeDic[key], "SubItems");
                             ser.Serialize(writer, valueObj, xns);
                         }
                         else if (key == "ItemIDs")
                         {
                             var xns = new XmlSerializerNamespaces();
                             xns.Add("", "");
-                            var ser = new XmlSerializer(propertyTypeDic[key], new XmlRootAttribute("ItemIDs"));
+                            var ser = GetRootedSerializer(propertyTypeDic[key], "ItemIDs");
                             ser.Serialize(writer, valueObj, xns);
                         }
                         else if (valueObj != null)
@@ -331,6 +331,24 @@ namespace Welretix.ElementData.Interfaces
             }
             catch (Exception ex) {
                 this.RaiseSerialisationError(this.GetType().ToString(), "The Measurement object", ex.Message);
+            }
+        }
+
+        // A serializer made with its own root builds a new assembly each time, which is never
+        // unloaded; one is made for each type and root and kept.
+        private static readonly Dictionary<Tuple<Type, string>, XmlSerializer> m_rootedSerializers = new Dictionary<Tuple<Type, string>, XmlSerializer>();
+
+        private static XmlSerializer GetRootedSerializer(Type type, string root)
+        {
+            lock (m_rootedSerializers)
+            {
+                XmlSerializer ser;
+                if (!m_rootedSerializers.TryGetValue(Tuple.Create(type, root), out ser))
+                {
+                    ser = new XmlSerializer(type, new XmlRootAttribute(root));
+                    m_rootedSerializers[Tuple.Create(type, root)] = ser;
+                }
+                return ser;
             }
         }
 

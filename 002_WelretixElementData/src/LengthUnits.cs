@@ -281,10 +281,12 @@ namespace Welretix.ElementData
             }
             if (showUnits)
             {
-                if ((m_name == "Feet") || (m_name == "Inches"))
+                if (((m_name == "Feet") || (m_name == "Inches")) && m_fractionalDisplay)
                 {
                     if (dimensionality == 2)
                         sb.Append(char.ConvertFromUtf32(178));
+                    else if (dimensionality == 3)
+                        sb.Append(char.ConvertFromUtf32(179));
                 }
                 else
                 {
@@ -360,8 +362,8 @@ namespace Welretix.ElementData
                 {
                     int dem = 64;
                     double rem = Math.Round(remainderPart * 64, 0);
-                    double decPart = Math.Round(decimalPart, 0);
-                    quotationMark = decPart + " " + LowestDenominator(dem, rem);
+                    double decPart = Math.Round(decimalPart, 0) + Math.Truncate(rem / dem);
+                    quotationMark = Math.Abs(rem) % dem == 0 ? decPart.ToString() : decPart + " " + LowestDenominator(dem, rem);
                 }
             }
             else

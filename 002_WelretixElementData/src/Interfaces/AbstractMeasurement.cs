@@ -67,9 +67,9 @@ namespace Welretix.ElementData.Interfaces
             {
                 if (_description != value)
                 {
+                    _description = value;
                     OnModified();
                 }
-                _description = value;
             }
         }
 
@@ -130,9 +130,9 @@ namespace Welretix.ElementData.Interfaces
             {
                 if (_material != value)
                 {
+                    _material = value;
                     OnModified();
                 }
-                _material = value;
             }
         }
 
@@ -148,9 +148,9 @@ namespace Welretix.ElementData.Interfaces
             {
                 if (_category != value)
                 {
+                    _category = value;
                     OnModified();
                 }
-                _category = value;
             }
         }
 
@@ -181,7 +181,7 @@ namespace Welretix.ElementData.Interfaces
 
         public XmlSchema GetSchema()
         {
-            throw null;
+            return null;
         }
 
         public virtual void ReadXml(XmlReader reader)

@@ -93,8 +93,11 @@ namespace Welretix.ElementData
         private FontFamily GetFontFamilyForName(string fontName)
         {
             // Scans the installed families for an exact, case-sensitive name match.
-            System.Drawing.Text.InstalledFontCollection oFC = new System.Drawing.Text.InstalledFontCollection();
-            FontFamily[] families = oFC.Families;
+            FontFamily[] families;
+            using (System.Drawing.Text.InstalledFontCollection oFC = new System.Drawing.Text.InstalledFontCollection())
+            {
+                families = oFC.Families;
+            }
 
             int numFamilies = families.Length;
 

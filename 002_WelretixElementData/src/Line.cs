@@ -98,7 +98,7 @@ namespace Welretix.ElementData
 
             var u = ((p.PageX - this.StartPagePoint.PageX) * (this.EndPagePoint.PageX - this.StartPagePoint.PageX) + (p.PageY - this.StartPagePoint.PageY) * (this.EndPagePoint.PageY - this.StartPagePoint.PageY)) / norm;
 
-            if (u < 0) u = 0.0;
+            if (u < 0 || norm == 0) u = 0.0;
             else if (u > 1) u = 1.0;
             else u += 0.00000001;
 

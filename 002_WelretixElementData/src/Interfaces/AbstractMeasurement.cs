@@ -455,7 +455,7 @@ namespace Welretix.ElementData.Interfaces
         {
             if (this.OnSerialisationError != null)
             {
-                this.OnSerialisationError(this, propertyName, String.Empty, errMsg);
+                this.OnSerialisationError(this, propertyName, Convert.ToString(propertyValue), errMsg);
             }
         }
     }

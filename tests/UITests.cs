@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Welretix.ElementData;
@@ -41,6 +42,41 @@ namespace Welretix.Tests
 
             box.Text = " ";
             Assert.Equal(0, input.MeasurementHeight);
+        }
+
+        [Fact]
+        public void RulerOverAPageOfNoLengthOrTurnedAroundMarksNothing()
+        {
+            // Run apart, so that a ruler that never finishes its spacing fails the test instead of hanging it.
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    foreach (DockStyle dock in new[] { DockStyle.Top, DockStyle.Left })
+                    {
+                        using (RulerControl ruler = new RulerControl { Dock = dock, Size = new Size(600, 600) })
+                        using (Bitmap bitmap = new Bitmap(600, 600))
+                        using (Graphics graphics = Graphics.FromImage(bitmap))
+                        {
+                            foreach (Point end in new[] { new Point(100, 100), new Point(50, 50) })
+                            {
+                                ruler.SetRange(new Point(100, 100), end, 100, 100, 1.0);
+                                Assert.Empty(ruler.GridOffsets);
+                                typeof(Control).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic)
+                                    .Invoke(ruler, new object[] { new PaintEventArgs(graphics, new Rectangle(0, 0, 600, 600)) });
+                            }
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            }) { IsBackground = true };
+            thread.Start();
+            Assert.True(thread.Join(10000), "the ruler never finished");
+            Assert.Null(error);
         }
 
         [Fact]

@@ -106,14 +106,15 @@ namespace Welretix.UI
                     case System.Windows.Forms.DockStyle.Bottom:
                         {
                             var sep = r.Width / (this.PdfWidth * this.PdfScale.Value);
-                            while (sep < minimum_seperation)
+                            while (sep > 0 && sep < minimum_seperation)
                             {
                                 sep *= 2;
                             }
 
-                            // A zero length over a zero page size gives NaN, which fails the
-                            // comparison above so the doubling stops, and is caught here.
-                            if (double.IsNaN(sep))
+                            // A zero or reversed length (or NaN, a zero length over a zero page
+                            // size) cannot be doubled up to the minimum; it stops the doubling
+                            // and is caught here.
+                            if (!(sep > 0))
                                 return;
 
                             // The first tick is one spacing in from the left edge and none is
@@ -133,12 +134,12 @@ namespace Welretix.UI
                             // Same calculation along the height, keeping screen Y values for
                             // horizontal grid lines.
                             var sep = r.Height / (this.PdfHeight * this.PdfScale.Value);
-                            while (sep < minimum_seperation)
+                            while (sep > 0 && sep < minimum_seperation)
                             {
                                 sep *= 2;
                             }
 
-                            if (double.IsNaN(sep))
+                            if (!(sep > 0))
                                 return;
 
                             for (var j = r.Top + sep; j < r.Bottom; j += sep)
@@ -175,7 +176,7 @@ namespace Welretix.UI
                     case System.Windows.Forms.DockStyle.Bottom:
                         {
                             // A 7-point font is created for each paint and disposed in the finally
-                            // block, including on the NaN early return.
+                            // block, including on the early return without a spacing.
                             var font = new Welretix.ElementData.FontSettings() { FontName = "Arial" }.Font(7.0f);
                             try
                             {
@@ -185,13 +186,13 @@ namespace Welretix.UI
                                 // sep 12 becomes 24 and num 2, so ticks read 2, 4, 6.
                                 var sep = rulerRect.Width / (this.PdfWidth * this.PdfScale.Value);
                                 var num = 1;
-                                while (sep < minimum_seperation)
+                                while (sep > 0 && sep < minimum_seperation)
                                 {
                                     sep *= 2;
                                     num *= 2;
                                 }
 
-                                if (double.IsNaN(sep))
+                                if (!(sep > 0))
                                     return;
 
                                 // Labels start at num because the first tick sits one spacing in
@@ -232,15 +233,15 @@ namespace Welretix.UI
                                                                                     System.Drawing.StringFormatFlags.NoClip) { LineAlignment = System.Drawing.StringAlignment.Near };
                                 var sep = rulerRect.Height / (this.PdfHeight * this.PdfScale.Value);
                                 var num = 1;
-                                while (sep < minimum_seperation)
+                                while (sep > 0 && sep < minimum_seperation)
                                 {
                                     sep *= 2;
                                     num *= 2;
                                 }
 
-                                // Unlike the horizontal branch, NaN skips only the ticks, so the
-                                // corner square below is still painted.
-                                if (!double.IsNaN(sep))
+                                // Unlike the horizontal branch, no spacing (zero, reversed or NaN)
+                                // skips only the ticks, so the corner square below is still painted.
+                                if (sep > 0)
                                 {
                                     var index = num;
                                     for (var j = rulerRect.Top + sep; j < rulerRect.Bottom; j += sep)

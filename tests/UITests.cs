@@ -30,8 +30,17 @@ namespace Welretix.Tests
         public void HeightTypedInTheBoxIsKeptInMillimetres()
         {
             ucMeasurementInput input = new ucMeasurementInput();
-            input.LengthUnit = LengthUnits.Metres;
             TextBox box = (TextBox)input.Controls[0];
+            // Keys typed before a unit is given are checked as a number (in millimetres).
+            foreach (char key in "2x")
+            {
+                TestDrawing.Raise(box, "KeyDown", new KeyEventArgs((Keys)char.ToUpper(key)));
+                KeyPressEventArgs press = new KeyPressEventArgs(key);
+                TestDrawing.Raise(box, "KeyPress", press);
+                Assert.Equal(key == 'x', press.Handled);
+            }
+
+            input.LengthUnit = LengthUnits.Metres;
 
             box.Text = "2.4";
             Assert.Equal(2400, input.MeasurementHeight, 6);

@@ -36,7 +36,8 @@ namespace Welretix.UI
 
             string regexDecimal;
 
-            switch (_lengthUnit.Precision) // Different precision limits base on the support precision 
+            // Without a unit the text is read as millimetres (textBox1_TextChanged).
+            switch ((_lengthUnit ?? LengthUnits.Millimetres).Precision) // Different precision limits base on the support precision 
             {
                 case 5:
                     regexDecimal = @"^[0-9]*(\" + _decSep + "[0-9]{0,5})?$";

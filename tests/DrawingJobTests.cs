@@ -299,6 +299,10 @@ namespace Welretix.Tests
             _drawing.Click(244, 300, 1);
             _drawing.Press("buttonSelectTool");
             _drawing.AssertRows("2.54 m");
+            // page 1's line hidden with its kind stays out of page 2's list
+            _drawing.Get<CheckBoxItem>("chkShowLines").Checked = false;
+            _drawing.AssertRows("2.54 m");
+            _drawing.Get<CheckBoxItem>("chkShowLines").Checked = true;
 
             ClickThumbnail(0);
             Assert.Equal(0, _drawing.Viewer.CurrentPageIndex);

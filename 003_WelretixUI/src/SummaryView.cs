@@ -531,6 +531,11 @@ namespace Welretix.UI
 				{
 					continue;
 				}
+				//a page loaded before (this one again, or another) keeps no handlers: they would pile up, or re-add its rows here
+				if (tool is PathTool)
+					(tool as PathTool).ToolCompleting -= new ToolCompleting(this.OnToolComplete);
+				tool.VisibilityChanged -= new ToolCompleting(this.OnVisibilityChanged);
+				tool.IMeasurement.OnMeasurementModified -= new MeasurementModificationHandler(this.OnMeasurementChanged);
 				if (tool.PageIndex != pageIndex)
 					continue;
 

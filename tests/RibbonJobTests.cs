@@ -138,6 +138,25 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void ASummaryLosesADeletedMeasurementAndGetsItBackOnUndo()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.SetPageScale(100);
+            _drawing.SetUnits(LengthUnits.Metres);
+            PathTool wall = DrawPath(100, 100, 244, 100);
+            Summarise(wall, "Walls");
+            ListView tree = TestDrawing.All(_drawing.Get<ucDimensionsView>("summaryView").DimensionSummaryView).OfType<ListView>().Single();
+            Func<string> walls = () => tree.Items[0].Text + " " + tree.Items[0].SubItems[1].Text;
+            Assert.Equal("Walls 5.08", walls());
+
+            _drawing.Click(170, 100);
+            _drawing.Press("buttonDelete");
+            Assert.Equal("Walls 0", walls());
+            _drawing.Press("buttonUndo");
+            Assert.Equal("Walls 5.08", walls());
+        }
+
+        [Fact]
         public void KeysWorkAgainAfterACellEditIsCancelled()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

@@ -122,8 +122,9 @@ namespace Welretix.UI
 
         /// <summary>
         /// Mirrors ActionDone for undo. Undoing an add removes the summary, or refreshes the
-        /// summaries that include a plain measurement. Undoing a delete reloads only the restored
-        /// summary tools. Point and height undos recalculate just as a redo would.
+        /// summaries that include a plain measurement. Undoing a delete reloads the restored
+        /// summary tools and refreshes the summaries that include a restored plain measurement.
+        /// Point and height undos recalculate just as a redo would.
         /// </summary>
         void ActionUndone(IAction action)
         {
@@ -146,6 +147,10 @@ namespace Welretix.UI
                     if (measurementTool is MeasurementSummaryTool)
                     {
                         Load(null, measurementTool.IMeasurement);
+                    }
+                    else
+                    {
+                        UpdateSummaries(measurementTool.IMeasurement);
                     }
                 }
 

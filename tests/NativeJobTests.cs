@@ -124,9 +124,10 @@ namespace Welretix.Tests
             _drawing.SetUnits(LengthUnits.Metres);
             _drawing.Press("buttonCalibrationTool");
             _drawing.Click(100, 100);
-            // The box starts selected: a letter is refused, the first digit replaces the text.
-            TestDrawing.AtDialog("Calibration", "xdotool type --delay 100 x2.5"
-                + " && sleep 0.3 && xdotool key Return", () => _drawing.Click(172, 100));
+            // The box starts selected: a letter is refused, the first digit replaces the text; with
+            // all the decimals typed (2 in metres) Home still takes the caret to the start.
+            TestDrawing.AtDialog("Calibration", "xdotool type --delay 100 x3.50 && xdotool key --delay 100 Home Delete"
+                + " && xdotool type 2 && sleep 0.3 && xdotool key Return", () => _drawing.Click(172, 100));
             // 72 points (1 inch) are 2.5 m
             Assert.InRange(_drawing.Form.MainFormData.TallPdfView.ScaleSettings(0).PageScale.Value, 2500 / 25.4 * 0.99, 2500 / 25.4 * 1.01);
         }

@@ -164,15 +164,20 @@ namespace Welretix.UI
 			// The key is turned into a character and joined to the text to test what the box would
 			// hold.
 			char c = KeyCodeToAscii.GetAsciiCharacter((uint)e.KeyValue);
+			// A key that types no character (an arrow, Home, End, a Ctrl shortcut) is left to the box.
+			if (char.IsControl(c))
+				return;
 
 			String poten;
 			// When all the text is selected, the character replaces it. Otherwise it is tested as
-			// appended at the end, so "12" plus '3' is checked as "123".
+			// typed at the caret, over any selected text, so "12" with the caret before the '2'
+			// plus '3' is checked as "132".
 			if(((TextBox)sender).SelectionLength == ((TextBox)sender).Text.Length){
 				poten = c.ToString();
 			}
 			else{
-				poten = ((TextBox)sender).Text + c;
+				TextBox box = (TextBox)sender;
+				poten = box.Text.Remove(box.SelectionStart, box.SelectionLength).Insert(box.SelectionStart, c.ToString());
 			}
 
             LengthUnits u = (LengthUnits)this.comboBoxUnits.SelectedItem;

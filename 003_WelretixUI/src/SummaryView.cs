@@ -969,7 +969,7 @@ namespace Welretix.UI
 		{
 			get
 			{
-				return Columns[1].Width == 0;
+				return Columns[1].Width != 0;
 			}
 			set
 			{
@@ -984,7 +984,7 @@ namespace Welretix.UI
 		{
 			get
 			{
-				return Columns[4].Width == 0;
+				return Columns[4].Width != 0;
 			}
 			set
 			{

@@ -149,7 +149,7 @@ namespace Welretix.UI
                 else
                 {
                     value = ((TextBox)sender).Text;
-                    value = value.Insert(this.textBox1.SelectionStart, newKey);
+                    value = value.Remove(this.textBox1.SelectionStart, this.textBox1.SelectionLength).Insert(this.textBox1.SelectionStart, newKey);
                 }
                 if (!ValidUnitEntered(value))
                 {

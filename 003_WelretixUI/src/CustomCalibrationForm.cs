@@ -199,7 +199,7 @@ namespace Welretix.UI
 			
 			string sPatternFtIn = @"^[0-9]*(\'{0,1})[ ]{0,1}[0-9]{0,2}""[ ]{0,1}[0-9]{0,2}/[0-9]{0,2}?$";
 			string sPatternIn = @"^[0-9]*(\" + 
-				CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator + 
+				CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + 
 				"[0-9]{0,4})?$";
 
             if(!Regex.IsMatch(value, sPatternIn)){

@@ -108,7 +108,7 @@ namespace Welretix.UI
 
         #region Private Variables
 
-        private string _decSep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
+        private string _decSep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         private bool _initialising;
         private bool _processKey;
 

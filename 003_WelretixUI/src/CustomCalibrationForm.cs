@@ -130,7 +130,7 @@ namespace Welretix.UI
 				else
 				{
                     if(Units == LengthUnits.Feet || Units == LengthUnits.Inches){
-						MessageBox.Show("Please enter the distance using feet(') and inches(\x00b2)");
+						MessageBox.Show("Please enter the distance using feet(') and inches(\")");
 					}
 					else{
 						MessageBox.Show("Please enter the dimension as a numeric value");

@@ -176,12 +176,13 @@ namespace Welretix.UI
                     case System.Windows.Forms.DockStyle.Bottom:
                         {
                             // A 7-point font is created for each paint and disposed in the finally
-                            // block, including on the early return without a spacing.
+                            // block, including on the early return without a spacing; the string
+                            // format is disposed as the try block is left.
                             var font = new Welretix.ElementData.FontSettings() { FontName = "Arial" }.Font(7.0f);
                             try
                             {
-                                var stringFormat = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.NoWrap |
-                                                                                    System.Drawing.StringFormatFlags.NoClip);
+                                using var stringFormat = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.NoWrap |
+                                                                                          System.Drawing.StringFormatFlags.NoClip);
                                 // num doubles with sep so labels still count page units. Example:
                                 // sep 12 becomes 24 and num 2, so ticks read 2, 4, 6.
                                 var sep = rulerRect.Width / (this.PdfWidth * this.PdfScale.Value);
@@ -227,10 +228,10 @@ namespace Welretix.UI
                             {
                                 // Vertical, right-to-left flags turn the labels to run along the
                                 // strip.
-                                var stringFormat = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.DirectionRightToLeft |
-                                                                                    System.Drawing.StringFormatFlags.DirectionVertical |
-                                                                                    System.Drawing.StringFormatFlags.NoWrap |
-                                                                                    System.Drawing.StringFormatFlags.NoClip) { LineAlignment = System.Drawing.StringAlignment.Near };
+                                using var stringFormat = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.DirectionRightToLeft |
+                                                                                          System.Drawing.StringFormatFlags.DirectionVertical |
+                                                                                          System.Drawing.StringFormatFlags.NoWrap |
+                                                                                          System.Drawing.StringFormatFlags.NoClip) { LineAlignment = System.Drawing.StringAlignment.Near };
                                 var sep = rulerRect.Height / (this.PdfHeight * this.PdfScale.Value);
                                 var num = 1;
                                 while (sep > 0 && sep < minimum_seperation)

@@ -525,7 +525,7 @@ namespace Welretix.Tests
             Assert.Contains("Please enter a name for the summary", asked[1]);
             string summary = ExportTo("buttonExportSummary");
             Assert.StartsWith("Item,Sub Item,Length (m),Area (m²),Volume", summary);
-            Assert.Contains("Walls,,5.08", summary);
+            Assert.Contains("\"Walls\",,\"5.08\"", summary);
 
             // Export only opens its menu; External System, in either Export menu, hands the list and
             // the summaries to the outside system.

@@ -601,7 +601,8 @@ namespace Welretix.UI
         /// Writes nothing, not even the header, when the list is empty. The header is the column
         /// texts with an extra Sub Item column after the first, for example "Item,Sub
         /// Item,Length,Area,Volume". Summary rows leave Sub Item empty, and sub-item rows leave
-        /// Item empty. Values are written exactly as stored, without quoting.
+        /// Item empty. Values are quoted with AddQuotes (a comma in a name or a number stays in its
+        /// field); the header is not.
         /// </summary>
         void ExportCSV(System.IO.StreamWriter file, List<ListViewItem> listItems)
         {
@@ -631,11 +632,11 @@ namespace Welretix.UI
             {
                 MeasurementSummary measurement = item.Tag as MeasurementSummary;
                 line = new StringBuilder();
-                line.Append(measurement.ItemText);
+                line.Append(AddQuotes(measurement.ItemText));
                 line.Append(",");
-                line.Append("," + measurement.Length);
-                line.Append("," + measurement.Area);
-                line.Append("," + measurement.Volume);
+                line.Append("," + AddQuotes(measurement.Length));
+                line.Append("," + AddQuotes(measurement.Area));
+                line.Append("," + AddQuotes(measurement.Volume));
                 file.WriteLine(line.ToString());
 
                 if (measurement.SubItems == null)
@@ -647,17 +648,17 @@ namespace Welretix.UI
                 {
                     line = new StringBuilder();
                     line.Append(",");
-                    line.Append(summarySub.ItemText);
-                    line.Append("," + summarySub.Length);
-                    line.Append("," + summarySub.Area);
-                    line.Append("," + summarySub.Volume);
+                    line.Append(AddQuotes(summarySub.ItemText));
+                    line.Append("," + AddQuotes(summarySub.Length));
+                    line.Append("," + AddQuotes(summarySub.Area));
+                    line.Append("," + AddQuotes(summarySub.Volume));
                     file.WriteLine(line.ToString());
                 }
             }
         }
 
         /// <summary>
-        /// Builds the same layout as the StreamWriter overload but wraps each value with AddQuotes.
+        /// Builds the same layout as the StreamWriter overload, with the column texts quoted too.
         /// It appends to whatever the string already holds and ends each row with
         /// Environment.NewLine. An empty list leaves the string unchanged.
         /// </summary>

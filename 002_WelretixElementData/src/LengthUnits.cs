@@ -302,7 +302,7 @@ namespace Welretix.ElementData
             int wholeNumberPart = 0;
             string fractionalPart = string.Empty;
             double convertedLength = Math.Abs(length);
-            string decSeperator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
+            string decSeperator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             if (length > 0)
             {
                 wholeNumberPart = (int)Math.Floor(length);
@@ -395,7 +395,7 @@ namespace Welretix.ElementData
 
         public bool ValidateInput(string input, out double value)
         {           
-            string decSeperator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
+            string decSeperator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             double resultVal;
             if (double.TryParse(input, out resultVal) && !input.Contains(" "))
             {

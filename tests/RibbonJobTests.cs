@@ -117,6 +117,69 @@ namespace Welretix.Tests
             Assert.True(_drawing.Get<ButtonItem>("buttonZoomArea").Checked);
         }
 
+        // A drag with the left button on the pages viewer: pressed at the first page point, moved
+        // through the next, let go at the last.
+        private void Drag(params PointF[] points)
+        {
+            for (int i = 0; i < points.Length; i++)
+            {
+                PointF at = _drawing.ClientOf(points[i].X, points[i].Y);
+                string what = i == 0 ? "MouseDown" : i == points.Length - 1 ? "MouseUp" : "MouseMove";
+                TestDrawing.Raise(_drawing.Viewer, what, new MouseEventArgs(MouseButtons.Left, what == "MouseMove" ? 0 : 1, (int)Math.Round(at.X), (int)Math.Round(at.Y), 0));
+            }
+        }
+
+        // A click on the pages viewer below the page, as Mono delivers it: the viewer holds the mouse
+        // from the press to the release.
+        private void ClickBesideThePage()
+        {
+            PointF at = _drawing.ClientOf(421, 700);
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            IntPtr where = (IntPtr)(((int)at.Y << 16) | (int)at.X);
+            foreach (int message in new[] { 0x201, 0x202 })   // WM_LBUTTONDOWN, WM_LBUTTONUP
+                wndProc.Invoke(_drawing.Viewer, new object[] { Message.Create(_drawing.Viewer.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), where) });
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void AMoveLetGoIsRecordedOnceThoughAClickBesideThePageOrEscapeFollows()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            PathTool path = DrawPath(100, 100, 244, 100);
+            _drawing.Press("buttonItemCount");
+            _drawing.Click(400, 400);
+            _drawing.Click(450, 400);
+            _drawing.Press("buttonSelectTool");
+            CountTool count = _drawing.Controller.Tools.Tools.OfType<CountTool>().Single();
+            Annotation text = new Annotation(0) { Material = "Note", AnnotationText = "Note", FontSettings = new FontSettings() };
+            text.AddPoint(new PagePoint(0, 600, 100), true);
+            text.AddPoint(new PagePoint(0, 700, 150), true);
+            AnnotationTool note = new AnnotationTool(_drawing.Form.MainFormData.TallPdfView, text, _drawing.Controller.SelectionChangedHandler, path.Version);
+            _drawing.Controller.Tools.Tools.Add(note);   // a note that came with the drawing
+            IActionRecorder recorder = _drawing.Form.MainFormData.TallPdfView.ActionRecorder;
+
+            // The path's end, the count's second marker and the note dragged down and let go (the move
+            // recorded then), then a click beside the page and Escape (the tools' end of an edit):
+            // nothing more is recorded, and one Undo takes the move back.
+            Func<IMeasurementTool, PagePoint> moved = t => t == path ? path.Measurement.PathPoints[1] : t == count ? count.Measurement.Points[1] : text.Points[0];
+            foreach (IMeasurementTool tool in new IMeasurementTool[] { path, count, note })
+            {
+                PointF from = moved(tool).PointF;
+                if (tool == note)
+                    from = new PointF(650, 125);   // inside the note, which moves whole
+                PointF to = new PointF(from.X, from.Y + 150);
+                _drawing.Click(from.X, from.Y);
+                Drag(from, to, to);
+                Assert.InRange(moved(tool).PageY, (tool == note ? 100 : from.Y) + 148, (tool == note ? 100 : from.Y) + 152);
+                int actions = recorder.Actions.Count;
+                ClickBesideThePage();
+                tool.KeyPressed(Keys.Escape);
+                Assert.Equal(actions, recorder.Actions.Count);
+                _drawing.Press("buttonUndo");
+                Assert.Equal(tool == note ? 100 : from.Y, moved(tool).PageY, 0);
+            }
+        }
+
         [Fact]
         public void DeleteRemovesTheSelectedMeasurementAndBackspaceTheListsRows()
         {

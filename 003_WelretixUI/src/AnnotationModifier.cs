@@ -383,6 +383,7 @@ namespace Welretix.UI
                     PDFView.ActionRecorder.Add(new ActionAnnotationMove(Annotation, m_downPagePosition, m_movePagePosition));
                 }
             }
+            m_downPagePosition = m_movePagePosition;   // recorded: a later call (Escape, a click off the page) records it no more
         }
     }
 }

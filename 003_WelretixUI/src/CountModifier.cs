@@ -223,6 +223,7 @@ namespace Welretix.UI
                     PDFView.ActionRecorder.Add(new ActionMovePath(Count, m_downPagePosition, m_movePagePosition));
                 }
             }
+            m_downPagePosition = m_movePagePosition;   // recorded: a later call (Escape, a click off the page) records it no more
         }
 
         /// <summary>

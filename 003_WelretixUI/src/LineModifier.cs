@@ -275,6 +275,7 @@ namespace Welretix.UI
                     PDFView.ActionRecorder.Add(new MovePathAction(Path, m_downPagePosition, m_movePagePosition), false);
                 }
             }
+            m_downPagePosition = m_movePagePosition;   // recorded: a later call (Escape, a click off the page) records it no more
         }
 
         #region Extra behaviors

@@ -181,6 +181,33 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void BackspaceThatEmptiesTheLaterOfTwoSelectedCountsDeletesIt()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            _drawing.Press("buttonItemCount");
+            _drawing.Click(100, 100);
+            _drawing.Click(150, 100);
+            _drawing.Press("buttonSelectTool");
+            _drawing.Press("buttonItemCount");
+            _drawing.Click(100, 300);
+            _drawing.Press("buttonSelectTool");
+            List<CountTool> counts = _drawing.Controller.Tools.Tools.OfType<CountTool>().ToList();
+
+            // The first selected and the second added to the selection (a Ctrl+click in the dimension
+            // summary mode), then Edit in the second's menu, a marker added to it, and Backspace twice.
+            _drawing.Controller.ActiveTool = counts[0];
+            _drawing.Controller.AddActiveTool(counts[1]);
+            typeof(MainForm).GetMethod("GenerateContextMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_drawing.Form, new object[] { new Point(300, 300) });
+            _drawing.Get<ContextMenuStrip>("_contextMenu").Items.Cast<ToolStripItem>().Single(i => i.Text == "Edit").PerformClick();
+            _drawing.Click(150, 300);
+            Assert.Equal(2, counts[1].Measurement.Points.Count);
+            TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Back));
+            TestDrawing.Raise(_drawing.Form, "KeyDown", new KeyEventArgs(Keys.Back));
+            Assert.Equal(new IMeasurementTool[] { counts[0] }, _drawing.Controller.Tools.Tools);
+            Assert.Equal(2, counts[0].Measurement.Points.Count);
+        }
+
+        [Fact]
         public void DeleteRemovesTheSelectedMeasurementAndBackspaceTheListsRows()
         {
             _drawing.Open(_drawing.MakePdf("plan.pdf"));

@@ -270,6 +270,7 @@ namespace Welretix.UI
                                 tools.Add(activeTool);
                                 this.PDFView.ActionRecorder.Add(new DeleteToolAction(this, tools), true);
                                 this.ActiveTool = null;
+                                break;
                             }
                         }
 

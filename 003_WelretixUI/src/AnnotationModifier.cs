@@ -137,8 +137,6 @@ namespace Welretix.UI
 
         public void OnMouseUp(AccurateMouseEventArgs e)
         {
-            PagePoint pagePoint = GetPageInfoFromCursor(e.Location);
-            if (pagePoint.PageIndex != Annotation.PageIndex) return;
             if (PDFView.Capture)
             {
                 RecordAction();

@@ -189,12 +189,6 @@ namespace Welretix.UI
         /// <param name="e">The <see cref="AccurateMouseEventArgs"/> instance containing the event data.</param>
         public void OnMouseUp(AccurateMouseEventArgs e)
         {
-            PagePoint pagePoint = GetPageInfoFromCursor(e.Location);
-            if (pagePoint.PageIndex != Count.PageIndex)
-            {
-                return;
-            }
-
             if (PDFView.Capture)
             {
                 RecordAction();

@@ -215,13 +215,6 @@ namespace Welretix.UI
         /// <param name="e"></param>
         public void OnMouseUp(AccurateMouseEventArgs e) 
         {
-            PagePoint p = GetPageInfoFromCursor(e.Location);
-
-            if (p.PageIndex != Path.PageIndex) 
-            {
-                return;
-            }
-
             if (PDFView.Capture)
             {
                 RecordAction();

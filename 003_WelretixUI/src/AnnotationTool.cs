@@ -87,7 +87,7 @@ CallingConvention = CallingConvention.StdCall)]
          : base(PDFView, pageIndex, selectionChangedHandler, fontSettings, version, 0)
       {
          this.Measurement.LinkedID = linkedID;
-         this.LineWidth = int.Parse(lineWidth.ToString());
+         this.LineWidth = (int)lineWidth;
          this.Colour = colour;
       }
 

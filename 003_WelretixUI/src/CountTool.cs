@@ -15,7 +15,7 @@ namespace Welretix.UI
             Color colour, int version, float lineWidth, double height) : 
         base(PDFView, pageIndex, selectionChangedHandler, fontSettings, version, height)
         {
-            LineWidth = Int32.Parse(lineWidth.ToString());
+            LineWidth = (int)lineWidth;
             this.Colour = colour;
         }
 

@@ -27,7 +27,7 @@ namespace Welretix
             GetKeyboardState(arrKeyState);
             // Argh - C# needs byte passed by reference and won't take an 
             // array element :(
-            byte[] chars = new byte[1];
+            byte[] chars = new byte[2];
             // Not sure about last var: uFlags - 0 is "the menu is not active"...
 
             if (ToAscii(uVirtKey, 0, arrKeyState, chars, 0) == 1)

@@ -50,7 +50,7 @@ namespace Welretix.UI
             // account, so it yields the shifted or unshifted character.
             GetKeyboardState(keyState);
             
-            Byte[] ch = new Byte[1];
+            Byte[] ch = new Byte[2];
             // A scan code and flags of 0 are passed. Only a result of 1 means exactly one
             // character was written to ch; 0 (no translation) and 2 (two characters) both fall
             // through to the null character.

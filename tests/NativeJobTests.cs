@@ -37,6 +37,7 @@ namespace Welretix.Tests
             AnnotationTool note = _drawing.Controller.Tools.Tools.OfType<AnnotationTool>().Single();
             Assert.Equal("Hello", note.Measurement.AnnotationText);
             Assert.Contains("Hello", note.Measurement.Material);
+            Assert.Equal(Color.Black.ToArgb(), note.Colour.Value.ToArgb());   // the text's colour in the editor
 
             // Edit Text in the note's context menu: the editor starts from the note's own text.
             _drawing.Controller.ActiveTool = note;

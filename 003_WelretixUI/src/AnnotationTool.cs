@@ -164,6 +164,7 @@ CallingConvention = CallingConvention.StdCall)]
                 outRTF = outRTF.Remove(outRTF.Length - 1);
             Measurement.Material = outRTF;
             Measurement.AnnotationText = outText;
+            this.Colour = Color.FromArgb(Convert.ToInt32(argbHex, 16));   // the colour picked in the editor, as ARGB hex
             Measurement.FontSettings = Measurement.FontSettings;
             // set size given new font
             System.Drawing.Size newSize = TextRenderer.MeasureText(outText, font);

@@ -78,6 +78,25 @@ namespace Welretix.Tests
         }
 
         [Fact]
+        public void ANoteOnATurnedPageIsSizedToItsText()
+        {
+            _drawing.Open(_drawing.MakePdf("plan.pdf"));
+            // A quarter turn, then a half turn: the note's text turns with the page, and its box lies
+            // along it as on a page not turned (from its first corner, about 37 points along, 13 across).
+            foreach (PointF at in new[] { new PointF(300, 300), new PointF(500, 400) })
+            {
+                _drawing.Press("buttonRotateClockwise");
+                _drawing.Press("buttonAnnotationTool");
+                PointF from = _drawing.ClientOf(at.X, at.Y);
+                TestDrawing.AtDialog("Annotation", "xdotool type --delay 60 Hello && " + AnnotationOK,
+                    () => _drawing.ClickClient(from, new PointF(from.X + 100, from.Y + 40)));
+                Annotation note = _drawing.Controller.Tools.Tools.OfType<AnnotationTool>().Last().Measurement;
+                Assert.InRange(note.EndPagePoint.PageX - note.StartPagePoint.PageX, 30, 45);
+                Assert.InRange(note.EndPagePoint.PageY - note.StartPagePoint.PageY, 8, 20);
+            }
+        }
+
+        [Fact]
         public void CategoriesLoadOnOpenFilterTheMeasurementsAndAreEdited()
         {
             string lists = Environment.GetEnvironmentVariable("WELRETIX_CATEGORY_DIR");

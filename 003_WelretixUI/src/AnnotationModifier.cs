@@ -314,12 +314,12 @@ namespace Welretix.UI
                     yValue = size.Height;
                     break;
                 case Orientation.Landscape:
-                    xValue = -size.Width;
-                    yValue = size.Height;
+                    xValue = -size.Height;
+                    yValue = size.Width;
                     break;
                 case Orientation.ReversePortrait:
-                    xValue = size.Height;
-                    yValue = size.Width;
+                    xValue = -size.Width;
+                    yValue = -size.Height;
                     break;
                 default:
                     xValue = size.Height;

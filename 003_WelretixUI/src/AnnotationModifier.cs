@@ -137,6 +137,8 @@ namespace Welretix.UI
 
         public void OnMouseUp(AccurateMouseEventArgs e)
         {
+            PagePoint pagePoint = GetPageInfoFromCursor(e.Location);
+            if (pagePoint.PageIndex != Annotation.PageIndex && !PDFView.Capture) return;   // a move let go over another page ends all the same
             if (PDFView.Capture)
             {
                 RecordAction();

@@ -189,6 +189,12 @@ namespace Welretix.UI
         /// <param name="e">The <see cref="AccurateMouseEventArgs"/> instance containing the event data.</param>
         public void OnMouseUp(AccurateMouseEventArgs e)
         {
+            PagePoint pagePoint = GetPageInfoFromCursor(e.Location);
+            if (pagePoint.PageIndex != Count.PageIndex && !PDFView.Capture)   // a move let go over another page ends all the same
+            {
+                return;
+            }
+
             if (PDFView.Capture)
             {
                 RecordAction();

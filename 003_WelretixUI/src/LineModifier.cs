@@ -215,6 +215,13 @@ namespace Welretix.UI
         /// <param name="e"></param>
         public void OnMouseUp(AccurateMouseEventArgs e) 
         {
+            PagePoint p = GetPageInfoFromCursor(e.Location);
+
+            if (p.PageIndex != Path.PageIndex && !PDFView.Capture)   // a move let go over another page ends all the same
+            {
+                return;
+            }
+
             if (PDFView.Capture)
             {
                 RecordAction();

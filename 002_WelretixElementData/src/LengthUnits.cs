@@ -613,16 +613,23 @@ namespace Welretix.ElementData
             }
             double dec = 0;
             double whole = 0;
-            double top = 0, bottom = 0;
-            if (!string.IsNullOrEmpty(decimalpart) && !string.IsNullOrEmpty(denominator) && !(double.TryParse(decimalpart, out top) && double.TryParse(denominator, out bottom))
-                || wholeNum != string.Empty && !double.TryParse(wholeNum, out whole))
+            if (!string.IsNullOrEmpty(decimalpart) && !string.IsNullOrEmpty(denominator))
+            {
+                double top, bottom;
+                if (!double.TryParse(decimalpart, out top) || !double.TryParse(denominator, out bottom))
+                {
+                    value = 0;
+                    return false;
+                }
+                if (bottom != 0)
+                {
+                    dec = top / bottom;
+                }
+            }
+            if (wholeNum != string.Empty && !double.TryParse(wholeNum, out whole))
             {
                 value = 0;
                 return false;
-            }
-            if (bottom != 0)
-            {
-                dec = top / bottom;
             }
             value = whole + dec;
             return true;

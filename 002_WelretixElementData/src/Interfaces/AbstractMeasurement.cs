@@ -342,11 +342,12 @@ namespace Welretix.ElementData.Interfaces
         {
             lock (m_rootedSerializers)
             {
+                Tuple<Type, string> key = Tuple.Create(type, root);
                 XmlSerializer ser;
-                if (!m_rootedSerializers.TryGetValue(Tuple.Create(type, root), out ser))
+                if (!m_rootedSerializers.TryGetValue(key, out ser))
                 {
                     ser = new XmlSerializer(type, new XmlRootAttribute(root));
-                    m_rootedSerializers[Tuple.Create(type, root)] = ser;
+                    m_rootedSerializers[key] = ser;
                 }
                 return ser;
             }

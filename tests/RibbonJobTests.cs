@@ -117,18 +117,6 @@ namespace Welretix.Tests
             Assert.True(_drawing.Get<ButtonItem>("buttonZoomArea").Checked);
         }
 
-        // A drag with the left button on the pages viewer: pressed at the first page point, moved
-        // through the next, let go at the last.
-        private void Drag(params PointF[] points)
-        {
-            for (int i = 0; i < points.Length; i++)
-            {
-                PointF at = _drawing.ClientOf(points[i].X, points[i].Y);
-                string what = i == 0 ? "MouseDown" : i == points.Length - 1 ? "MouseUp" : "MouseMove";
-                TestDrawing.Raise(_drawing.Viewer, what, new MouseEventArgs(MouseButtons.Left, what == "MouseMove" ? 0 : 1, (int)Math.Round(at.X), (int)Math.Round(at.Y), 0));
-            }
-        }
-
         // A click on the pages viewer below the page, as Mono delivers it: the viewer holds the mouse
         // from the press to the release.
         private void ClickBesideThePage()
@@ -169,7 +157,7 @@ namespace Welretix.Tests
                     from = new PointF(650, 125);   // inside the note, which moves whole
                 PointF to = new PointF(from.X, from.Y + 150);
                 _drawing.Click(from.X, from.Y);
-                Drag(from, to, to);
+                _drawing.ClickClient(_drawing.ClientOf(from.X, from.Y), _drawing.ClientOf(to.X, to.Y));
                 Assert.InRange(moved(tool).PageY, (tool == note ? 100 : from.Y) + 148, (tool == note ? 100 : from.Y) + 152);
                 int actions = recorder.Actions.Count;
                 ClickBesideThePage();

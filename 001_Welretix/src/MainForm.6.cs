@@ -387,7 +387,9 @@ namespace Welretix
                 return;
 
             Page page = document.Pages[pageIndex];
-            RectangleF shown = PageClientBounds(page, MainFormData.TallPdfView.Page2ClientTransform(page));
+            RectangleF shown;
+            using (Matrix pageToClient = MainFormData.TallPdfView.Page2ClientTransform(page))
+                shown = PageClientBounds(page, pageToClient);
             Point screenTopLeft = pagesViewer.PointToScreen(new Point((int)shown.Left, (int)shown.Top));
             Point screenBottomRight = pagesViewer.PointToScreen(new Point((int)shown.Right, (int)shown.Bottom));
 
@@ -547,6 +549,7 @@ namespace Welretix
             float scale = (float)(ExportDpi / 72 / pagesViewer.ZoomFactor);
             Bitmap image = new Bitmap((int)Math.Ceiling(shown.Width * scale), (int)Math.Ceiling(shown.Height * scale));
             image.SetResolution(ExportDpi, ExportDpi);
+            using (pageToClient)
             using (Graphics graphics = Graphics.FromImage(image))
             {
                 graphics.Clear(Color.White);

@@ -76,9 +76,9 @@ namespace Welretix
       public PointF Page2Client(PagePoint pagePoint)
       {
          var page = Document.Pages[pagePoint.PageIndex];
-         var transform = Page2ClientTransform(page);
          var pts = new[] {pagePoint.PointF};
-         transform.TransformPoints(pts);
+         using (var transform = Page2ClientTransform(page))
+            transform.TransformPoints(pts);
          return pts[0];
       }
 
@@ -147,7 +147,8 @@ namespace Welretix
             -(clientRect.Height * magnification / 2f - clientRect.Height / 2f));
             graphics.ScaleTransform(magnification, magnification);
             graphics.TranslateTransform(-clientRect.X,-clientRect.Y);
-				graphics.MultiplyTransform(Page2ClientTransform(page));
+				using (Matrix transform = Page2ClientTransform(page))
+					graphics.MultiplyTransform(transform);
 
             DrawPage(page, graphics);
             DrawTools(graphics, pageIndex, Tools, displayText);               
@@ -196,9 +197,12 @@ namespace Welretix
 			   graphics.ScaleTransform(1/(float) PagesViewer.ZoomFactor, 1/(float) PagesViewer.ZoomFactor);
 
 				var pts = new[] {new PointF(pageRect.Left, pageRect.Top), new PointF(pageRect.Right, pageRect.Bottom)};
-				Page2ClientTransform(page).TransformPoints(pts);
-			   graphics.TranslateTransform(-pts[0].X, -pts[0].Y);
-				graphics.MultiplyTransform(Page2ClientTransform(page));
+				using (Matrix transform = Page2ClientTransform(page))
+				{
+					transform.TransformPoints(pts);
+					graphics.TranslateTransform(-pts[0].X, -pts[0].Y);
+					graphics.MultiplyTransform(transform);
+				}
             
 			   DrawPage(page, graphics);
 
@@ -278,8 +282,9 @@ namespace Welretix
 		   if (!m_lineFinderCache.ContainsKey(pageIndex))
 		   {
 				var page = Document.Pages[pageIndex];
-				var transform = PagesViewer.DocumentToClientTransform.CreateGdiMatrix();
-				transform.Multiply(PagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix());
+				using (var transform = PagesViewer.DocumentToClientTransform.CreateGdiMatrix())
+				using (var pageToDocument = PagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix())
+					transform.Multiply(pageToDocument);
 			   m_lineFinderCache.Add(pageIndex, new NearestLineFinder(page, TallComponents.Interaction.WinForms.Controls.DocumentViewer.GetPdfPageTransform(page).CreateGdiMatrix()));
 		   }
 
@@ -289,11 +294,13 @@ namespace Welretix
 		public PagePoint Client2Page(int pageIndex, PointF pointf)
 		{
 			var page = Document.Pages[pageIndex];
-			var inversetransform = Page2ClientTransform(page);
-			inversetransform.Invert();
 			var pts = new PointF[1];
 			pts[0] = pointf;
-			inversetransform.TransformPoints(pts);
+			using (var inversetransform = Page2ClientTransform(page))
+			{
+				inversetransform.Invert();
+				inversetransform.TransformPoints(pts);
+			}
 
 			return new PagePoint(pageIndex, pts[0]);
 		}

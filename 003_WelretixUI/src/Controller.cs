@@ -343,11 +343,12 @@ namespace Welretix.UI
             }
 
             TallComponents.PDF.Page pdfPage = PDFView.GetPage(pageIndex);
-            System.Drawing.Drawing2D.Matrix m2c = PDFView.Page2ClientTransform(pdfPage);
-            m2c.Invert();
-
             points = new PointF[] { new PointF(mousePos.X, mousePos.Y) };
-            m2c.TransformPoints(points);
+            using (System.Drawing.Drawing2D.Matrix m2c = PDFView.Page2ClientTransform(pdfPage))
+            {
+                m2c.Invert();
+                m2c.TransformPoints(points);
+            }
 
             PagePoint p = new PagePoint(pageIndex, points[0]);
 

@@ -253,19 +253,22 @@ namespace Welretix.UI
             Rectangle printClientRect = GetPageClientRect(page,PrintPageRect);
 
             List<Rectangle> printDocumentRectangles = new List<Rectangle>();
-            foreach (Rectangle clientRect in pageRectangles)
+            using (transform)
             {
-                Rectangle unFixedRect = UnfixClientRect(clientRect, printClientRect);
-                // we want to take each corner of the clientrect to the
-                // pdf document rect
-                Point[] corners = new Point[2];
-                corners[0] = new Point(unFixedRect.Left,unFixedRect.Top);
-                corners[1] = new Point(unFixedRect.Right,unFixedRect.Bottom);
-                transform.TransformPoints(corners);
-                // we expect the output to arrive like:
-                // Corner[0] as top left and Corner[1] as bottom right.
-                Rectangle clientPageRect = new Rectangle(corners[0].X,corners[0].Y, corners[1].X - corners[0].X, corners[1].Y - corners[0].Y);
-                printDocumentRectangles.Add(clientPageRect);
+                foreach (Rectangle clientRect in pageRectangles)
+                {
+                    Rectangle unFixedRect = UnfixClientRect(clientRect, printClientRect);
+                    // we want to take each corner of the clientrect to the
+                    // pdf document rect
+                    Point[] corners = new Point[2];
+                    corners[0] = new Point(unFixedRect.Left,unFixedRect.Top);
+                    corners[1] = new Point(unFixedRect.Right,unFixedRect.Bottom);
+                    transform.TransformPoints(corners);
+                    // we expect the output to arrive like:
+                    // Corner[0] as top left and Corner[1] as bottom right.
+                    Rectangle clientPageRect = new Rectangle(corners[0].X,corners[0].Y, corners[1].X - corners[0].X, corners[1].Y - corners[0].Y);
+                    printDocumentRectangles.Add(clientPageRect);
+                }
             }
 
             return printDocumentRectangles;
@@ -476,14 +479,13 @@ namespace Welretix.UI
 
         private Rectangle GetPageClientRect(Page page, RectangleF rect)
         {
-            System.Drawing.Drawing2D.Matrix transform = PDFView.Page2ClientTransform(page);
-
             // take each corner of the the 'rect' and transform it to the client window
             PointF[] corners = new PointF[2];
             corners[0] = new PointF(rect.Left, rect.Top);
             corners[1] = new PointF(rect.Right, rect.Bottom);
 
-            transform.TransformPoints(corners);
+            using (System.Drawing.Drawing2D.Matrix transform = PDFView.Page2ClientTransform(page))
+                transform.TransformPoints(corners);
 
             int left = (int)Math.Round(corners[0].X, 0);
             int right = (int)Math.Round(corners[1].X, 0);

@@ -534,14 +534,14 @@ namespace Welretix
                 // Apply page to client transform
                 using (var saver = new GraphicsStateSaver(e.Graphics))
                 {
-                    var transform = pagesViewer.DocumentToClientTransform.CreateGdiMatrix();
-                    e.Graphics.MultiplyTransform(transform);
+                    using (var transform = pagesViewer.DocumentToClientTransform.CreateGdiMatrix())
+                        e.Graphics.MultiplyTransform(transform);
 
                     // Apply transformation from page to document
                     using (var saver2 = new GraphicsStateSaver(e.Graphics))
                     {
-                        var pageToDocument = pagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix();
-                        e.Graphics.MultiplyTransform(pageToDocument);
+                        using (var pageToDocument = pagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix())
+                            e.Graphics.MultiplyTransform(pageToDocument);
 
                         MainFormData.Controller.OnPaintPage(e, pageIndex, ModifierKeys, Program.ConfigSettings.showMeasurmentLines, Program.ConfigSettings.ShowCounts, Program.ConfigSettings.ShowAreaMeasurements || Program.ConfigSettings.ShowMeasurments, Program.ConfigSettings.ShowCountMeasurements || Program.ConfigSettings.ShowMeasurments, Program.ConfigSettings.ShowPathMeasurements || Program.ConfigSettings.ShowMeasurments, Program.ConfigSettings.ShowLineMeasurements || Program.ConfigSettings.ShowMeasurments);
                     }

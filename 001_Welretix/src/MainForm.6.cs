@@ -364,9 +364,11 @@ namespace Welretix
                 return;
 
             PointF[] points = { new PointF(at.X, at.Y) };
-            Matrix clientToDocument = pagesViewer.DocumentToClientTransform.CreateGdiMatrix();
-            clientToDocument.Invert();
-            clientToDocument.TransformPoints(points);
+            using (Matrix clientToDocument = pagesViewer.DocumentToClientTransform.CreateGdiMatrix())
+            {
+                clientToDocument.Invert();
+                clientToDocument.TransformPoints(points);
+            }
 
             if (zoomIn)
                 pagesViewer.ZoomIn(points[0].X, points[0].Y);

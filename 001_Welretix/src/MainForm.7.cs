@@ -192,9 +192,11 @@ namespace Welretix
 
             // The rectangle's centre in document space stays in the middle of the view.
             PointF[] centre = { new PointF(area.X + area.Width / 2f, area.Y + area.Height / 2f) };
-            Matrix clientToDocument = pagesViewer.DocumentToClientTransform.CreateGdiMatrix();
-            clientToDocument.Invert();
-            clientToDocument.TransformPoints(centre);
+            using (Matrix clientToDocument = pagesViewer.DocumentToClientTransform.CreateGdiMatrix())
+            {
+                clientToDocument.Invert();
+                clientToDocument.TransformPoints(centre);
+            }
 
             double zoom = pagesViewer.ZoomFactor * Math.Min(pagesViewer.ClientSize.Width / (double)area.Width,
                 pagesViewer.ClientSize.Height / (double)area.Height);

@@ -43,9 +43,11 @@ namespace Welretix
         private PointF Client2Page(PointF pointf)
         {
             var points = new[] { pointf };
-            var mtx = this.DocumentToClientTransform.CreateGdiMatrix();
-            mtx.Invert();
-            mtx.TransformPoints(points);
+            using (var mtx = this.DocumentToClientTransform.CreateGdiMatrix())
+            {
+                mtx.Invert();
+                mtx.TransformPoints(points);
+            }
             return points[0];
         }
 
@@ -57,9 +59,11 @@ namespace Welretix
         public Page GetPageFromClientPoint(PointF clientPt)
         {
             var points = new[] { clientPt };
-            var mtx = this.DocumentToClientTransform.CreateGdiMatrix();
-            mtx.Invert();
-            mtx.TransformPoints(points);
+            using (var mtx = this.DocumentToClientTransform.CreateGdiMatrix())
+            {
+                mtx.Invert();
+                mtx.TransformPoints(points);
+            }
 
             Page p = this.FindPage(new TallComponents.Interaction.Point(points[0].X, points[0].Y));
             return p;
@@ -174,8 +178,8 @@ namespace Welretix
                                                         new PointF(pageViewRect.Right, pageViewRect.Bottom) };
 
             TallComponents.PDF.Transforms.Transform trans = GetPageToDocumentTransform(this.Document.Pages[pageIndex]);
-            Matrix m = trans.CreateGdiMatrix();            
-            m.TransformPoints(viewPoints);
+            using (Matrix m = trans.CreateGdiMatrix())
+                m.TransformPoints(viewPoints);
 
             NormaliseDocumentPoints(ref viewPoints, 5);
 
@@ -187,22 +191,24 @@ namespace Welretix
         private void NormaliseDocumentPoints(ref PointF[] pts, int clientInflate)
         {
             //convert to client points
-            Matrix m = this.DocumentToClientTransform.CreateGdiMatrix();
-            m.TransformPoints(pts);
+            using (Matrix m = this.DocumentToClientTransform.CreateGdiMatrix())
+            {
+                m.TransformPoints(pts);
 
-            //inflate each point by clientInflate
-            float minX = Math.Min(pts[0].X, pts[1].X) - clientInflate;
-            float maxX = Math.Max(pts[0].X, pts[1].X) + clientInflate;
-            float minY = Math.Min(pts[0].Y, pts[1].Y) - clientInflate;
-            float maxY = Math.Max(pts[0].Y, pts[1].Y) + clientInflate;
-            pts[0].X = minX;
-            pts[0].Y = minY;
-            pts[1].X = maxX;
-            pts[1].Y = maxY;
+                //inflate each point by clientInflate
+                float minX = Math.Min(pts[0].X, pts[1].X) - clientInflate;
+                float maxX = Math.Max(pts[0].X, pts[1].X) + clientInflate;
+                float minY = Math.Min(pts[0].Y, pts[1].Y) - clientInflate;
+                float maxY = Math.Max(pts[0].Y, pts[1].Y) + clientInflate;
+                pts[0].X = minX;
+                pts[0].Y = minY;
+                pts[1].X = maxX;
+                pts[1].Y = maxY;
 
-            //convert back to document points
-            m.Invert();
-            m.TransformPoints(pts);
+                //convert back to document points
+                m.Invert();
+                m.TransformPoints(pts);
+            }
         }
     }
 }

@@ -35,7 +35,8 @@ namespace Welretix
 			base.OnPaint(e);
 			using (new Welretix.UI.GraphicsStateSaver(e.Graphics))
 			{
-				e.Graphics.MultiplyTransform(DocumentToClientTransform.CreateGdiMatrix());
+				using (var toClient = DocumentToClientTransform.CreateGdiMatrix())
+					e.Graphics.MultiplyTransform(toClient);
 				using (var dimBrush = new SolidBrush(Color.FromArgb(160, Color.White)))
 				{
 					for (int i = 0; i < Document.Pages.Count; ++i)
@@ -61,7 +62,8 @@ namespace Welretix
 		{
 			using (new Welretix.UI.GraphicsStateSaver(e.Graphics))
 			{
-                e.Graphics.MultiplyTransform(DocumentToClientTransform.CreateGdiMatrix());
+                using (var toClient = DocumentToClientTransform.CreateGdiMatrix())
+                    e.Graphics.MultiplyTransform(toClient);
 
                 RectangleF thisPageView = GetViewRectViaPageNum(index);
 
@@ -78,27 +80,29 @@ namespace Welretix
 			if (pageIndex == -1)
 				return RectangleF.Empty;
 
-			var pageCoords = PagesViewer.GetPageToDocumentTransform(Document.Pages[pageIndex]).CreateGdiMatrix();
-			var thumbnailCoords = GetPageToDocumentTransform(Document.Pages[pageIndex]).CreateGdiMatrix();
-			PointF []points = new PointF[] {
-				new PointF((float)PagesViewer.VisibleLeft, (float)PagesViewer.VisibleTop),
-				new PointF(
-					(float)(PagesViewer.VisibleLeft + PagesViewer.VisibleWidth),
-					(float)(PagesViewer.VisibleTop +  PagesViewer.VisibleHeight))
-			};
-			pageCoords.Invert();
-			pageCoords.TransformPoints(points);
+			using (var pageCoords = PagesViewer.GetPageToDocumentTransform(Document.Pages[pageIndex]).CreateGdiMatrix())
+			using (var thumbnailCoords = GetPageToDocumentTransform(Document.Pages[pageIndex]).CreateGdiMatrix())
+			{
+				PointF []points = new PointF[] {
+					new PointF((float)PagesViewer.VisibleLeft, (float)PagesViewer.VisibleTop),
+					new PointF(
+						(float)(PagesViewer.VisibleLeft + PagesViewer.VisibleWidth),
+						(float)(PagesViewer.VisibleTop +  PagesViewer.VisibleHeight))
+				};
+				pageCoords.Invert();
+				pageCoords.TransformPoints(points);
 
-			var pageheight = Document.Pages[pageIndex].Height;
-			var pagewidth = Document.Pages[pageIndex].Width;
+				var pageheight = Document.Pages[pageIndex].Height;
+				var pagewidth = Document.Pages[pageIndex].Width;
 
-			for (int i = 0; i < points.Length; ++i)
-				points[i] = new PointF((float)Math.Max(0, Math.Min(points[i].X, pagewidth)), (float)Math.Max(0, Math.Min(points[i].Y, pageheight)));
+				for (int i = 0; i < points.Length; ++i)
+					points[i] = new PointF((float)Math.Max(0, Math.Min(points[i].X, pagewidth)), (float)Math.Max(0, Math.Min(points[i].Y, pageheight)));
 
-			thumbnailCoords.TransformPoints(points);
+				thumbnailCoords.TransformPoints(points);
 
-			return RectangleF.FromLTRB(Math.Min(points[0].X, points[1].X), Math.Min(points[0].Y, points[1].Y),
-				Math.Max(points[0].X, points[1].X), Math.Max(points[0].Y, points[1].Y));
+				return RectangleF.FromLTRB(Math.Min(points[0].X, points[1].X), Math.Min(points[0].Y, points[1].Y),
+					Math.Max(points[0].X, points[1].X), Math.Max(points[0].Y, points[1].Y));
+			}
 
 		}
 
@@ -125,9 +129,11 @@ namespace Welretix
                                        new PointF((float)e.Location.X, (float)e.Location.Y)
                                    };
 
-                var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix();
-            	thumbnailsClientToDoc.Invert();
-                thumbnailsClientToDoc.TransformPoints(pts);
+                using (var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix())
+                {
+                    thumbnailsClientToDoc.Invert();
+                    thumbnailsClientToDoc.TransformPoints(pts);
+                }
 
                 float deltaX = pts[1].X - pts[0].X;
                 float deltaY = pts[1].Y - pts[0].Y;
@@ -174,9 +180,11 @@ namespace Welretix
             {
 
                 PointF[] locationArray = new PointF[] { (PointF)e.Location };
-                var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix();
-                thumbnailsClientToDoc.Invert();
-                thumbnailsClientToDoc.TransformPoints(locationArray);
+                using (var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix())
+                {
+                    thumbnailsClientToDoc.Invert();
+                    thumbnailsClientToDoc.TransformPoints(locationArray);
+                }
 
                 Page p = FindPage(new TallComponents.Interaction.Point(locationArray[0].X, locationArray[0].Y));
 
@@ -194,9 +202,11 @@ namespace Welretix
         {
             PointF[] locationArray = new PointF[] { new PointF(point.X, point.Y) };
 
-            var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix();
-            thumbnailsClientToDoc.Invert();
-            thumbnailsClientToDoc.TransformPoints(locationArray);
+            using (var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix())
+            {
+                thumbnailsClientToDoc.Invert();
+                thumbnailsClientToDoc.TransformPoints(locationArray);
+            }
 
             if (viewRect.Contains(locationArray[0]))
                 return true;

@@ -143,10 +143,7 @@ namespace Welretix.ElementData
 
         public override double MeasureInPageUnits()
         {
-            double dLength = 0;
-
-            dLength = Points.Count;
-            return dLength;
+            return Points.Count;
         }
 
         public override string GetMeasurementText(IScaleSettings scaleSettings, bool showUnits)
@@ -156,7 +153,7 @@ namespace Welretix.ElementData
 
         public string GetUnitText()
         {
-            return "Annotation"; ;
+            return "Annotation";
         }
 
         public void Close()
@@ -244,22 +241,22 @@ namespace Welretix.ElementData
             double rad = Math.PI / 2;
             double x0, y0, x1, y1;
 
-            foreach (PagePoint arPnt1 in this.Points)
+            foreach (PagePoint pagePoint in this.Points)
             {
-                x0 = arPnt1.PageY;
-                y0 = arPnt1.PageX;
+                x0 = pagePoint.PageY;
+                y0 = pagePoint.PageX;
 
                 if ((axis == eRotationType.ROTATE) || (axis == eRotationType.ROTATE_FLIP_X) || (axis == eRotationType.ROTATE_FLIP_Y))
                 {
                     x1 = y0 * Math.Cos(rad) + x0 * Math.Sin(rad);
                     y1 = y0 * Math.Sin(rad) + x0 * Math.Cos(rad);
-                    arPnt1.PageX = x1;
-                    arPnt1.PageY = y1;
+                    pagePoint.PageX = x1;
+                    pagePoint.PageY = y1;
                 }
                 if ((axis == eRotationType.FLIP_Y) || (axis == eRotationType.ROTATE_FLIP_Y))//flip top and bottom
-                    arPnt1.PageY = docHeight - arPnt1.PageY;
+                    pagePoint.PageY = docHeight - pagePoint.PageY;
                 if ((axis == eRotationType.FLIP_X) || (axis == eRotationType.ROTATE_FLIP_X))//flip left and right
-                    arPnt1.PageX = docWidth - arPnt1.PageX;
+                    pagePoint.PageX = docWidth - pagePoint.PageX;
             }
         }
     }

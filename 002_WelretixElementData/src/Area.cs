@@ -91,9 +91,9 @@ namespace Welretix.ElementData
 
             // A union with an empty clip set turns a figure-eight outline into one polygon per
             // lobe, so lobes drawn in opposite directions no longer cancel.
-            bool result_bool = c.Execute(ClipType.ctUnion, result, PolyFillType.pftEvenOdd, PolyFillType.pftEvenOdd);
+            bool succeeded = c.Execute(ClipType.ctUnion, result, PolyFillType.pftEvenOdd, PolyFillType.pftEvenOdd);
 
-            if(result_bool)
+            if(succeeded)
             {
                 foreach(List<IntPoint> r in result)
                 {
@@ -160,8 +160,7 @@ namespace Welretix.ElementData
         {
             Vector v1 = line.GetVector();
             Vector v2 = line_2.GetVector();
-            double cross = v1.Cross(v2);
-            return cross;
+            return v1.Cross(v2);
         }
 
         protected override void ValidatePoint(int pointIndex, PagePoint point)

@@ -148,19 +148,14 @@ namespace Welretix.ElementData
 
         public override double MeasureInPageUnits()
         {
-            double measurement = 0.0;
-
             // Each point counts as one, so four points measure 4.0.
-            measurement = Points.Count;
-            return measurement;
+            return Points.Count;
         }
 
         public override string GetMeasurementText(IScaleSettings scaleSettings, bool showUnits)
         {
             // Returns only the count, such as "4", whatever scaleSettings and showUnits are.
-            string unitText = Points.Count.ToString();
-
-            return unitText;
+            return Points.Count.ToString();
         }
 
         public string GetUnitText()

@@ -41,8 +41,7 @@ namespace Welretix.ElementData
             }
             set
             {
-                Color color = Color.FromArgb(value);
-                FontColour = color;
+                FontColour = Color.FromArgb(value);
             }
 
         }
@@ -103,9 +102,9 @@ namespace Welretix.ElementData
 
             for (int j = 0; j < numFamilies; j++)
             {
-                if (((FontFamily)families[j]).Name == fontName)
+                if (families[j].Name == fontName)
                 {
-                    return (FontFamily)families[j];
+                    return families[j];
                 }
             }
 
@@ -133,7 +132,6 @@ namespace Welretix.ElementData
         private Font GetFont(string fontName, float emSize)
         {
             FontStyle fstyle;
-            Font useFont;
 
             // Picks the first of Regular, Bold and Italic that the family supports, since some
             // families lack a regular face.
@@ -141,29 +139,25 @@ namespace Welretix.ElementData
             bool fExists = IsFontInstalled(fontName, fstyle);
             if (fExists)
             {
-                useFont = new Font(fontName, emSize, fstyle);
-                return useFont;
+                return new Font(fontName, emSize, fstyle);
             }
 
             fstyle = FontStyle.Bold;
             fExists = IsFontInstalled(fontName, fstyle);
             if (fExists)
             {
-                useFont = new Font(fontName, emSize, fstyle);
-                return useFont;
+                return new Font(fontName, emSize, fstyle);
             }
 
             fstyle = FontStyle.Italic;
             fExists = IsFontInstalled(fontName, fstyle);
             if (fExists)
             {
-                useFont = new Font(fontName, emSize, fstyle);
-                return useFont;
+                return new Font(fontName, emSize, fstyle);
             }
 
             //default to a generic font
-            useFont = new Font("Microsoft Sans Serif", emSize);
-            return useFont;
+            return new Font("Microsoft Sans Serif", emSize);
         }
         /// <summary>
         /// Checks whether the font can be loaded in the given style

@@ -44,8 +44,7 @@ namespace Welretix.ElementData
 
         public Vector GetVector()
         {
-            var v = EndPagePoint - StartPagePoint;
-            return v;
+            return EndPagePoint - StartPagePoint;
         }
 
         public class LineIntersectionInfo
@@ -78,8 +77,7 @@ namespace Welretix.ElementData
         }
         public static LineIntersectionInfo CalcIntersection(Line line1, Line line2)
         {
-            LineIntersectionInfo ret = new LineIntersectionInfo(line1, line2);
-            return ret;
+            return new LineIntersectionInfo(line1, line2);
         }
 
         public class NearestPointInfo
@@ -107,8 +105,7 @@ namespace Welretix.ElementData
 
             var dist =(Math.Sqrt((x - p.PageX) * (x - p.PageX) + (y - p.PageY) * (y - p.PageY)));
 
-            var ret = new NearestPointInfo() { PageDistance = dist, ReferenceLine = this, NearestPointOnLine = new PagePoint(p.PageIndex,x,y) };
-            return ret;
+            return new NearestPointInfo() { PageDistance = dist, ReferenceLine = this, NearestPointOnLine = new PagePoint(p.PageIndex,x,y) };
             
         }
 
@@ -136,18 +133,18 @@ namespace Welretix.ElementData
 
             var thisdX = EndPagePoint.PageX - StartPagePoint.PageX;
             var thisdY = EndPagePoint.PageY - StartPagePoint.PageY;
-            var otherdX = other.StartPagePoint.PageX - this.StartPagePoint.PageX;
-            var otherdY = other.StartPagePoint.PageY - this.StartPagePoint.PageY;
+            var startOffsetX = other.StartPagePoint.PageX - this.StartPagePoint.PageX;
+            var startOffsetY = other.StartPagePoint.PageY - this.StartPagePoint.PageY;
 
-            v = (thisdY * otherdX - thisdX * otherdY) / vectorCross;
+            v = (thisdY * startOffsetX - thisdX * startOffsetY) / vectorCross;
             if (v <= 0 || v >= 1) return false;
 
             var otherdx = other.EndPagePoint.PageX - other.StartPagePoint.PageX;
             var otherdy = other.EndPagePoint.PageY - other.StartPagePoint.PageY;
             if (thisdY != 0)
-                u = (otherdY + v * otherdy) / thisdY;
+                u = (startOffsetY + v * otherdy) / thisdY;
             else
-                u = (otherdX + v * otherdx) / thisdX;
+                u = (startOffsetX + v * otherdx) / thisdX;
 
             if (u <= 0 || u >= 1) return false;
 
@@ -201,7 +198,7 @@ namespace Welretix.ElementData
             var y1 = (float)this.StartPagePoint.PageY;
             var y2 = (float)this.EndPagePoint.PageY;
 
-            return new RectangleF((float)Math.Min(x1, x2), (float)Math.Min(y1, y2), (float)Math.Abs(x1- x2), (float)Math.Abs(y1-y2));
+            return new RectangleF(Math.Min(x1, x2), Math.Min(y1, y2), Math.Abs(x1- x2), Math.Abs(y1-y2));
         }
 
         public override bool CanChangeDimensions

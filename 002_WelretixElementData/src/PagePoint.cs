@@ -127,9 +127,7 @@ namespace Welretix.ElementData
         public static Vector operator -(PagePoint left, PagePoint right)
         {
             // Page indexes are not checked; for example, (5, 3) minus (2, 1) gives dX 3 and dY 2.
-            var result = new Vector() {dX = left.PageX - right.PageX, dY = left.PageY - right.PageY};
-
-            return result;
+            return new Vector() {dX = left.PageX - right.PageX, dY = left.PageY - right.PageY};
 
         }
     }

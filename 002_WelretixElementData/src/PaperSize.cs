@@ -31,8 +31,8 @@ namespace Welretix.ElementData
 
         private bool AreNearlySame(double d1, double d2)
         {
-            double delta = Math.Abs((double)(d1 - d2));
-            double denom = (double)Math.Max(d1, d2);
+            double delta = Math.Abs(d1 - d2);
+            double denom = Math.Max(d1, d2);
             return ((delta / denom) < 0.01);
         }
     }

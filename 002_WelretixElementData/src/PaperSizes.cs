@@ -140,10 +140,10 @@ namespace Welretix.ElementData
             return null;
         }
 
-        public static PaperSize Find(string p)
+        public static PaperSize Find(string name)
         {
             PaperSize ret = null;
-            dict.TryGetValue(p.ToLower(), out ret);
+            dict.TryGetValue(name.ToLower(), out ret);
             return ret;
         }
     }

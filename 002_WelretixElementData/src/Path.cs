@@ -402,10 +402,10 @@ namespace Welretix.ElementData
             double theta = (Math.PI / 2);
 
 
-            foreach (PagePoint psPage in PathPoints)
+            foreach (PagePoint pagePoint in PathPoints)
             {
-                double oldY = psPage.PageY;
-                double oldX = psPage.PageX;
+                double oldY = pagePoint.PageY;
+                double oldX = pagePoint.PageX;
 
 
                 switch (axis)
@@ -420,8 +420,8 @@ namespace Welretix.ElementData
                             y = (oldX * Math.Sin(theta)) + (oldY * Math.Cos(theta));
 
 
-                            psPage.PageX = x;
-                            psPage.PageY = y;
+                            pagePoint.PageX = x;
+                            pagePoint.PageY = y;
                             break;
                         }
                     case eRotationType.ROTATE_FLIP_X:
@@ -432,8 +432,8 @@ namespace Welretix.ElementData
                             y = (oldX * Math.Sin(theta)) + (oldY * Math.Cos(theta));
 
 
-                            psPage.PageX = x;
-                            psPage.PageY = y;
+                            pagePoint.PageX = x;
+                            pagePoint.PageY = y;
                             break;
                         }
                 }//end of switch
@@ -443,11 +443,11 @@ namespace Welretix.ElementData
                 if ((axis == eRotationType.FLIP_Y) || (axis == eRotationType.ROTATE_FLIP_Y))
                 {
                     //compensate by taking off the height of the page document, so no pages are offset
-                    psPage.PageY = docHeight - psPage.PageY;
+                    pagePoint.PageY = docHeight - pagePoint.PageY;
                 }
                 if ((axis == eRotationType.FLIP_X) || (axis == eRotationType.ROTATE_FLIP_X))
                 {
-                    psPage.PageX = docWidth - psPage.PageX;
+                    pagePoint.PageX = docWidth - pagePoint.PageX;
                 }
             }//end of Pathpoints
         }

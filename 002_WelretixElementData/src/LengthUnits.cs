@@ -150,11 +150,11 @@ namespace Welretix.ElementData
         {
         }
 
-        public static LengthUnits FromName(string p)
+        public static LengthUnits FromName(string name)
         {
             foreach (LengthUnits lengthUnits in AvailableUnits)
             {
-                if (lengthUnits.Name.ToLower() == p.ToLower()) return lengthUnits;
+                if (lengthUnits.Name.ToLower() == name.ToLower()) return lengthUnits;
             }
 
             if(AvailableUnits.Length > 0)
@@ -341,36 +341,36 @@ namespace Welretix.ElementData
 
         public string formatInch(double length)
         {
-            string quotationMark = string.Empty;
-            double decimalPart = 0;
+            string inchText = string.Empty;
+            double wholePart = 0;
             if (m_fractionalDisplay)
             {
                 if(length > 0)
                 {
-                    decimalPart = (int)Math.Floor(length);
+                    wholePart = (int)Math.Floor(length);
                 }
                 else
                 {
-                    decimalPart = (int)Math.Ceiling(length);
+                    wholePart = (int)Math.Ceiling(length);
                 }
-                double remainderPart = length - decimalPart;
+                double remainderPart = length - wholePart;
                 if (remainderPart == 0)
                 {
-                    quotationMark = decimalPart.ToString();
+                    inchText = wholePart.ToString();
                 }
                 else 
                 {
                     int dem = 64;
-                    double rem = Math.Round(remainderPart * 64, 0);
-                    double decPart = Math.Round(decimalPart, 0) + Math.Truncate(rem / dem);
-                    quotationMark = Math.Abs(rem) % dem == 0 ? decPart.ToString() : decPart + " " + LowestDenominator(dem, rem);
+                    double rem = Math.Round(remainderPart * dem, 0);
+                    double wholeInches = Math.Round(wholePart, 0) + Math.Truncate(rem / dem);
+                    inchText = Math.Abs(rem) % dem == 0 ? wholeInches.ToString() : wholeInches + " " + LowestDenominator(dem, rem);
                 }
             }
             else
             {
-                quotationMark = Math.Round(length, 0).ToString();
+                inchText = Math.Round(length, 0).ToString();
             }
-            return quotationMark + Convert.ToChar(34);
+            return inchText + Convert.ToChar(34);
         }
 
         public string LowestDenominator(int denominator, double numerator)
@@ -386,7 +386,6 @@ namespace Welretix.ElementData
 
         public double ConvertFromFeetInch(string length)
         {
-            string seperator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
             if (!double.TryParse(length, out double result))
                 ValidateInput(length, out result);
             
@@ -541,10 +540,10 @@ namespace Welretix.ElementData
         {
             int charCount = 0;
             string wholeNum = "0";
-            string numerator = string.Empty;
+            string currentNumber = string.Empty;
             string denominator = string.Empty;
-            string decimalpart = string.Empty;
-            bool decFound = false;
+            string numerator = string.Empty;
+            bool wholeFound = false;
             foreach (char chr in input.ToCharArray())
             {
                 charCount += 1;
@@ -555,42 +554,42 @@ namespace Welretix.ElementData
                 }
                 if (Char.IsDigit(chr))
                 {
-                    numerator = numerator + chr.ToString();
-                    if (decimalpart != string.Empty)
+                    currentNumber = currentNumber + chr.ToString();
+                    if (numerator != string.Empty)
                     {
-                        denominator = numerator;
+                        denominator = currentNumber;
                     }
                 }
                 else if (chr.ToString() == decSeperator)
                 {
-                    numerator = numerator + chr.ToString();
+                    currentNumber = currentNumber + chr.ToString();
                 }
                 else if (chr == '"' || (chr == 'i' && lastChar != 'i') || (chr == 'n' && lastChar == 'i'))
                 {
-                    if (!decFound)
+                    if (!wholeFound)
                     {
-                        wholeNum = numerator;
+                        wholeNum = currentNumber;
                     }
 
-                    numerator = string.Empty;
+                    currentNumber = string.Empty;
                 }
                 else if (chr == '/' && lastChar != '/')
                 {
-                    decimalpart = numerator;
-                    numerator = string.Empty;
+                    numerator = currentNumber;
+                    currentNumber = string.Empty;
                 }
-                else if (chr == ' ' && ((int?)lastChar != null && lastChar != ' ' && lastChar != null))
+                else if (chr == ' ' && (lastChar != null && lastChar != ' ' && lastChar != null))
                 {
-                    if (numerator + ' ' == input.Substring(0, charCount))
+                    if (currentNumber + ' ' == input.Substring(0, charCount))
                     {
-                        wholeNum = numerator;
-                        decFound = true;
+                        wholeNum = currentNumber;
+                        wholeFound = true;
                     } 
-                    else if(!string.IsNullOrEmpty(decimalpart))
+                    else if(!string.IsNullOrEmpty(numerator))
                     {
-                        denominator = numerator;
+                        denominator = currentNumber;
                     }
-                    numerator = string.Empty;
+                    currentNumber = string.Empty;
                 }
                 else
                 {
@@ -600,23 +599,23 @@ namespace Welretix.ElementData
                 lastChar = chr;
             }
 
-            if (!string.IsNullOrEmpty(numerator))
+            if (!string.IsNullOrEmpty(currentNumber))
             {
-                if (!string.IsNullOrEmpty(decimalpart))
+                if (!string.IsNullOrEmpty(numerator))
                 {
-                    denominator = numerator;
+                    denominator = currentNumber;
                 }
                 else if (string.IsNullOrEmpty(wholeNum) || wholeNum == "0")
                 {
-                    wholeNum = numerator;
+                    wholeNum = currentNumber;
                 }
             }
             double dec = 0;
             double whole = 0;
-            if (!string.IsNullOrEmpty(decimalpart) && !string.IsNullOrEmpty(denominator))
+            if (!string.IsNullOrEmpty(numerator) && !string.IsNullOrEmpty(denominator))
             {
                 double top, bottom;
-                if (!double.TryParse(decimalpart, out top) || !double.TryParse(denominator, out bottom))
+                if (!double.TryParse(numerator, out top) || !double.TryParse(denominator, out bottom))
                 {
                     value = 0;
                     return false;

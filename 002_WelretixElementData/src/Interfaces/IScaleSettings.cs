@@ -38,6 +38,6 @@ namespace Welretix.ElementData.Interfaces
 
         string DescribeStatus();
 
-        void IgnoreSetScale(bool p);
+        void IgnoreSetScale(bool ignore);
     }
 }

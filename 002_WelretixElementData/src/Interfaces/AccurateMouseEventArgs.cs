@@ -39,7 +39,7 @@ namespace Welretix.ElementData.Interfaces
             Clicks = baseArgs.Clicks;
             Delta = baseArgs.Delta;
             // Integer pixel coordinates convert exactly, e.g. (120, 45) becomes (120.0, 45.0).
-            Location = new PointF((float)baseArgs.X, (float)baseArgs.Y);
+            Location = new PointF(baseArgs.X, baseArgs.Y);
         }
         public AccurateMouseEventArgs(MouseEventArgs baseArgs, PointF accurateLocation)
         {

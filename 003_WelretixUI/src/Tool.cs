@@ -106,7 +106,7 @@ namespace Welretix.UI
       
       #endregion
 
-      #region ICalibrationTool Members
+      #region IMeasurementTool Members
       public override void Initialize(IPDFView PDFView, ModifierSelectionChanged selectionChangedHandler, int version)
       {
          this.PDFView = PDFView;
@@ -211,7 +211,7 @@ namespace Welretix.UI
 
 
       /// <summary>
-      /// Measurement object that this ICalibrationTool represents
+      /// Measurement object that this tool represents
       /// </summary>
       [CustomXMLSerialisable(Order = 5)]
       public MeasurementType Measurement { get; set; }
@@ -220,7 +220,7 @@ namespace Welretix.UI
       {
          get
          {
-            return (Welretix.ElementData.Interfaces.IMeasurement)Measurement;
+            return Measurement;
          }
       }
 

@@ -159,7 +159,7 @@ CallingConvention = CallingConvention.StdCall)]
                      return false;
              }
               
-            Font font = this.Measurement.FontSettings.Font((float)newFontSize);
+            Font font = this.Measurement.FontSettings.Font(newFontSize);
             if (outRTF.EndsWith("\0"))
                 outRTF = outRTF.Remove(outRTF.Length - 1);
             Measurement.Material = outRTF;
@@ -168,8 +168,7 @@ CallingConvention = CallingConvention.StdCall)]
             Measurement.FontSettings = Measurement.FontSettings;
             // set size given new font
             System.Drawing.Size newSize = TextRenderer.MeasureText(outText, font);
-            AnnotationModifier mod = (AnnotationModifier)this.Modifier;
-            mod.SetTextBoxSize(newSize);
+            ((AnnotationModifier)this.Modifier).SetTextBoxSize(newSize);
 
             OnToolCompleting();
             return true;
@@ -271,8 +270,7 @@ CallingConvention = CallingConvention.StdCall)]
          }
          set
          {
-            Color clr = Color.FromArgb(value);
-            Colour = clr;
+            Colour = Color.FromArgb(value);
          }
       }
 

@@ -44,8 +44,7 @@ namespace Welretix.UI
             }
             set
             {
-                Color c = System.Drawing.Color.FromArgb(value);
-                Colour = c;
+                Colour = System.Drawing.Color.FromArgb(value);
             }
         }
 
@@ -275,8 +274,7 @@ namespace Welretix.UI
             
             if (start != null && end != null && start != end)
             {
-                TerminationPagePoint term = new TerminationPagePoint(start);
-                path.Add(term, true);
+                path.Add(new TerminationPagePoint(start), true);
             }
             Measurement.IsClosed = true;
             OnToolCompleting();
@@ -345,8 +343,7 @@ namespace Welretix.UI
             {
                 if (Drawer != null && Drawer is AreaDrawer)
                 {
-                    int val = (int)Math.Round(value * 2.5, 0);
-                    (Drawer as AreaDrawer).FillTransparancy = val;
+                    (Drawer as AreaDrawer).FillTransparancy = (int)Math.Round(value * 2.5, 0);
                 }
             }
         }

@@ -18,8 +18,7 @@ namespace Welretix.UI
             foreach (IMeasurementTool tool in tools)
             {
                 MeasurementTools[tool] = tool.IMeasurement.Height;
-                var mes = (tool.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement);
-                mes.OnModified();                
+                (tool.IMeasurement as Welretix.ElementData.Interfaces.AbstractMeasurement).OnModified();
             }
         }
 

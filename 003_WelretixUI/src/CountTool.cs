@@ -104,8 +104,7 @@ namespace Welretix.UI
             get { return Colour.Value.ToArgb(); }
             set
             {
-                var myColor = System.Drawing.Color.FromArgb(value);
-                Colour = myColor;
+                Colour = System.Drawing.Color.FromArgb(value);
             }
         }
 

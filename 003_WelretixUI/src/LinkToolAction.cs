@@ -15,8 +15,7 @@ namespace Welretix.UI
             foreach (var measurementTool in tools)
             {
                 MeasurementTools[measurementTool] = measurementTool.IMeasurement.ID;
-                var measurement = measurementTool.IMeasurement as AbstractMeasurement;
-                measurement.OnModified();
+                (measurementTool.IMeasurement as AbstractMeasurement).OnModified();
 
             }
         }
@@ -25,8 +24,7 @@ namespace Welretix.UI
         {
             foreach (IMeasurementTool measurementTool in MeasurementTools.Keys)
             {
-                var tool = measurementTool as AnnotationTool;
-                tool.CreateLink(_newLinkID);
+                (measurementTool as AnnotationTool).CreateLink(_newLinkID);
             }
             Controller.PDFView.Invalidate();
         }
@@ -35,8 +33,7 @@ namespace Welretix.UI
         {
             foreach (KeyValuePair<IMeasurementTool, string> lastlink in MeasurementTools)
             {
-                var tool = lastlink.Key as AnnotationTool;
-                tool.CreateLink(lastlink.Value);
+                (lastlink.Key as AnnotationTool).CreateLink(lastlink.Value);
             }
             Controller.PDFView.Invalidate();
         }

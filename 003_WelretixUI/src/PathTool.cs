@@ -45,8 +45,7 @@ namespace Welretix.UI
             }
             set
             {
-                Color c = System.Drawing.Color.FromArgb(value);
-                Colour = c;
+                Colour = System.Drawing.Color.FromArgb(value);
             }
         }
 

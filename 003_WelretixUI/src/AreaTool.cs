@@ -350,10 +350,10 @@ namespace Welretix.UI
 
         public override void ReadXml(XmlReader reader)
 		{
-            Dictionary<string, Type> versionTypeDic = new Dictionary<string, Type>();
-            Dictionary<string, PropertyInfo> versionPropertyDic = new Dictionary<string, PropertyInfo>();
+            Dictionary<string, Type> propertyTypeDic = new Dictionary<string, Type>();
+            Dictionary<string, PropertyInfo> propertyInfoDic = new Dictionary<string, PropertyInfo>();
 
-            GetTypePropertyDic(GetType(), ref versionTypeDic, ref versionPropertyDic);
+            GetTypePropertyDic(GetType(), ref propertyTypeDic, ref propertyInfoDic);
 
             bool isEmpty = reader.IsEmptyElement;
 
@@ -365,7 +365,7 @@ namespace Welretix.UI
 				return;
 			}
 
-            int extraIntern = 0;
+            int unknownElementDepth = 0;
 
             try
             {
@@ -374,11 +374,11 @@ namespace Welretix.UI
                 {
                     string name = reader.Name;
 
-                    if (versionTypeDic != null && 
-                        versionTypeDic.ContainsKey(name))
+                    if (propertyTypeDic != null && 
+                        propertyTypeDic.ContainsKey(name))
                     {
                         // A custom XML Serialisable property in our list
-                        XmlSerializer deserialize = new XmlSerializer(versionTypeDic[name]);
+                        XmlSerializer deserialize = new XmlSerializer(propertyTypeDic[name]);
                         reader.ReadStartElement(name);
                         object temp = null;
                         try
@@ -389,17 +389,17 @@ namespace Welretix.UI
                         {
                         }
                         reader.ReadEndElement();
-                        if (temp != null && versionPropertyDic != null && versionPropertyDic.ContainsKey(name))
+                        if (temp != null && propertyInfoDic != null && propertyInfoDic.ContainsKey(name))
                         {
                             // Using name as key rather than type because two custom XML Serialisable properties might be the same type
-                            versionPropertyDic[name].SetValue(this, temp, null);
+                            propertyInfoDic[name].SetValue(this, temp, null);
                         }
                     }
                     else if (reader.IsStartElement())
                     {
                         // Else read around the element
                         reader.ReadStartElement(name);
-                        extraIntern++;
+                        unknownElementDepth++;
                     }
                     else
                     {
@@ -408,11 +408,11 @@ namespace Welretix.UI
                             reader.Read();
                         }
 
-                        for (int i = 0; i < extraIntern; i++)
+                        for (int i = 0; i < unknownElementDepth; i++)
                         {
                             reader.ReadEndElement();
                         }
-                        extraIntern = 0;
+                        unknownElementDepth = 0;
                     }
                     reader.MoveToContent();
                 }

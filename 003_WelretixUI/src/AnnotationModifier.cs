@@ -129,8 +129,8 @@ namespace Welretix.UI
                         pp.PageX += dX;
                         pp.PageY += dY;
                     }
-                    m_currentPagePosition.X = (float)m_movePagePosition.X;
-                    m_currentPagePosition.Y = (float)m_movePagePosition.Y;
+                    m_currentPagePosition.X = m_movePagePosition.X;
+                    m_currentPagePosition.Y = m_movePagePosition.Y;
                 }                
             }
         }
@@ -185,9 +185,9 @@ namespace Welretix.UI
                     markerBoarder.Height = -markerBoarder.Height;
                     break;
                 case 270:
-                    float hig = markerBoarder.Width;
+                    float width = markerBoarder.Width;
                     markerBoarder.Width = markerBoarder.Height;
-                    markerBoarder.Height = -hig;
+                    markerBoarder.Height = -width;
                     break;
             }
             if (markerBoarder.Height < 0)
@@ -341,8 +341,7 @@ namespace Welretix.UI
             {
                 pageIndex = PDFView.GetCurrentPageIndex();
             }
-            PagePoint retPoint = PDFView.Client2Page(pageIndex, clientLocation);
-            return retPoint;
+            return PDFView.Client2Page(pageIndex, clientLocation);
         }
 
         private PointF GetCursorFromPageInfo(PagePoint pageLocation)

@@ -35,9 +35,9 @@ namespace Welretix.UI
 
         #region Public Functions
 
-        public CountModifier(Count CountPos, IPDFView pdfView, ModifierSelectionChanged selectionChangedHandler)
+        public CountModifier(Count count, IPDFView pdfView, ModifierSelectionChanged selectionChangedHandler)
         {
-            Count = CountPos;
+            Count = count;
             PDFView = pdfView;
             Selection = new Selection(SelectionChangedHandler);
             OnSelectionChanged += selectionChangedHandler;
@@ -159,8 +159,8 @@ namespace Welretix.UI
                         ptElementData.PageX += xDelta;
                         ptElementData.PageY += yDelta;
                     }
-                    m_currentPagePosition.X = (float)m_movePagePosition.X;
-                    m_currentPagePosition.Y = (float)m_movePagePosition.Y;
+                    m_currentPagePosition.X = m_movePagePosition.X;
+                    m_currentPagePosition.Y = m_movePagePosition.Y;
                 }
 
             }
@@ -266,7 +266,7 @@ namespace Welretix.UI
                 rectNext = GetInvalidateRectangle(Selection.SelectedPointIndex);
             }
 
-            rectUnion = ((rectPrevious == null) ? rectNext : (Rectangle)rectPrevious);
+            rectUnion = ((rectPrevious == null) ? rectNext : rectPrevious);
             if ((rectPrevious != null) && (rectNext != null))
             {
                 rectUnion = Rectangle.Union((Rectangle)rectPrevious, (Rectangle)rectNext);
@@ -317,7 +317,7 @@ namespace Welretix.UI
         {
             float clientRectHalf = GetPointClientRect();
             PagePoint zeroPageCoord = PDFView.Client2Page(Count.PageIndex, new PointF(0, 0));
-            PagePoint radiusPageCoord = PDFView.Client2Page(Count.PageIndex, new PointF(0, (float)clientRectHalf));
+            PagePoint radiusPageCoord = PDFView.Client2Page(Count.PageIndex, new PointF(0, clientRectHalf));
             double hitTestTolerence = 1.2 * Math.Max(Math.Abs(zeroPageCoord.PageX - radiusPageCoord.PageX), Math.Abs(zeroPageCoord.PageY - radiusPageCoord.PageY));
 
             distance = 0;

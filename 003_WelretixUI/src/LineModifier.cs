@@ -178,8 +178,8 @@ namespace Welretix.UI
                 else if (Selection.LineSelected)
                 {
                     MoveLine(m_currentPagePosition, m_movePagePosition, Selection.SelectedLineIndex, Path);
-                    m_currentPagePosition.X = (float)m_movePagePosition.X;
-                    m_currentPagePosition.Y = (float)m_movePagePosition.Y;
+                    m_currentPagePosition.X = m_movePagePosition.X;
+                    m_currentPagePosition.Y = m_movePagePosition.Y;
                 }
                 else if (Selection.SelectAll)
                 {
@@ -192,8 +192,8 @@ namespace Welretix.UI
                         pt.PageX += dx;
                         pt.PageY += dy;
                     }
-                    m_currentPagePosition.X = (float)m_movePagePosition.X;
-                    m_currentPagePosition.Y = (float)m_movePagePosition.Y;                    
+                    m_currentPagePosition.X = m_movePagePosition.X;
+                    m_currentPagePosition.Y = m_movePagePosition.Y;                    
                 }
             }
         }

@@ -112,7 +112,7 @@ namespace Welretix.UI
                 }
                 catch
                 {
-                    Font font = Annotation.FontSettings.Font((float)Annotation.FontSettings.FontSize);
+                    Font font = Annotation.FontSettings.Font(Annotation.FontSettings.FontSize);
                     StringFormat format = new StringFormat();
                     format.Alignment = Convert(Annotation.FontSettings.Justification);
                     format.LineAlignment = StringAlignment.Center;
@@ -166,10 +166,9 @@ namespace Welretix.UI
         private RectangleF GetRectangle(Graphics graphics, Font font, PointF pointA, RectangleF marker, string text)
         {
             SizeF stringSize = graphics.MeasureString(text, font);
-            double width = stringSize.Width;
             float ypageHeight = graphics.MeasureString(text, font).Height;
             SetFontClientHeight(ypageHeight);
-            SizeF size = new SizeF((float)width, ypageHeight);
+            SizeF size = new SizeF(stringSize.Width, ypageHeight);
 
             PointF point = new PointF((float)(1.25 * marker.Width / 2), -(marker.Height / 2));
             return new RectangleF(point, size);
@@ -179,8 +178,7 @@ namespace Welretix.UI
         {
             PointF pStart = PDFView.Page2Client(new PagePoint(Annotation.PageIndex, 0.0, 0.0));
             PointF pHeight = PDFView.Page2Client(new PagePoint(Annotation.PageIndex, 0.0, pageHeight));
-            float xHeight = (float)(Math.Max(Math.Abs(pStart.X - pHeight.X), Math.Abs(pStart.Y - pHeight.Y)));
-            this.FontClientHeight = xHeight;
+            this.FontClientHeight = Math.Max(Math.Abs(pStart.X - pHeight.X), Math.Abs(pStart.Y - pHeight.Y));
         }
 
         private Rectangle? GetUnion(Rectangle? r1, Rectangle? r2)
@@ -209,7 +207,7 @@ namespace Welretix.UI
             PointF startPoint = PDFView.Page2Client(Annotation.StartPagePoint);
 
             RectangleF markerRectWithArrows = new RectangleF(new Point((int)startPoint.X, (int)startPoint.Y), new Size(1, 1));
-            float pointSize = (float)(GetPointRect() / 2);
+            float pointSize = GetPointRect() / 2;
             markerRectWithArrows.Inflate(pointSize, pointSize);
             rect = GetUnion(rect, Rectangle.Ceiling(markerRectWithArrows));
 
@@ -218,12 +216,12 @@ namespace Welretix.UI
 
         public Rectangle? GetBoundingRect(int pointIndex)
         {
-            PointF pP = PDFView.Page2Client(Annotation.Points[pointIndex]);
-            PointF pA = PDFView.Page2Client(Annotation.Points[pointIndex]);
+            PointF clientPoint = PDFView.Page2Client(Annotation.Points[pointIndex]);
+            PointF clientPointB = PDFView.Page2Client(Annotation.Points[pointIndex]);
             using (Font font = new Font("Arial", (float)TextScaleFactor))
             {
                 int inflateVal = (int)Math.Ceiling(FontClientHeight);
-                Rectangle r = new Rectangle((int)Math.Floor(Math.Min(pP.X, pA.X)), (int)Math.Floor(Math.Min(pP.Y, pA.Y)), (int)Math.Ceiling(Math.Abs(pP.X - pA.X)), (int)Math.Ceiling(Math.Abs(pP.Y - pA.Y)));
+                Rectangle r = new Rectangle((int)Math.Floor(Math.Min(clientPoint.X, clientPointB.X)), (int)Math.Floor(Math.Min(clientPoint.Y, clientPointB.Y)), (int)Math.Ceiling(Math.Abs(clientPoint.X - clientPointB.X)), (int)Math.Ceiling(Math.Abs(clientPoint.Y - clientPointB.Y)));
                 r.Inflate(inflateVal, inflateVal);
                 return r;
             }
@@ -289,7 +287,7 @@ namespace Welretix.UI
         }
         public static double GetWidthScaleFactor(IPDFView pdfView, Annotation annotation)
         {
-            return ((annotation.FontSettings)).FontSize / Math.Sqrt(pdfView.ZoomFactor) * 0.6F;
+            return annotation.FontSettings.FontSize / Math.Sqrt(pdfView.ZoomFactor) * 0.6F;
         }
         protected double WidthScaleFactor
         {

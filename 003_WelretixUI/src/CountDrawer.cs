@@ -31,9 +31,9 @@ namespace Welretix.UI
 
         #region Lifecycle
 
-        public CountDrawer(Count countPos, IPDFView pdfView)
+        public CountDrawer(Count count, IPDFView pdfView)
         {
-            Count = countPos;
+            Count = count;
             PDFView = pdfView;
 
             LineColor = Color.Black;
@@ -130,12 +130,12 @@ namespace Welretix.UI
             using (Font font = Count.FontSettings.Font(Math.Max(smallestZoomValue, (float)(TextScaleFactor * extraTextScaleFactor))))
             {
                 // convert point coordinates into page coordinates
-                PagePoint aRightThroughPage = new PagePoint(pagePointA.PageIndex, marker.X, marker.Y);
-                PagePoint aLeftThroughPage = new PagePoint(pagePointA.PageIndex, marker.X + marker.Width, marker.Y + marker.Height);
+                PagePoint markerStart = new PagePoint(pagePointA.PageIndex, marker.X, marker.Y);
+                PagePoint markerEnd = new PagePoint(pagePointA.PageIndex, marker.X + marker.Width, marker.Y + marker.Height);
 
                 // convert the point into client coordinates
-                PDFView.Page2Client(aRightThroughPage);
-                PDFView.Page2Client(aLeftThroughPage);
+                PDFView.Page2Client(markerStart);
+                PDFView.Page2Client(markerEnd);
 
                 string text = GetMeasurementString(pagePointA);
 
@@ -221,13 +221,11 @@ namespace Welretix.UI
         {
             SizeF textSize = graphics.MeasureString(text, font);
 
-            double w = textSize.Width;
-
             float h = graphics.MeasureString(text, font).Height;
 
             SetFontClientHeight(h);
 
-            SizeF size = new SizeF(new PointF((float)w, h));
+            SizeF size = new SizeF(new PointF(textSize.Width, h));
 
             PointF point = new PointF((float)(marker.Width * 1.25 / 2), -marker.Height / 2);
 
@@ -466,7 +464,7 @@ namespace Welretix.UI
             PointF startPoint = PDFView.Page2Client(Count.StartPagePoint);
 
             RectangleF startRect = new RectangleF(new Point((int)startPoint.X, (int)startPoint.Y), new Size(1, 1));
-            float inflate = (float)(this.GetPointRect() / 2);
+            float inflate = this.GetPointRect() / 2;
             startRect.Inflate(inflate, inflate);
 
             rect = GetUnion(rect, Rectangle.Ceiling(startRect));
@@ -516,9 +514,7 @@ namespace Welretix.UI
             PointF start = PDFView.Page2Client(new PagePoint(Count.PageIndex, 0, 0));
             PointF end = PDFView.Page2Client(new PagePoint(Count.PageIndex, 0, pageHeight));
 
-            float newHeight = (float)Math.Max(Math.Abs(start.X - end.X), Math.Abs(start.Y - end.Y));
-
-            FontClientHeight = newHeight;
+            FontClientHeight = Math.Max(Math.Abs(start.X - end.X), Math.Abs(start.Y - end.Y));
         }
 
         #endregion

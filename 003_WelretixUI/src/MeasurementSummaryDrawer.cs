@@ -8,7 +8,7 @@ namespace Welretix.UI
 {
     internal class MeasurementSummaryDrawer : IDrawer
     {
-        public MeasurementSummaryDrawer(MeasurementSummary countPos, IPDFView pdfView)
+        public MeasurementSummaryDrawer(MeasurementSummary summary, IPDFView pdfView)
         {
 
         }

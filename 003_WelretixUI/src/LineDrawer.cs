@@ -229,9 +229,9 @@ namespace Welretix.UI
 
         private static RectangleF FadeBackgroundForText(PaintEventArgs e, Font font, RectangleF pageRect, string text)
         {
-            var testSize = e.Graphics.MeasureString(text, font);
+            var textSize = e.Graphics.MeasureString(text, font);
             var baseRect = new RectangleF(pageRect.Location, pageRect.Size);
-            baseRect.Width = testSize.Width;
+            baseRect.Width = textSize.Width;
             baseRect.X += (pageRect.Width - baseRect.Width) / 2;
             using (var brush = new SolidBrush(Color.FromArgb(160, Color.White)))
             {
@@ -297,8 +297,8 @@ namespace Welretix.UI
         {
             var horizontalDistance = pointA.X - pointB.X;
             var verticalDistance = pointA.Y - pointB.Y;
-            var retVal = Math.Atan2(verticalDistance, horizontalDistance);
-            var degrees = retVal / (Math.PI * 2) * 360;
+            var radians = Math.Atan2(verticalDistance, horizontalDistance);
+            var degrees = radians / (Math.PI * 2) * 360;
             degrees += 180;
             return degrees;
         }
@@ -327,16 +327,16 @@ namespace Welretix.UI
                 using (var selectedPen = new Pen(SelectedColor, (float)(LineWidth * WidthScaleFactor)))
                 {
 
-                    Pen colorSearch = selectedPen;
+                    Pen currentPen = selectedPen;
                     if (!selection.SelectAll)
                     {
-                        colorSearch = pen;
+                        currentPen = pen;
                     }
 
-                    DrawPoint(e, Path.StartPagePoint.PointF, colorSearch, false);
+                    DrawPoint(e, Path.StartPagePoint.PointF, currentPen, false);
                     foreach (Line line in Path.Lines)
                     {
-                        DrawPoint(e, line.EndPagePoint.PointF, colorSearch, false);
+                        DrawPoint(e, line.EndPagePoint.PointF, currentPen, false);
                     }
 
                     if (selection.PointSelected)
@@ -459,7 +459,7 @@ namespace Welretix.UI
 
             var startPoint = PDFView.Page2Client(Path.StartPagePoint);
             var pointRect = new RectangleF(new Point((int)startPoint.X, (int)startPoint.Y), new Size(1, 1));
-            float inflate = (float)(GetPointRect() / 2);
+            float inflate = GetPointRect() / 2;
             pointRect.Inflate(inflate, inflate);
             rect = GetUnion(rect, Rectangle.Ceiling(pointRect));
 
@@ -484,10 +484,9 @@ namespace Welretix.UI
 
         private void SetFontClientHeight(float pageHeight)
         {
-            var height1 = PDFView.Page2Client(new PagePoint(Path.PageIndex, 0, 0));
-            var height2 = PDFView.Page2Client(new PagePoint(Path.PageIndex, 0, pageHeight));
-            float newFontClientHeight = (float)Math.Max(Math.Abs(height1.X - height2.X), Math.Abs(height1.Y - height2.Y));
-            FontClientHeight = newFontClientHeight;
+            var start = PDFView.Page2Client(new PagePoint(Path.PageIndex, 0, 0));
+            var end = PDFView.Page2Client(new PagePoint(Path.PageIndex, 0, pageHeight));
+            FontClientHeight = Math.Max(Math.Abs(start.X - end.X), Math.Abs(start.Y - end.Y));
         }
     }
 }

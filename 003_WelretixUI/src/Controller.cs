@@ -350,9 +350,7 @@ namespace Welretix.UI
                 m2c.TransformPoints(points);
             }
 
-            PagePoint p = new PagePoint(pageIndex, points[0]);
-
-            return p;
+            return new PagePoint(pageIndex, points[0]);
         }
 
         public void OnPaint(PaintEventArgs e, Keys keys)
@@ -742,8 +740,7 @@ namespace Welretix.UI
                 }
 
                 // set the mouse position to the new point
-                PointF newPoint = PDFView.Page2Client(pointToUse);
-                ea.Location = newPoint;
+                ea.Location = PDFView.Page2Client(pointToUse);
 				ea.SnappedToLine = info.ReferenceLine;
             }
         }

@@ -48,8 +48,8 @@ namespace Welretix.UI
                     int point, line;
                     double dist;
                     this.GetHitTestInfo(pagePoint, out point, out line, out dist);
-                    bool allowMessure = (point != -1 || line != -1);
-                    if (allowMessure && (Control.ModifierKeys & Keys.Shift) == Keys.Shift)
+                    bool somethingSelected = (point != -1 || line != -1);
+                    if (somethingSelected && (Control.ModifierKeys & Keys.Shift) == Keys.Shift)
                     {
                         Selection.SelectAll = true;
                     }

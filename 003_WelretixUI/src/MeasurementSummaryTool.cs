@@ -89,12 +89,12 @@ namespace Welretix.UI
             double AreaPerimeter = 0.0;
             double Volume = 0.0;
 
-            double wallHieght;
+            double wallHeight;
             IScaleSettings scaleSettings = PDFView.ScaleSettings(PageIndex);
             foreach (IMeasurementTool  tool in tools)
             {
-                wallHieght = scaleSettings.LengthUnits.ConvertLengthFromMM(tool.IMeasurement.Height);
-                CalculateValues(scaleSettings, tool, wallHieght, ref Volume, ref AreaArea, ref AreaPerimeter, ref PathArea, ref PathPerimeter);
+                wallHeight = scaleSettings.LengthUnits.ConvertLengthFromMM(tool.IMeasurement.Height);
+                CalculateValues(scaleSettings, tool, wallHeight, ref Volume, ref AreaArea, ref AreaPerimeter, ref PathArea, ref PathPerimeter);
 
                 if (!tempIDs.Contains(tool.IMeasurement.ID))
                     tempIDs.Add(tool.IMeasurement.ID);
@@ -129,7 +129,7 @@ namespace Welretix.UI
             AssignCalculatedValues(scaleSettings, PathArea, AreaArea, AreaPerimeter, PathPerimeter, Volume);
         }
 
-        private void CalculateValues(IScaleSettings scaleSettings, IMeasurementTool tool, double wallHieght, ref double volume, ref double areaArea, ref double areaPerimeter, ref double pathArea, ref double pathPerimeter)
+        private void CalculateValues(IScaleSettings scaleSettings, IMeasurementTool tool, double wallHeight, ref double volume, ref double areaArea, ref double areaPerimeter, ref double pathArea, ref double pathPerimeter)
         {
             double length;
 
@@ -144,7 +144,7 @@ namespace Welretix.UI
 
             if (tool is AreaTool)
             {
-                volume += length * wallHieght;
+                volume += length * wallHeight;
                 areaArea += length;
                 PathTool path = new PathTool(PDFView, (tool.IMeasurement as Area), null, tool.Version);
                 path.IMeasurement.Description = tool.IMeasurement.Description;
@@ -160,7 +160,7 @@ namespace Welretix.UI
             }
             else if (tool is PathTool)
             {
-                pathArea += length * wallHieght;
+                pathArea += length * wallHeight;
                 pathPerimeter += length;
             }
         }

@@ -200,7 +200,7 @@ namespace Welretix.UI
             return pageRect;
         }
         /// <summary>
-        /// Gets the text measurement value for a point defined in the annotation's Points
+        /// Gets the text measurement value for a point defined in the count's Points
         /// collection.
         /// </summary>
         /// <param name="point"></param>

@@ -274,7 +274,7 @@ namespace Welretix.UI
             return printDocumentRectangles;
         }
 
-        // The 'eventArgs' parameter holds information about printer etc.
+        // The 'ev' parameter holds information about printer etc.
         private void PrintPage(object sender, PrintPageEventArgs ev)
         {
             PageCount++;
@@ -294,7 +294,7 @@ namespace Welretix.UI
 
             PDFView.DrawImage(ev.Graphics
                 , pageIndex
-                , (RectangleF)m_pageRectangles[0]
+                , m_pageRectangles[0]
                 , printRect, ev.Graphics.DpiX, ev.Graphics.DpiY
                 , m_tools
                 , m_displayText);
@@ -312,8 +312,7 @@ namespace Welretix.UI
 
             double l_paperWidth = PageSettings.Bounds.Width;
 
-            RectangleF marginBounds = docRect;
-            double docRatio = Math.Abs(marginBounds.Width / marginBounds.Height);
+            double docRatio = Math.Abs(docRect.Width / docRect.Height);
 
             double printRatio = Math.Abs(printRect.Width * 1.0 / printRect.Height);
                         
@@ -327,14 +326,14 @@ namespace Welretix.UI
             if (docRatio < printRatio)
             {
                 l_height = printRect.Height;
-                l_scale = (float)l_height / marginBounds.Height;
-                l_width = Math.Abs(marginBounds.Width*l_scale);
+                l_scale = (float)l_height / docRect.Height;
+                l_width = Math.Abs(docRect.Width*l_scale);
             }
             else
             {
                 l_width = printRect.Width;
-                l_scale = (float)l_width / marginBounds.Width;
-                l_height = Math.Abs(marginBounds.Height* l_scale);
+                l_scale = (float)l_width / docRect.Width;
+                l_height = Math.Abs(docRect.Height* l_scale);
             }
             // Transform the document client rects to the print document rects.
             printRect.Width = Convert.ToInt32(Math.Round(l_width, 0));
@@ -380,13 +379,13 @@ namespace Welretix.UI
                 }
                 finally
                 {
-                    if (whiteBrush != null) ((IDisposable)whiteBrush).Dispose();
+                    if (whiteBrush != null) whiteBrush.Dispose();
                 }
                 ev.Graphics.DrawString(text, StandardFont, Brushes.Gray, textOrigin.X, textOrigin.Y);
             }
             finally
             {
-                if (StandardFont != null) ((IDisposable)StandardFont).Dispose();
+                if (StandardFont != null) StandardFont.Dispose();
             }
         }
 
@@ -536,7 +535,7 @@ namespace Welretix.UI
             }
             finally
             {
-                if (drawBrush != null) ((IDisposable)drawBrush).Dispose();
+                if (drawBrush != null) drawBrush.Dispose();
             }
             // Draw new string
             if (this.DrawUserDefinedPrintRect)
@@ -646,9 +645,8 @@ namespace Welretix.UI
                     // Preserve orientation if the Height is < 0.0f;
                     if (!XAxisPositive) { height = -height; }
 
-                    RectangleF printPageRect = new RectangleF((float)pagePoint.PageX, (float)pagePoint.PageY,
-                                                              (float)height, (float)width);
-                    return printPageRect;
+                    return new RectangleF((float)pagePoint.PageX, (float)pagePoint.PageY,
+                                          (float)height, (float)width);
                 }
             }
             catch (System.Drawing.Printing.InvalidPrinterException) { }
@@ -663,7 +661,7 @@ namespace Welretix.UI
             if (m_SelectMode)
             {
                 int pageIndex = PDFView.GetCurrentPageIndex();
-                PagePoint cursorPagePoint = PDFView.Client2Page(pageIndex, (PointF)e.Location);
+                PagePoint cursorPagePoint = PDFView.Client2Page(pageIndex, e.Location);
 
                 m_selected = PointWithPrintPages(e);
                 if (m_selected == ePrintSectionSelection.NONE )
@@ -696,7 +694,7 @@ namespace Welretix.UI
             if (m_SelectMode)
             {
                 int pageIndex = PDFView.GetCurrentPageIndex();
-                PagePoint currentCursorPagePoint = PDFView.Client2Page(pageIndex, (PointF)e.Location);
+                PagePoint currentCursorPagePoint = PDFView.Client2Page(pageIndex, e.Location);
                 Page page = PDFView.GetPage(pageIndex);
 
                 if (m_selected == ePrintSectionSelection.PAGE)
@@ -886,7 +884,7 @@ namespace Welretix.UI
                 RectangleF tempRect = new RectangleF();
 
                 int pageIndex = PDFView.GetCurrentPageIndex();
-                PDFView.Client2Page(pageIndex, (PointF)e.Location);
+                PDFView.Client2Page(pageIndex, e.Location);
 
                 if (m_selected != ePrintSectionSelection.PAGE)
                 {
@@ -1164,7 +1162,7 @@ namespace Welretix.UI
 
             Rectangle printpageRect= GetPageClientRect(page, this.PrintPageRect);
 
-            m_ClientPrintRect = UnfixClientRect((Rectangle)m_ClientPrintRect, (Rectangle)printpageRect);
+            m_ClientPrintRect = UnfixClientRect((Rectangle)m_ClientPrintRect, printpageRect);
             return (Rectangle)m_ClientPrintRect;
         }
 

@@ -247,7 +247,7 @@ namespace Welretix.UI
 			if (iMeasurement is Count)
 			{
 				Count count = iMeasurement as Count;
-				return ((AbstractMeasurement)count).GetMeasurementText(scaleSettings, false);
+				return count.GetMeasurementText(scaleSettings, false);
 			}
 			if (scaleSettings.PageScale != null)
 				return iMeasurement.GetMeasurementText(scaleSettings, false);
@@ -442,8 +442,8 @@ namespace Welretix.UI
 			}
 			else if (action is ActionDeletePoint)
 			{
-				ActionDeletePoint addCountAction = action as ActionDeletePoint;
-				this.Load(addCountAction.Count);
+				ActionDeletePoint deleteCountAction = action as ActionDeletePoint;
+				this.Load(deleteCountAction.Count);
 			}
 			else if (action is ActionMovePoint)
 			{

@@ -114,7 +114,7 @@ namespace Welretix.UI
 
         public IEnumerator<T> GetEnumerator()
         {
-            return (IEnumerator<T>)m_data.GetEnumerator();
+            return m_data.GetEnumerator();
         }
 
         #endregion

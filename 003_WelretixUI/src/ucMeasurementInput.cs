@@ -31,7 +31,7 @@ namespace Welretix.UI
 
         private bool ValidUnitEntered(string value)
         {
-            bool useRegex = true;
+            bool isValid = true;
             const string regexFeetInch = @"^[0-9]*(\'{0,1})[ ]{0,1}[0-9]{0,2}""?$";
 
             string regexDecimal;
@@ -64,16 +64,16 @@ namespace Welretix.UI
                 {
                     if (!Regex.IsMatch(value, regexFeetInch))
                     {
-                        useRegex = false;
+                        isValid = false;
                     }
                 }
                 else
                 {
-                    useRegex = false;
+                    isValid = false;
                 }
             }
 
-            return useRegex;
+            return isValid;
         }
 
         private double _measurementHeight;

@@ -168,16 +168,16 @@ namespace Welretix.UI
 			if (char.IsControl(c))
 				return;
 
-			String poten;
+			String candidate;
 			// When all the text is selected, the character replaces it. Otherwise it is tested as
 			// typed at the caret, over any selected text, so "12" with the caret before the '2'
 			// plus '3' is checked as "132".
 			if(((TextBox)sender).SelectionLength == ((TextBox)sender).Text.Length){
-				poten = c.ToString();
+				candidate = c.ToString();
 			}
 			else{
 				TextBox box = (TextBox)sender;
-				poten = box.Text.Remove(box.SelectionStart, box.SelectionLength).Insert(box.SelectionStart, c.ToString());
+				candidate = box.Text.Remove(box.SelectionStart, box.SelectionLength).Insert(box.SelectionStart, c.ToString());
 			}
 
             LengthUnits u = (LengthUnits)this.comboBoxUnits.SelectedItem;
@@ -185,7 +185,7 @@ namespace Welretix.UI
             double result = 0;
             
             // Invalid candidates are suppressed, so the key never reaches the box.
-            if ( !u.ValidateInput(poten, out result) )
+            if ( !u.ValidateInput(candidate, out result) )
             {
                 e.Handled = true;
                 e.SuppressKeyPress = true;

@@ -261,9 +261,9 @@ namespace Welretix.UI
 
                                 // A square whose side equals the strip width is painted at the
                                 // client origin, over whatever ticks were drawn there.
-                                var br = new System.Drawing.Rectangle(0, 0, rulerRect.Width, rulerRect.Width);
-                                e.Graphics.FillRectangle(System.Drawing.Brushes.DarkGray, br);
-                                e.Graphics.DrawRectangle(System.Drawing.Pens.Black, br);
+                                var corner = new System.Drawing.Rectangle(0, 0, rulerRect.Width, rulerRect.Width);
+                                e.Graphics.FillRectangle(System.Drawing.Brushes.DarkGray, corner);
+                                e.Graphics.DrawRectangle(System.Drawing.Pens.Black, corner);
                             }
                             finally
                             {

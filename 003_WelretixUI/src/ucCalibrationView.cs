@@ -303,20 +303,20 @@ namespace Welretix.UI
                 Items.Add(item);
             }
 
-            StringBuilder sb1 = new StringBuilder();
+            StringBuilder tip = new StringBuilder();
 
             if (tool.Hidden)
             {
-                sb1.Append("Hidden");
+                tip.Append("Hidden");
                 m_elements[iMeasurement].ImageIndex = 0;
             }
             else
             {
-                sb1.Append(COLUMN_HEADING_VISIBLE);
+                tip.Append(COLUMN_HEADING_VISIBLE);
                 m_elements[iMeasurement].ImageIndex = 1;
             }
 
-            m_elements[iMeasurement].ToolTipText = sb1.ToString();
+            m_elements[iMeasurement].ToolTipText = tip.ToString();
             m_elements[iMeasurement].SubItems[0].Text = string.Empty;
             m_elements[iMeasurement].SubItems[1].Text = GetValueText(iMeasurement);
             m_elements[iMeasurement].SubItems[2].Text = GetUnitText(iMeasurement);

@@ -706,9 +706,9 @@ namespace Welretix.UI
 			}
 		}
 
-		public void OnKeyPress(Keys KeyChar)
+		public void OnKeyPress(Keys keyCode)
 		{
-			if (KeyChar == Keys.Back)
+			if (keyCode == Keys.Back)
 			{
 				List<IMeasurementTool> toolsToDelete = new List<IMeasurementTool>();
 				foreach (ListViewItem listItem in this.SelectedItems)

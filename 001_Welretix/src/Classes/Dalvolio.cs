@@ -89,8 +89,8 @@ namespace Welretix.Classes
 
 		public void SendMeasurement(double measurement, LengthUnits unit, int dimensionality)
 		{
-			long wpUnitType = 1;
-			uint lParamValue = 0;
+			long lParamUnitType = 1;
+			uint wParamValue = 0;
 			string recddata = String.Empty;
 
 			string sUnitName = unit.Name;
@@ -98,27 +98,27 @@ namespace Welretix.Classes
 			switch (sUnitName)
 			{
 				case "Metres":
-					lParamValue = (uint)System.Math.Round(measurement * 100, 0);
-					wpUnitType = 4;
+					wParamValue = (uint)System.Math.Round(measurement * 100, 0);
+					lParamUnitType = 4;
 					break;
 				case "Millimetres":
-					lParamValue = (uint)System.Math.Round(measurement, 0);
-					wpUnitType = 1;
+					wParamValue = (uint)System.Math.Round(measurement, 0);
+					lParamUnitType = 1;
 					break;
 				case "Centimeters":
-					wpUnitType = 1;
+					lParamUnitType = 1;
 					if (dimensionality == 1)
-						lParamValue = (uint)System.Math.Ceiling(measurement * 10);
+						wParamValue = (uint)System.Math.Ceiling(measurement * 10);
 					else
-						lParamValue = (uint)System.Math.Ceiling(measurement * 100);
+						wParamValue = (uint)System.Math.Ceiling(measurement * 100);
 					break;
 				case "Inches":
-					lParamValue = (uint)System.Math.Round(measurement, 0);
-					wpUnitType = 3;
+					wParamValue = (uint)System.Math.Round(measurement, 0);
+					lParamUnitType = 3;
 					break;
 				case "Feet":
-					lParamValue = (uint)System.Math.Round(measurement * 1000, 0);
-					wpUnitType = 2;
+					wParamValue = (uint)System.Math.Round(measurement * 1000, 0);
+					lParamUnitType = 2;
 					break;
 			}
 
@@ -131,13 +131,13 @@ namespace Welretix.Classes
 				return;
 			}
 
-			PostMessage(HWND_BROADCAST, _hwnd_Msg_Measurement, lParamValue, wpUnitType);
+			PostMessage(HWND_BROADCAST, _hwnd_Msg_Measurement, wParamValue, lParamUnitType);
 		}
 
 		public void SendCount(double measurement)
 		{
-			long wpUnitType = 1;
-			uint lParamValue = (uint)System.Math.Round(measurement, 0);
+			long lParamUnitType = 1;
+			uint wParamValue = (uint)System.Math.Round(measurement, 0);
 			string recddata = String.Empty;
 
 			if (!_initialised_Count)
@@ -149,7 +149,7 @@ namespace Welretix.Classes
 				return;
 			}
 
-			PostMessage(HWND_BROADCAST, _hwnd_Msg_Count, lParamValue, wpUnitType);
+			PostMessage(HWND_BROADCAST, _hwnd_Msg_Count, wParamValue, lParamUnitType);
 		}
 
 		public bool SelectedToolHandled(IMeasurementTool tool)

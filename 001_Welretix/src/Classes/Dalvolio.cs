@@ -57,7 +57,7 @@ namespace Welretix.Classes
 					foreach (IMeasurementTool tool in tools)
 					{
 						if (Handled != null)
-							Handled((bool)SelectedToolHandled(tool)); // Tells the export list whether the selected tool can be communicated with the Dalvolio application.
+							Handled(SelectedToolHandled(tool)); // Tells the export list whether the selected tool can be communicated with the Dalvolio application.
 					}
 				}
 				else

@@ -91,7 +91,7 @@ namespace Welretix.Classes
 		{
 			long lParamUnitType = 1;
 			uint wParamValue = 0;
-			string recddata = String.Empty;
+			string registrationError = String.Empty;
 
 			string sUnitName = unit.Name;
 
@@ -123,11 +123,11 @@ namespace Welretix.Classes
 			}
 
 			if (!_initialised_Measurement)
-				recddata = InitialiseMeasurement();
+				registrationError = InitialiseMeasurement();
 
 			if (_hwnd_Msg_Measurement == 0)
 			{
-				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + recddata);
+				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + registrationError);
 				return;
 			}
 
@@ -138,14 +138,14 @@ namespace Welretix.Classes
 		{
 			long lParamUnitType = 1;
 			uint wParamValue = (uint)System.Math.Round(measurement, 0);
-			string recddata = String.Empty;
+			string registrationError = String.Empty;
 
 			if (!_initialised_Count)
-				recddata = InitialiseCount();
+				registrationError = InitialiseCount();
 
 			if (_hwnd_Msg_Count == 0)
 			{
-				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + recddata);
+				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + registrationError);
 				return;
 			}
 

@@ -28,10 +28,10 @@ namespace Welretix.Classes
 
 		private bool _initialised_Measurement = false;
 		private string _msg_Measurement = "Dalvolio Digi Length";
-		private uint _hwnd_Msg_Measurement;
+		private uint _msgId_Measurement;
 
 		private string _msg_Count = "Dalvolio Digi Count";
-		private uint _hwnd_Msg_Count;
+		private uint _msgId_Count;
 		private bool _initialised_Count = false;
 
 		private Controller m_controller;
@@ -72,8 +72,8 @@ namespace Welretix.Classes
 		private string InitialiseMeasurement()
 		{
 			// Register the message with Windows, returning it's specific ID.
-			_hwnd_Msg_Measurement = RegisterWindowMessage(_msg_Measurement);
-			if (_hwnd_Msg_Measurement != 0)
+			_msgId_Measurement = RegisterWindowMessage(_msg_Measurement);
+			if (_msgId_Measurement != 0)
 				_initialised_Measurement = true;
 			return Marshal.GetLastWin32Error().ToString();
 		}
@@ -81,8 +81,8 @@ namespace Welretix.Classes
 		private string InitialiseCount()
 		{
 			// Register the message with Windows, returning it's specific ID.
-			_hwnd_Msg_Count = RegisterWindowMessage(_msg_Count);
-			if (_hwnd_Msg_Count != 0)
+			_msgId_Count = RegisterWindowMessage(_msg_Count);
+			if (_msgId_Count != 0)
 				_initialised_Count = true;
 			return Marshal.GetLastWin32Error().ToString();
 		}
@@ -125,13 +125,13 @@ namespace Welretix.Classes
 			if (!_initialised_Measurement)
 				registrationError = InitialiseMeasurement();
 
-			if (_hwnd_Msg_Measurement == 0)
+			if (_msgId_Measurement == 0)
 			{
 				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + registrationError);
 				return;
 			}
 
-			PostMessage(HWND_BROADCAST, _hwnd_Msg_Measurement, wParamValue, lParamUnitType);
+			PostMessage(HWND_BROADCAST, _msgId_Measurement, wParamValue, lParamUnitType);
 		}
 
 		public void SendCount(double measurement)
@@ -143,13 +143,13 @@ namespace Welretix.Classes
 			if (!_initialised_Count)
 				registrationError = InitialiseCount();
 
-			if (_hwnd_Msg_Count == 0)
+			if (_msgId_Count == 0)
 			{
 				MessageBox.Show("The following error occurred whilst registering communication with the Dalvolio application. Error No. " + registrationError);
 				return;
 			}
 
-			PostMessage(HWND_BROADCAST, _hwnd_Msg_Count, wParamValue, lParamUnitType);
+			PostMessage(HWND_BROADCAST, _msgId_Count, wParamValue, lParamUnitType);
 		}
 
 		public bool SelectedToolHandled(IMeasurementTool tool)

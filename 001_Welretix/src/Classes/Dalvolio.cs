@@ -93,9 +93,7 @@ namespace Welretix.Classes
 			uint wParamValue = 0;
 			string registrationError = String.Empty;
 
-			string sUnitName = unit.Name;
-
-			switch (sUnitName)
+			switch (unit.Name)
 			{
 				case "Metres":
 					wParamValue = (uint)System.Math.Round(measurement * 100, 0);

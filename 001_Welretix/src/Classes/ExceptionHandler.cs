@@ -50,8 +50,7 @@ namespace Welretix.Classes
 		/// <param name="ex"></param>
 		public ExceptionHandler(Exception ex, string message, object instantiator)
 		{
-			string curversion = Application.ProductVersion.ToString();
-			ExceptionSerialiser exSer = new ExceptionSerialiser(message, ex, curversion);
+			ExceptionSerialiser exSer = new ExceptionSerialiser(message, ex, Application.ProductVersion);
 			SerialiseException(exSer, instantiator);
 		}
 
@@ -62,7 +61,6 @@ namespace Welretix.Classes
 		/// <param name="message"></param>
 		public ExceptionHandler(object sender, string message, object instantiator)
 		{
-			string curversion = Application.ProductVersion.ToString();
 			ExceptionSerialiser exSer = new ExceptionSerialiser(message);
 			exSer.StackTrace = sender.GetType().ToString();
 			SerialiseException(exSer, instantiator);
@@ -75,8 +73,7 @@ namespace Welretix.Classes
 		/// <param name="ex">Exception</param>
 		public ExceptionHandler(Exception ex, string message, object instantiator, bool logOnly)
 		{
-			string curversion = Application.ProductVersion.ToString();
-			ExceptionSerialiser exSer = new ExceptionSerialiser(message, ex, curversion);
+			ExceptionSerialiser exSer = new ExceptionSerialiser(message, ex, Application.ProductVersion);
 			if (logOnly == true)
 				this.LogException(exSer, instantiator);
 			else
@@ -91,7 +88,6 @@ namespace Welretix.Classes
 		/// <param name="message"></param>
 		public ExceptionHandler(object sender, string message, object instantiator, bool logOnly)
 		{
-			string curversion = Application.ProductVersion.ToString();
 			ExceptionSerialiser exSer = new ExceptionSerialiser(message);
 			exSer.StackTrace = sender.GetType().ToString();
 			if (logOnly == true)
@@ -140,8 +136,6 @@ namespace Welretix.Classes
 		/// <param name="instantiator"></param>
 		private void SerialiseException(ExceptionSerialiser exSer, object instantiator)
 		{
-			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-
 			try
 			{
 					if (instantiator is MainForm)
@@ -156,9 +150,7 @@ namespace Welretix.Classes
                         {
                         }
 					}
-				string ErrorReport = this.SerialiseException(exSer);
-
-				DoReportA(ErrorReport);
+				DoReportA(this.SerialiseException(exSer));
 			}
 			catch (AccessViolationException) 
 			{

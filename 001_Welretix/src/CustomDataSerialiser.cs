@@ -86,7 +86,7 @@ namespace Welretix
             }
             catch (Exception ex)
             {
-                ExceptionHandler e = new ExceptionHandler(ex, "Serialisation Error", this);
+                new ExceptionHandler(ex, "Serialisation Error", this);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Welretix
             sb.Append(value);
             sb.Append(" Error Message: ");
             sb.Append(errMsg);
-            ExceptionHandler e = new ExceptionHandler(sender, sb.ToString(), this);
+            new ExceptionHandler(sender, sb.ToString(), this);
         }
     }
 }

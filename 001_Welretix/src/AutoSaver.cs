@@ -54,7 +54,7 @@ namespace Welretix
 				using (StreamWriter writer = new StreamWriter
 					(writeStream, Encoding.UTF8))
 				{
-                    DataSerializer dataSer = new DataSerializer(m_uiController, m_pdfView, Application.ProductVersion.ToString());
+                    DataSerializer dataSer = new DataSerializer(m_uiController, m_pdfView, Application.ProductVersion);
 					writer.Write(dataSer.Serialize());
 				}
 			}

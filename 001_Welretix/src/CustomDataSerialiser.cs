@@ -44,22 +44,22 @@ namespace Welretix
                 writer.WriteStartElement("Tools"); //all tools in the collection
 
                 writer.WriteStartElement("Tools"); //all tools in the collection
-                foreach (IMeasurementTool i in Tools.Tools)
+                foreach (IMeasurementTool tool in Tools.Tools)
                 {
                     //The scale data is serialised independently of the tools,
                     //so incomplete calibration tools must be skipped here.
-                    if ((i is CalibrationTool) && ((i as CalibrationTool).IsComplete() == false))
+                    if ((tool is CalibrationTool) && ((tool as CalibrationTool).IsComplete() == false))
                     {
                         continue;
                     }
 
                     writer.WriteStartElement("IMeasurementTool");  //the base level - generic
-                    writer.WriteAttributeString("xsi:type", i.GetType().Name);
+                    writer.WriteAttributeString("xsi:type", tool.GetType().Name);
 
-                    i.OnToolSerialisationError += new SerialisationErrorHandler(HandleSerialisationError);
-                    i.WriteXml(writer);
+                    tool.OnToolSerialisationError += new SerialisationErrorHandler(HandleSerialisationError);
+                    tool.WriteXml(writer);
                     writer.WriteEndElement();
-                    i.OnToolSerialisationError -= new SerialisationErrorHandler(HandleSerialisationError);
+                    tool.OnToolSerialisationError -= new SerialisationErrorHandler(HandleSerialisationError);
                 }
 
                 writer.WriteEndElement(); //Tools

@@ -97,7 +97,7 @@ namespace Welretix
             }
         }
 
-        public string Serialize2()
+        public string SerializePlain()
         {
             XmlSerializer serializer =
                 new XmlSerializer(typeof(SerializedData));

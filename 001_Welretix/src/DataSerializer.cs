@@ -144,8 +144,7 @@ namespace Welretix
             XmlSerializer serializer =
                 new XmlSerializer(typeof(SerializedData));
 
-            object obj = serializer.Deserialize(new StringReader(xmlData));
-            Data = obj as SerializedData;
+            Data = serializer.Deserialize(new StringReader(xmlData)) as SerializedData;
         }
 
         public void DeserialiseBinary(string binary)

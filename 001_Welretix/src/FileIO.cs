@@ -95,12 +95,10 @@ namespace Welretix
 
         public static bool Download(ref string filename)
         {
-            bool ret;
             // filename receives the path from the library through the out argument, replacing the
             // caller's previous value.
             int result = QS_FileDownloadW(out filename);
-            ret = (result == 0) ? true : false;
-            return ret;
+            return result == 0;
         }
 
         public static bool ImportCategory(ref string categoryKey, ref List<Category> categories)

@@ -65,8 +65,7 @@ namespace Welretix
                 mtx.TransformPoints(points);
             }
 
-            Page p = this.FindPage(new TallComponents.Interaction.Point(points[0].X, points[0].Y));
-            return p;
+            return this.FindPage(new TallComponents.Interaction.Point(points[0].X, points[0].Y));
         }
 
         public ZoomMode DisplayMode

@@ -151,9 +151,9 @@ namespace Welretix
             return scrolled;
         }
 
-        private int GetAutoScrollY(int p)
+        private int GetAutoScrollY(int mouseVal)
         {
-            return GetAutoScroll(p, Height - (HideHorizontalScrollbar ? 0 : SystemInformation.HorizontalScrollBarHeight));
+            return GetAutoScroll(mouseVal, Height - (HideHorizontalScrollbar ? 0 : SystemInformation.HorizontalScrollBarHeight));
         }
         private int GetAutoScrollX(int mouseVal)
         {

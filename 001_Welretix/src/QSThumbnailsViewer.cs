@@ -17,11 +17,11 @@ namespace Welretix
         double dragStartVisibleTop;
         bool dragging;   // a drag of the frame (the control holds the capture during any click)
 
-    	private PostPaintEventHandler cw;
+    	private PostPaintEventHandler postPaint;
         public event PostPaintEventHandler OnPostPaint
         {
-            add { cw = (PostPaintEventHandler)System.Delegate.Combine(cw, value); }
-            remove { cw = (PostPaintEventHandler)System.Delegate.Remove(cw, value); }
+            add { postPaint = (PostPaintEventHandler)System.Delegate.Combine(postPaint, value); }
+            remove { postPaint = (PostPaintEventHandler)System.Delegate.Remove(postPaint, value); }
         }
 
 
@@ -54,8 +54,8 @@ namespace Welretix
 				}
 			}
 
-            if (cw != null)
-                cw(e);
+            if (postPaint != null)
+                postPaint(e);
 		}
 
 		public void MarkPageHasData(PaintEventArgs e, int index)

@@ -126,7 +126,7 @@ namespace Welretix
                 PointF[] pts = new PointF[]
                                    {
                                        new PointF(dragOrigin.X, dragOrigin.Y),
-                                       new PointF((float)e.Location.X, (float)e.Location.Y)
+                                       new PointF(e.Location.X, e.Location.Y)
                                    };
 
                 using (var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix())
@@ -179,7 +179,7 @@ namespace Welretix
             else
             {
 
-                PointF[] locationArray = new PointF[] { (PointF)e.Location };
+                PointF[] locationArray = new PointF[] { e.Location };
                 using (var thumbnailsClientToDoc = DocumentToClientTransform.CreateGdiMatrix())
                 {
                     thumbnailsClientToDoc.Invert();

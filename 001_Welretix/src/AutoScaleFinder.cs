@@ -47,8 +47,7 @@ namespace Welretix
 			{
 				double width = cropBox.Width / 72; // Width in Ins
 				double height = cropBox.Height / 72;
-				PaperSize size = PaperSizes.FindBySize(width, height);
-				return size;
+				return PaperSizes.FindBySize(width, height);
 			}
 			return null;
 		}

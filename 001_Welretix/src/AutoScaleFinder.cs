@@ -42,11 +42,11 @@ namespace Welretix
 		/// <returns>null if could not find anything, else the size</returns>
 		private PaperSize FindPaperSize()
 		{
-			TallComponents.PDF.Rectangle cropBox = m_Page.MediaBox;
-			if (cropBox != null)
+			TallComponents.PDF.Rectangle mediaBox = m_Page.MediaBox;
+			if (mediaBox != null)
 			{
-				double width = cropBox.Width / 72; // Width in Ins
-				double height = cropBox.Height / 72;
+				double width = mediaBox.Width / 72; // Width in Ins
+				double height = mediaBox.Height / 72;
 				return PaperSizes.FindBySize(width, height);
 			}
 			return null;

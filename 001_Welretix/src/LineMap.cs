@@ -126,15 +126,15 @@ namespace Welretix
 			
 			// One rectangle is moved right, down, then left to cover the four quarters; a 200 by
 			// 200 area gives 100 by 100 children.
-			RectangleF currentart = new RectangleF(m_area.Left, m_area.Top, width, height);
+			RectangleF quarter = new RectangleF(m_area.Left, m_area.Top, width, height);
 			
-			m_subNodes[0, 0] = new LineMap(new RectangleF(currentart.Location, currentart.Size), this.m_pageNum);
-			currentart.Offset(width, 0);
-			m_subNodes[1, 0] = new LineMap(new RectangleF(currentart.Location, currentart.Size), this.m_pageNum);
-			currentart.Offset(0, height);
-			m_subNodes[1, 1] = new LineMap(new RectangleF(currentart.Location, currentart.Size), this.m_pageNum);
-			currentart.Offset(-width, 0);
-			m_subNodes[0, 1] = new LineMap(new RectangleF(currentart.Location, currentart.Size), this.m_pageNum);
+			m_subNodes[0, 0] = new LineMap(new RectangleF(quarter.Location, quarter.Size), this.m_pageNum);
+			quarter.Offset(width, 0);
+			m_subNodes[1, 0] = new LineMap(new RectangleF(quarter.Location, quarter.Size), this.m_pageNum);
+			quarter.Offset(0, height);
+			m_subNodes[1, 1] = new LineMap(new RectangleF(quarter.Location, quarter.Size), this.m_pageNum);
+			quarter.Offset(-width, 0);
+			m_subNodes[0, 1] = new LineMap(new RectangleF(quarter.Location, quarter.Size), this.m_pageNum);
 			
 			//redistribute lines
 			foreach (var l in m_lines) {

@@ -81,13 +81,13 @@ namespace Welretix
         }
         else if (shp is TallComponents.PDF.Shapes.LineShape)
         {
-          LineShape lineShape = (LineShape)(shp as TallComponents.PDF.Shapes.LineShape);
+          LineShape lineShape = shp as TallComponents.PDF.Shapes.LineShape;
           currentTransform = lineShape.Transform;
           Convert(lineShape);
         }
         else if (shp is TallComponents.PDF.Shapes.FreeHandShape)
         {
-          FreeHandShape freeHandShape = (FreeHandShape)(shp as TallComponents.PDF.Shapes.FreeHandShape);
+          FreeHandShape freeHandShape = shp as TallComponents.PDF.Shapes.FreeHandShape;
           currentTransform = freeHandShape.Transform;
           Convert(freeHandShape);
         }
@@ -119,7 +119,7 @@ namespace Welretix
         {
           if (segment is TallComponents.PDF.Shapes.FreeHandStartSegment)
           {
-            FreeHandStartSegment startSegment = (FreeHandStartSegment)(segment as TallComponents.PDF.Shapes.FreeHandStartSegment);
+            FreeHandStartSegment startSegment = segment as TallComponents.PDF.Shapes.FreeHandStartSegment;
             
             firstX = currentX = startSegment.X;
             firstY = currentY = startSegment.Y;
@@ -129,7 +129,7 @@ namespace Welretix
           }
           else if (segment is TallComponents.PDF.Shapes.FreeHandLineSegment)
           {
-            FreeHandLineSegment lineSegment = (FreeHandLineSegment)(segment as TallComponents.PDF.Shapes.FreeHandLineSegment);
+            FreeHandLineSegment lineSegment = segment as TallComponents.PDF.Shapes.FreeHandLineSegment;
             double thisX = lineSegment.X1;
             double thisY = lineSegment.Y1;
 
@@ -143,7 +143,7 @@ namespace Welretix
           }
           else if (segment is TallComponents.PDF.Shapes.FreeHandBezierSegment)
           {
-            FreeHandBezierSegment curveSegment = (FreeHandBezierSegment)(segment as TallComponents.PDF.Shapes.FreeHandBezierSegment);
+            FreeHandBezierSegment curveSegment = segment as TallComponents.PDF.Shapes.FreeHandBezierSegment;
             currentX = curveSegment.X3;
             currentY = curveSegment.Y3;
           }

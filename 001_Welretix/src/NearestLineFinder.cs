@@ -67,8 +67,7 @@ namespace Welretix
 
       m_lineMap = new LineMap(m_page.MediaBox, m_page.Index);
 
-      TallComponents.PDF.Shapes.ShapeCollection shapes = m_page.CreateShapes();
-      ProcessPathShapeCollection(shapes);
+      ProcessPathShapeCollection(m_page.CreateShapes());
     }
 
     private void ProcessPathShapeCollection(TallComponents.PDF.Shapes.ShapeCollection shps)

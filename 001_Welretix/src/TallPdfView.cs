@@ -282,9 +282,6 @@ namespace Welretix
 		   if (!m_lineFinderCache.ContainsKey(pageIndex))
 		   {
 				var page = Document.Pages[pageIndex];
-				using (var transform = PagesViewer.DocumentToClientTransform.CreateGdiMatrix())
-				using (var pageToDocument = PagesViewer.GetPageToDocumentTransform(page).CreateGdiMatrix())
-					transform.Multiply(pageToDocument);
 			   m_lineFinderCache.Add(pageIndex, new NearestLineFinder(page, TallComponents.Interaction.WinForms.Controls.DocumentViewer.GetPdfPageTransform(page).CreateGdiMatrix()));
 		   }
 

@@ -223,8 +223,7 @@ namespace Welretix
             double maxResult = double.MinValue;
             foreach (var scale in scales)
             { 
-                double ct = (double) scale;
-                maxResult = Math.Max(maxResult, ct);
+                maxResult = Math.Max(maxResult, scale);
             }
             return maxResult;
         }
@@ -234,8 +233,7 @@ namespace Welretix
             double minResult = double.MaxValue;
             foreach (var scale in scales)
             {
-                double ct = (double)scale;
-                minResult = Math.Min(minResult, ct);
+                minResult = Math.Min(minResult, scale);
             }
             return minResult;
         }

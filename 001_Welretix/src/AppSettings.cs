@@ -330,8 +330,7 @@ namespace Welretix
          }
          set 
          {
-            Color c = Color.FromArgb(value);
-            this.DefaultCalibrationColour = c;
+            this.DefaultCalibrationColour = Color.FromArgb(value);
          }
       }
 
@@ -343,8 +342,7 @@ namespace Welretix
          }
          set
          {
-            Color c = Color.FromArgb(value);
-            this.LastUsedAreaColour = c;
+            this.LastUsedAreaColour = Color.FromArgb(value);
          }
       }
 
@@ -356,8 +354,7 @@ namespace Welretix
          }
          set
          {
-            Color c = Color.FromArgb(value);
-            this.LastUsedPathColour = c;
+            this.LastUsedPathColour = Color.FromArgb(value);
          }
       }
 
@@ -369,8 +366,7 @@ namespace Welretix
          }
          set
          {
-            Color c = Color.FromArgb(value);
-            this.LastUsedLineColour = c;
+            this.LastUsedLineColour = Color.FromArgb(value);
          }
       }
 
@@ -397,8 +393,7 @@ namespace Welretix
          }
          set
          {
-            Color c = Color.FromArgb(value);
-            this.LastUsedAnnotationColour = c;
+            this.LastUsedAnnotationColour = Color.FromArgb(value);
          }
       }
 

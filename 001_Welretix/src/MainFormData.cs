@@ -41,7 +41,7 @@ namespace Welretix
         /// Backs the LoadedPrintTab property and starts false, so the print tab counts as not yet
         /// loaded.
         /// </summary>
-        bool receivedOrderOpen;
+        bool loadedPrintTab;
 
         // The categories
         List<Category> categoryList;
@@ -135,8 +135,8 @@ namespace Welretix
         /// </summary>
         public bool LoadedPrintTab
         {
-            get { return receivedOrderOpen; }
-            set { receivedOrderOpen = value; }
+            get { return loadedPrintTab; }
+            set { loadedPrintTab = value; }
         }
 
         /// <summary>

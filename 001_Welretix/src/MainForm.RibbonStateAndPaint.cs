@@ -23,36 +23,36 @@ namespace Welretix
 
         private void UpdateRibbonEnabledState()
         {
-            var nDocument = document.HasDocument;
+            var hasDocument = document.HasDocument;
             var multiPaged = document.HasDocument && document.Pages.Count > 1;
-            buttonRibbonExport.Enabled = nDocument;
-            buttonExportSummary.Enabled = nDocument;
-            buttonItemExportAll.Enabled = nDocument;
-            buttonItemExportVisible.Enabled = nDocument;
-            buttonItemFileExport.Enabled = nDocument;
-            buttonClose.Enabled = nDocument;
-            buttonItemFileClose.Enabled = nDocument;
-            buttonItemClose.Enabled = nDocument;
-            buttonItemExportPDF.Enabled = nDocument;
-            buttonHomeZoomAll.Enabled = nDocument;
+            buttonRibbonExport.Enabled = hasDocument;
+            buttonExportSummary.Enabled = hasDocument;
+            buttonItemExportAll.Enabled = hasDocument;
+            buttonItemExportVisible.Enabled = hasDocument;
+            buttonItemFileExport.Enabled = hasDocument;
+            buttonClose.Enabled = hasDocument;
+            buttonItemFileClose.Enabled = hasDocument;
+            buttonItemClose.Enabled = hasDocument;
+            buttonItemExportPDF.Enabled = hasDocument;
+            buttonHomeZoomAll.Enabled = hasDocument;
 
-            buttonItemTransform.Enabled = nDocument;
-            comboBoxTransformation.Enabled = nDocument;
+            buttonItemTransform.Enabled = hasDocument;
+            comboBoxTransformation.Enabled = hasDocument;
             buttonCalibrateApplyTo.Visible = false;
-            buttonRotateAntiClockwise.Enabled = nDocument;
-            buttonRotateClockwise.Enabled = nDocument;
-            buttonZoomActual.Enabled = nDocument;
-            buttonZoomAll.Enabled = nDocument;
-            buttonZoomArea.Enabled = nDocument;
-            buttonZoomWidth.Enabled = nDocument;
-            sliderPdfAlpha.Enabled = nDocument;
-            ribbonBarShow.Enabled = nDocument;
-            ribbonBarShowElements.Enabled = nDocument;
-            ribbonBarShowMeasurements.Enabled = nDocument;
-            buttonHomeZoomIn.Enabled = nDocument;
-            buttonHomeZoomOut.Enabled = nDocument;
-            buttonZoomOut.Enabled = nDocument;
-            buttonZoomIn.Enabled = nDocument;
+            buttonRotateAntiClockwise.Enabled = hasDocument;
+            buttonRotateClockwise.Enabled = hasDocument;
+            buttonZoomActual.Enabled = hasDocument;
+            buttonZoomAll.Enabled = hasDocument;
+            buttonZoomArea.Enabled = hasDocument;
+            buttonZoomWidth.Enabled = hasDocument;
+            sliderPdfAlpha.Enabled = hasDocument;
+            ribbonBarShow.Enabled = hasDocument;
+            ribbonBarShowElements.Enabled = hasDocument;
+            ribbonBarShowMeasurements.Enabled = hasDocument;
+            buttonHomeZoomIn.Enabled = hasDocument;
+            buttonHomeZoomOut.Enabled = hasDocument;
+            buttonZoomOut.Enabled = hasDocument;
+            buttonZoomIn.Enabled = hasDocument;
 
             if (_operationMode == eOperationMode.Print)
             {
@@ -73,8 +73,8 @@ namespace Welretix
                 colorCombControlAnnotation.Visible = false;
 
                 LineWeightInput.Enabled = false;
-                labelLineWidthCaption.Enabled = nDocument;
-                lblMeasurementHeight.Enabled = nDocument;
+                labelLineWidthCaption.Enabled = hasDocument;
+                lblMeasurementHeight.Enabled = hasDocument;
                 WallHeightInput.Enabled = false;
 
                 itemContainerLineWt.Visible = false;
@@ -84,7 +84,7 @@ namespace Welretix
                 buttonSingleLineTool.Visible = false;
                 buttonItemCount.Visible = false;
                 buttonAnnotationTool.Visible = false;
-                buttonSelectTool.Enabled = nDocument;
+                buttonSelectTool.Enabled = hasDocument;
 
                 ribbonBarTools.Text = "Select";
                 
@@ -105,35 +105,35 @@ namespace Welretix
                 ribbonBarHelp.Text = "About";
                 ribbonBarDalvolio.Visible = false;
                 buttonItemCount.Visible = false;
-                labelItemDisplayCategories.Enabled = nDocument;
-                ucCategoryList1.Enabled = nDocument;
-                ribbonBarShowCategory.Enabled = nDocument;
-                ribbonBarFont.Enabled = nDocument;
-                sliderItemArea.Enabled = nDocument;
+                labelItemDisplayCategories.Enabled = hasDocument;
+                ucCategoryList1.Enabled = hasDocument;
+                ribbonBarShowCategory.Enabled = hasDocument;
+                ribbonBarFont.Enabled = hasDocument;
+                sliderItemArea.Enabled = hasDocument;
             }
             else
             {
-                buttonSave.Enabled = nDocument;
-                buttonItemFileSave.Enabled = nDocument;
-                buttonItemFileSaveAs.Enabled = nDocument;
-                buttonRibbonSave.Enabled = nDocument;
-                buttonPearlSaveAs.Enabled = nDocument;
+                buttonSave.Enabled = hasDocument;
+                buttonItemFileSave.Enabled = hasDocument;
+                buttonItemFileSaveAs.Enabled = hasDocument;
+                buttonRibbonSave.Enabled = hasDocument;
+                buttonPearlSaveAs.Enabled = hasDocument;
 
                 
-                buttonPathTool.Enabled = nDocument;
-                buttonAreaTool.Enabled = nDocument;
-                buttonSingleLineTool.Enabled = nDocument;
-                buttonSelectTool.Enabled = nDocument;
-                buttonClearAll.Enabled = nDocument;
+                buttonPathTool.Enabled = hasDocument;
+                buttonAreaTool.Enabled = hasDocument;
+                buttonSingleLineTool.Enabled = hasDocument;
+                buttonSelectTool.Enabled = hasDocument;
+                buttonClearAll.Enabled = hasDocument;
                 SetUndoButtons();
 
-                labelItemDrawingScale.Enabled = nDocument;
-                comboBoxUnits.Enabled = nDocument;
-                chkFractionalDisplay.Enabled = nDocument && switchButtonUnits.Value;
-                switchButtonUnits.Enabled = nDocument;
-                labelItemCalibrationUnits.Enabled = nDocument;
-                comboBoxPageScale.Enabled = nDocument;
-                buttonCalibrationTool.Enabled = nDocument;
+                labelItemDrawingScale.Enabled = hasDocument;
+                comboBoxUnits.Enabled = hasDocument;
+                chkFractionalDisplay.Enabled = hasDocument && switchButtonUnits.Value;
+                switchButtonUnits.Enabled = hasDocument;
+                labelItemCalibrationUnits.Enabled = hasDocument;
+                comboBoxPageScale.Enabled = hasDocument;
+                buttonCalibrationTool.Enabled = hasDocument;
 
                 ribbonBarDalvolio.Visible = false;
                 buttonItemCount.Visible = false;
@@ -198,25 +198,25 @@ namespace Welretix
 
                 else
                 {
-                    colorCombControlAreaColour.Enabled = nDocument;
-                    colorCombControlPathColour.Enabled = nDocument;
-                    colorCombControlLineColour.Enabled = nDocument;
+                    colorCombControlAreaColour.Enabled = hasDocument;
+                    colorCombControlPathColour.Enabled = hasDocument;
+                    colorCombControlLineColour.Enabled = hasDocument;
 
-                    sliderItemArea.Enabled = nDocument;
-                    chkShowArea.Enabled = nDocument;
-                    chkShowDimensions.Enabled = nDocument;
-                    chkShowGrid.Enabled = nDocument;
-                    chkShowLines.Enabled = nDocument;
-                    chkShowMeasurements.Enabled = nDocument;
-                    chkShowPages.Enabled = nDocument;
-                    chkShowPaths.Enabled = nDocument;
-                    chkShowRulers.Enabled = nDocument;
-                    ribbonBarFont.Enabled = nDocument;
+                    sliderItemArea.Enabled = hasDocument;
+                    chkShowArea.Enabled = hasDocument;
+                    chkShowDimensions.Enabled = hasDocument;
+                    chkShowGrid.Enabled = hasDocument;
+                    chkShowLines.Enabled = hasDocument;
+                    chkShowMeasurements.Enabled = hasDocument;
+                    chkShowPages.Enabled = hasDocument;
+                    chkShowPaths.Enabled = hasDocument;
+                    chkShowRulers.Enabled = hasDocument;
+                    ribbonBarFont.Enabled = hasDocument;
                     buttonItemDownload.Enabled = UserRights.UserIsAdmin();
-                    buttonItemFilePrint.Enabled = nDocument;
+                    buttonItemFilePrint.Enabled = hasDocument;
 
-                    buttonSetSquare.Enabled = nDocument;
-                    buttonMagnet.Enabled = nDocument;
+                    buttonSetSquare.Enabled = hasDocument;
+                    buttonMagnet.Enabled = hasDocument;
 
                     UpdatePrintTab();
 
@@ -247,8 +247,8 @@ namespace Welretix
                     else
                     {
                         buttonItemCount.Visible = true;
-                        buttonItemCount.Enabled = nDocument;
-                        colorCombControlCount.Enabled = nDocument;
+                        buttonItemCount.Enabled = hasDocument;
+                        colorCombControlCount.Enabled = hasDocument;
                         if (_operationMode == eOperationMode.Repair)
                         {
                             ribbonBarDalvolio.Visible = false;
@@ -293,20 +293,20 @@ namespace Welretix
                         }
                         else
                         {
-                            buttonItemManageCategory.Enabled = nDocument;
-                            buttonItemEditCategory.Enabled = nDocument;
-                            buttonItemOpenCategory.Enabled = nDocument;
+                            buttonItemManageCategory.Enabled = hasDocument;
+                            buttonItemEditCategory.Enabled = hasDocument;
+                            buttonItemOpenCategory.Enabled = hasDocument;
                             buttonCalibrateApplyTo.Visible = multiPaged;
 
-                            buttonAnnotationTool.Enabled = nDocument;
-                            colorCombControlAnnotation.Enabled = nDocument;
+                            buttonAnnotationTool.Enabled = hasDocument;
+                            colorCombControlAnnotation.Enabled = hasDocument;
 
-                            LineWeightInput.Enabled = nDocument;
-                            labelLineWidthCaption.Enabled = nDocument;
-                            lblMeasurementHeight.Enabled = nDocument;
-                            WallHeightInput.Enabled = nDocument;
+                            LineWeightInput.Enabled = hasDocument;
+                            labelLineWidthCaption.Enabled = hasDocument;
+                            lblMeasurementHeight.Enabled = hasDocument;
+                            WallHeightInput.Enabled = hasDocument;
 
-                            ucCategoryList1.Enabled = nDocument;
+                            ucCategoryList1.Enabled = hasDocument;
                         }
                     }
                 }

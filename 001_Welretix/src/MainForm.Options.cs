@@ -35,7 +35,7 @@ namespace Welretix
                     if (MainFormData != null && MainFormData.Controller != null)
                     {
                         DataSerializer dataSerializer = new DataSerializer(MainFormData.Controller,
-                            (IPDFView)MainFormData.TallPdfView, Application.ProductVersion.ToString());
+                            MainFormData.TallPdfView, Application.ProductVersion.ToString());
                         serialisedData = dataSerializer.Serialize();
                     }
                     return serialisedData;
@@ -324,7 +324,7 @@ namespace Welretix
         {
             Rectangle r;
             double height = WallHeightInput.MeasurementHeight;
-            Control c = WallHeightInput as Control;  // BaseItem.Control == null
+            Control c = WallHeightInput;  // BaseItem.Control == null
             if (c != null)
             {
                 if (GetWindowRect(new HandleRef(c, c.Handle), out r))

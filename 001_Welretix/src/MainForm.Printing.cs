@@ -68,9 +68,9 @@ namespace Welretix
         // Load the previous print view info, if exists
         if (m_PrintScrollPoint != null)
         {
-          pagesViewer.ZoomFactor = (double)m_PrintZoomFactor;
-          pagesViewer.VisibleLeft = (double)m_PrintScrollPoint.Value.X;
-          pagesViewer.VisibleTop = (double)m_PrintScrollPoint.Value.Y;
+          pagesViewer.ZoomFactor = m_PrintZoomFactor;
+          pagesViewer.VisibleLeft = m_PrintScrollPoint.Value.X;
+          pagesViewer.VisibleTop = m_PrintScrollPoint.Value.Y;
         }
         else
           pagesViewer.DisplayMode = ZoomMode.FitEntirePage;
@@ -86,9 +86,9 @@ namespace Welretix
         // Load the ribbon bar with the last home view ratios
         if (m_HomeScrollPoint != null)
         {
-          pagesViewer.ZoomFactor = (double)m_HomeZoomFactor;
-          pagesViewer.VisibleLeft = (double)m_HomeScrollPoint.Value.X;
-          pagesViewer.VisibleTop = (double)m_HomeScrollPoint.Value.Y;
+          pagesViewer.ZoomFactor = m_HomeZoomFactor;
+          pagesViewer.VisibleLeft = m_HomeScrollPoint.Value.X;
+          pagesViewer.VisibleTop = m_HomeScrollPoint.Value.Y;
         }
         else
           pagesViewer.DisplayMode = ZoomMode.FitEntirePage;

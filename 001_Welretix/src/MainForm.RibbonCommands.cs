@@ -33,7 +33,7 @@ namespace Welretix
         private void buttonDelete_Click(object sender, EventArgs e)
         {
             DeleteTool();
-            ((Control)pagesViewer).Invalidate(true);
+            pagesViewer.Invalidate(true);
         }
 
         private void buttonClearAll_Click(object sender, EventArgs e)
@@ -43,7 +43,7 @@ namespace Welretix
 
             MainFormData.Controller.ActiveTool = null;
             MainFormData.Controller.WipeCurrentPage();
-            ((Control)pagesViewer).Invalidate(true);
+            pagesViewer.Invalidate(true);
         }
 
         private void buttonMagnet_Click(object sender, EventArgs e)
@@ -76,7 +76,7 @@ namespace Welretix
                     tool.IMeasurement.RotatePoints(page.Width, page.Height, rotation);
             }
             MainFormData.Controller.IsDirty = true;
-            ((Control)pagesViewer).Invalidate(true);
+            pagesViewer.Invalidate(true);
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace Welretix
                     MainFormData.Controller.PDFView.ActionRecorder.Add(new DeleteToolAction(MainFormData.Controller, tool), true);
                 else
                     settings.RemoveScaleSource(form.SelectedSource);
-                ((Control)pagesViewer).Invalidate(true);
+                pagesViewer.Invalidate(true);
             }
         }
 
@@ -141,7 +141,7 @@ namespace Welretix
                 return;
             }
             MainFormData.Controller.OnMouseMove(args);
-            ((Control)pagesViewer).Invalidate(true);
+            pagesViewer.Invalidate(true);
         }
 
         #endregion
@@ -172,7 +172,7 @@ namespace Welretix
             if (_zoomAreaStart.HasValue)
             {
                 _zoomAreaEnd = e.Location;
-                ((Control)pagesViewer).Invalidate();
+                pagesViewer.Invalidate();
             }
         }
 
@@ -186,7 +186,7 @@ namespace Welretix
             _zoomAreaStart = null;
             if (area.Width < 4 || area.Height < 4)
             {
-                ((Control)pagesViewer).Invalidate();
+                pagesViewer.Invalidate();
                 return;
             }
 
@@ -203,7 +203,7 @@ namespace Welretix
             pagesViewer.ZoomFactor = zoom;
             pagesViewer.VisibleLeft = centre[0].X - pagesViewer.VisibleWidth / 2;
             pagesViewer.VisibleTop = centre[0].Y - pagesViewer.VisibleHeight / 2;
-            ((Control)pagesViewer).Invalidate(true);
+            pagesViewer.Invalidate(true);
         }
 
         private void pagesViewer_ZoomAreaPostPaint(PaintEventArgs e)
@@ -343,7 +343,7 @@ namespace Welretix
             if (MainFormData == null || item == null || double.IsNaN(item.ActualScaleFactor))
                 return;
             MainFormData.PrintTool.PrintScale = item.ActualScaleFactor;
-            ((Control)pagesViewer).Invalidate(true);
+            pagesViewer.Invalidate(true);
         }
 
         #endregion

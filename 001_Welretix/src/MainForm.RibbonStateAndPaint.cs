@@ -595,8 +595,7 @@ namespace Welretix
                 
                 foreach (var offset in topRulerControl.GridOffsets)
                 {
-                    var dval = (double)offset;
-                    var x = pagesViewer.PointToClient(new Point((int)dval, 0)).X;
+                    var x = pagesViewer.PointToClient(new Point((int)offset, 0)).X;
                     var p1 = new Point(x, 0);
                     var p2 = new Point(x, h);
 
@@ -609,8 +608,7 @@ namespace Welretix
 
                 foreach (var offset in leftRulerControl.GridOffsets)
                 {
-                    var dval = (double)offset;
-                    var y = pagesViewer.PointToClient(new Point(0, (int)dval)).Y;
+                    var y = pagesViewer.PointToClient(new Point(0, (int)offset)).Y;
                     var p1 = new Point(0, y);
                     var p2 = new Point(w, y);
 

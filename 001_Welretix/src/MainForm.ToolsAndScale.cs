@@ -100,7 +100,7 @@ namespace Welretix
                 m_lastMouseEventArgs = e;
                 if (MainFormData != null)
                 {
-                    PointF clientPoint = new PointF((float)e.X, (float)e.Y);
+                    PointF clientPoint = new PointF(e.X, e.Y);
                     PagePoint pagePoint;
 
                     try
@@ -503,7 +503,7 @@ namespace Welretix
         private void UpdateCursor(Cursor cursor)
         {
             pagesViewer.HoverCursor = cursor;
-            ((Control) pagesViewer).Cursor = cursor;
+            pagesViewer.Cursor = cursor;
         }
 
         #region ScaleDefinition
@@ -658,7 +658,7 @@ namespace Welretix
             if (MainFormData != null)
             {
                 summaryView.ScaleSettingChanged();
-                ((Control) pagesViewer).Invalidate(true);
+                pagesViewer.Invalidate(true);
             }
         }
 
@@ -681,7 +681,7 @@ namespace Welretix
                 sliderPdfAlpha.Value = scaleSettings.PdfAlpha;
                 scaleSettings.IgnoreSetScale(false);
 
-                ((Control) pagesViewer).Invalidate(true);
+                pagesViewer.Invalidate(true);
                 summaryView.ScaleSettingChanged();
                 UpdateRulers();
                 comboBoxUnits.SelectedItem = scaleSettings.LengthUnits;
@@ -887,7 +887,7 @@ namespace Welretix
                 {
                     MainFormData.TallPdfView.ScaleSettings(pageIndex).PdfAlpha = slider.Value;
 
-                    ((Control) pagesViewer).Invalidate(true);
+                    pagesViewer.Invalidate(true);
                 }
             }
         }
@@ -962,7 +962,7 @@ namespace Welretix
                 else
                     MainFormData.TallPdfView.ActionRecorder.Redo();
 
-                ((Control) pagesViewer).Invalidate(true);
+                pagesViewer.Invalidate(true);
 
             }
         }

@@ -997,7 +997,7 @@ namespace Welretix
                     string data = serializer.Serialize();
                     data = data.Trim();
 
-                    PDFMetadataStore.StoreData(document, sMeasurementPrefix, sMeasurementNamespace, "qs_data2", (string)data);
+                    PDFMetadataStore.StoreData(document, sMeasurementPrefix, sMeasurementNamespace, "qs_data2", data);
 
                     MainFormData.DocumentStream.Position = 0;
                     MainFormData.DocumentStream.SetLength(0);

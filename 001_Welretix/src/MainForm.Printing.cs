@@ -114,8 +114,7 @@ namespace Welretix
       // set the column count for the print layout
       try
       {
-        int i = (int)Convert.ToDouble(textBoxColumns.ControlText);
-        MainFormData.PrintTool.Columns = i;
+        MainFormData.PrintTool.Columns = (int)Convert.ToDouble(textBoxColumns.ControlText);
         pagesViewer.Invalidate( true );
       }
       catch{}
@@ -126,8 +125,7 @@ namespace Welretix
       // set the row count for the print layout
       try
       {
-        int i = (int)Convert.ToDouble(textBoxRows.ControlText);
-        MainFormData.PrintTool.Rows = i;
+        MainFormData.PrintTool.Rows = (int)Convert.ToDouble(textBoxRows.ControlText);
         pagesViewer.Invalidate( true );
       }
       catch{}
@@ -179,7 +177,7 @@ namespace Welretix
 
     private void LoadMarginButton( ButtonItem button, string name, string top, string left, string bottom, string right, Bitmap image )
     {
-      StringBuilder sb = new StringBuilder(); ;
+      StringBuilder sb = new StringBuilder();
       sb.Append( "<b>" ); // the text approx lengths
       sb.Append( name );
       sb.Append( "</b><br/><span width=\"20\">Top:</span><span width=\"50\" align=\"right\">" );

@@ -558,7 +558,7 @@ namespace Welretix
                 {
                     try
                     {
-                        var exceptionHandler = new ExceptionHandler(ex, "An error occurred whilst trying to paint the screen", this, true);
+                        new ExceptionHandler(ex, "An error occurred whilst trying to paint the screen", this, true);
                     }
                     finally
                     {

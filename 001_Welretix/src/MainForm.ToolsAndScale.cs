@@ -146,7 +146,7 @@ namespace Welretix
             }
             catch (Exception exc)
             {
-                ExceptionHandler eh = new ExceptionHandler(exc,
+                new ExceptionHandler(exc,
                     "An error occurred whilst processing your mouse actions", this);
             }
         }
@@ -197,7 +197,7 @@ namespace Welretix
             }
             catch (Exception exc)
             {
-                ExceptionHandler eh = new ExceptionHandler(exc,
+                new ExceptionHandler(exc,
                     "An error occurred whilst processing your mouse actions", this);
             }
         }
@@ -987,7 +987,7 @@ namespace Welretix
             }
             catch (Exception exc)
             {
-                ExceptionHandler eh = new ExceptionHandler(exc, "An error has occurred during shutdown", this);
+                new ExceptionHandler(exc, "An error has occurred during shutdown", this);
             }
         }
 
@@ -1017,7 +1017,7 @@ namespace Welretix
             }
             catch (Exception exc)
             {
-                ExceptionHandler eh = new ExceptionHandler(exc, "An error has occurred during shutdown", this);
+                new ExceptionHandler(exc, "An error has occurred during shutdown", this);
             }
         }
         #endregion File Menu Events

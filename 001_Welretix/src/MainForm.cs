@@ -252,7 +252,7 @@ namespace Welretix
             }
             catch (Exception exception)
             {
-                ExceptionHandler handler = new ExceptionHandler(exception, "Failed to open the File", this);
+                new ExceptionHandler(exception, "Failed to open the File", this);
 
             }
         }
@@ -303,7 +303,7 @@ namespace Welretix
             catch (Exception ex)
             {
                 result = false;
-                ExceptionHandler handler = new ExceptionHandler(ex, "An error has occurred preventing your changes from being saved", this);
+                new ExceptionHandler(ex, "An error has occurred preventing your changes from being saved", this);
 
             }
             return result;
@@ -399,7 +399,7 @@ namespace Welretix
             }
             catch (Exception exception)
             {
-                ExceptionHandler handler = new ExceptionHandler(exception, "An error has occurred  whilst attempting to open " + path, this);
+                new ExceptionHandler(exception, "An error has occurred  whilst attempting to open " + path, this);
 
                 CloseFile();
             }
@@ -561,7 +561,6 @@ namespace Welretix
                 {
                     second = data.Substring(firstLoc, secondLoc - firstLoc);
                     third = data.Substring(secondLoc);
-                    int ifpos = second.IndexOf("<Scale>");
                     second = second.Replace(",", ".");
                     data = first + second + third;
                 }
@@ -1013,7 +1012,7 @@ namespace Welretix
                 }
                 catch (Exception exception)
                 {
-                    ExceptionHandler handler = new ExceptionHandler(exception, "An error has occurred preventing your file from being saved", this);
+                    new ExceptionHandler(exception, "An error has occurred preventing your file from being saved", this);
                 }
                 finally
                 {

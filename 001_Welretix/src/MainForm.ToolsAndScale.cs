@@ -996,7 +996,7 @@ namespace Welretix
             if (MainFormData == null)
                 return;
 
-            statusBar.Panels[2].Text = "Autosaving...";
+            statusPanel.Text = "Autosaving...";
             try
             {
                 MainFormData.Autosaver.DoAutoSave();
@@ -1005,7 +1005,7 @@ namespace Welretix
             {
                 Trace.WriteLine("Failed to autosave : " + exc);
             }
-            statusBar.Panels[2].Text = "";
+            statusPanel.Text = "";
         }
 
         private void timerAutoSave_Tick(object sender, EventArgs e)

@@ -819,7 +819,7 @@ namespace Welretix
                     c = Program.ConfigSettings.LastUsedPathColour.Value;
                 }
                 // Tool being loaded is incomplete - complete it and set it to the latest version
-                if (tool.Version > 2 && tool.Version < 26 && !tool.IsComplete())
+                if (tool.Version > 2 && tool.Version < _currentToolVersion && !tool.IsComplete())
                 {
                     tool.AutoComplete();
                     tool.Version = _currentToolVersion;

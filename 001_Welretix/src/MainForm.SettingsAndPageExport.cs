@@ -458,8 +458,8 @@ namespace Welretix
         }
 
         /// <summary>
-        /// Prints at the page's scale once the page has one, and shows the paper in use (bug 784:
-        /// the print page must follow the scale of the page it is laid over).
+        /// Prints at the page's scale once the page has one, and shows the paper in use (the
+        /// print page must follow the scale of the page it is laid over).
         /// </summary>
         private void UpdatePapersize()
         {

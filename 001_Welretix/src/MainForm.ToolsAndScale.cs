@@ -707,7 +707,7 @@ namespace Welretix
                 // Update print zoom value
                 UpdatePrintTab();
 
-                // To fix original bug 784 - aligning the scale units with the page size in use
+                // Align the scale units with the page size in use
                 UpdatePapersize();
             }
         }

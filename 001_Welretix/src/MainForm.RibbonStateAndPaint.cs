@@ -582,11 +582,11 @@ namespace Welretix
             {
                 p.DashStyle = DashStyle.Dash;
 
-                var rR = pagesViewer.RectangleToClient(topRulerControl.RectangleToScreen(topRulerControl.RulerRect));
-                var rL = pagesViewer.RectangleToClient(leftRulerControl.RectangleToScreen(leftRulerControl.RulerRect));
+                var topRulerRect = pagesViewer.RectangleToClient(topRulerControl.RectangleToScreen(topRulerControl.RulerRect));
+                var leftRulerRect = pagesViewer.RectangleToClient(leftRulerControl.RectangleToScreen(leftRulerControl.RulerRect));
                
                 var oldClipRegion = graphics.Clip;
-                var newClipRegion = new Region(new Rectangle(rR.X, rL.Y, rR.Width, rL.Height));
+                var newClipRegion = new Region(new Rectangle(topRulerRect.X, leftRulerRect.Y, topRulerRect.Width, leftRulerRect.Height));
                 graphics.Clip = newClipRegion;
                 newClipRegion.Dispose();   // the graphics keeps a copy
 

@@ -696,7 +696,9 @@ namespace Welretix
         private void MainForm_ResizeEnd(object sender, EventArgs e)
         {
             _lastFormSize = this.Size;
-        }        private void switchButtonUnits_ValueChanged(object sender, EventArgs e)
+        }
+
+        private void switchButtonUnits_ValueChanged(object sender, EventArgs e)
         {
             Program.ConfigSettings.ImperialUnits = switchButtonUnits.Value;
             Program.SaveSettings();

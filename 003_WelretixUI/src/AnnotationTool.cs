@@ -11,55 +11,9 @@ namespace Welretix.UI
    public class AnnotationTool : Tool<Annotation>
    {
 
-      private ChangedEventHandler _AnnotationCancelled;
-      public event ChangedEventHandler AnnotationCancelled
-      {
-         add
-         {
-            ChangedEventHandler originalValue, comparandValue;
-            do
-            {
-               originalValue = _AnnotationCancelled;
-               comparandValue = (ChangedEventHandler)System.Delegate.Combine(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _AnnotationCancelled, comparandValue, originalValue));
-         }
-         remove
-         {
-            ChangedEventHandler originalValue, comparandValue;
-            do
-            {
-               originalValue = _AnnotationCancelled;
-               comparandValue = (ChangedEventHandler)System.Delegate.Remove(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _AnnotationCancelled, comparandValue, originalValue));
-         }
-      }
+      public event ChangedEventHandler AnnotationCancelled;
 
-       private ChangedEventHandler _AnnotationToDelete;
-       public event ChangedEventHandler AnnotationToDelete
-       {
-           add
-           {
-               ChangedEventHandler originalValue, comparandValue;
-               do
-               {
-                   originalValue = _AnnotationToDelete;
-                   comparandValue = (ChangedEventHandler)System.Delegate.Combine(originalValue, value);
-               }
-               while (originalValue != System.Threading.Interlocked.CompareExchange(ref _AnnotationToDelete, comparandValue, originalValue));
-           }
-           remove
-           {
-               ChangedEventHandler originalValue, comparandValue;
-               do
-               {
-                   originalValue = _AnnotationToDelete;
-                   comparandValue = (ChangedEventHandler)System.Delegate.Remove(originalValue, value);
-               }
-               while (originalValue != System.Threading.Interlocked.CompareExchange(ref _AnnotationToDelete, comparandValue, originalValue));
-           }
-       }
+       public event ChangedEventHandler AnnotationToDelete;
 
       #region imported functions
       [DllImport("qsAnnEdt.dll", CharSet = CharSet.Ansi,
@@ -122,7 +76,7 @@ CallingConvention = CallingConvention.StdCall)]
                _newTool = false;
             else
             {
-               if (_newTool && _AnnotationCancelled != null) _AnnotationCancelled(this, e); 
+               if (_newTool && AnnotationCancelled != null) AnnotationCancelled(this, e); 
             }
          }
       }
@@ -152,9 +106,9 @@ CallingConvention = CallingConvention.StdCall)]
              if (string.IsNullOrEmpty(outText) && !_newTool)
              {
                  // Update from widget failed
-                 if (_AnnotationToDelete != null)
+                 if (AnnotationToDelete != null)
                  {
-                     _AnnotationToDelete(this, new EventArgs());
+                     AnnotationToDelete(this, new EventArgs());
                  }
                      return false;
              }

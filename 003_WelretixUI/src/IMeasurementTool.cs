@@ -24,55 +24,9 @@ namespace Welretix.UI
    abstract public class IMeasurementTool : ITool
    {
       #region events
-      private ToolCompleting _VisibilityChanged;
-      private ToolCompleting _ToolCompleting;
-      public event ToolCompleting VisibilityChanged
-      {
-         add
-         {
-            ToolCompleting originalValue, comparandValue;
-            do
-            {
-               originalValue = _VisibilityChanged;
-               comparandValue = (ToolCompleting)System.Delegate.Combine(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _VisibilityChanged, comparandValue, originalValue));
-         }
-         remove
-         {
-            ToolCompleting originalValue, comparandValue;
-            do
-            {
-               originalValue = _VisibilityChanged;
-               comparandValue = (ToolCompleting)System.Delegate.Remove(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _VisibilityChanged, comparandValue, originalValue));
-         }
-      }
+      public event ToolCompleting VisibilityChanged;
 
-      public event ToolCompleting ToolCompleting
-      {
-         add
-         {
-            ToolCompleting originalValue, comparandValue;
-            do
-            {
-               originalValue = _ToolCompleting;
-               comparandValue = (ToolCompleting)System.Delegate.Combine(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _ToolCompleting, comparandValue, originalValue));
-         }
-         remove
-         {
-            ToolCompleting originalValue, comparandValue;
-            do
-            {
-               originalValue = _ToolCompleting;
-               comparandValue = (ToolCompleting)System.Delegate.Remove(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _ToolCompleting, comparandValue, originalValue));
-         }
-      }
+      public event ToolCompleting ToolCompleting;
       #endregion
 
       #region interfaces methods
@@ -80,13 +34,13 @@ namespace Welretix.UI
       abstract public IMeasurement IMeasurement { get; }
       protected void OnVisibilityChanged()
       {
-         if (_VisibilityChanged != null)
-            _VisibilityChanged(this);
+         if (VisibilityChanged != null)
+            VisibilityChanged(this);
       }
       protected void OnToolCompleting()
       {
-         if (_ToolCompleting != null)
-            _ToolCompleting(this);
+         if (ToolCompleting != null)
+            ToolCompleting(this);
       }
 
       abstract public System.Drawing.Rectangle? GetBoundingRectangle(bool selectionOnly);

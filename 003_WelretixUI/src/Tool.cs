@@ -12,31 +12,8 @@ namespace Welretix.UI
 
    abstract public class Tool<MeasurementType> : IMeasurementTool where MeasurementType : Welretix.ElementData.Interfaces.IMeasurement
    {
-      private SerialisationErrorHandler _OnToolSerialisationError;
       
-      public override event SerialisationErrorHandler OnToolSerialisationError
-      {
-         add
-         {
-            SerialisationErrorHandler originalValue, comparandValue;
-            do
-            {
-               originalValue = _OnToolSerialisationError;
-               comparandValue = (SerialisationErrorHandler)System.Delegate.Combine(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _OnToolSerialisationError, comparandValue, originalValue));
-         }
-         remove
-         {
-            SerialisationErrorHandler originalValue, comparandValue;
-            do
-            {
-               originalValue = _OnToolSerialisationError;
-               comparandValue = (SerialisationErrorHandler)System.Delegate.Remove(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _OnToolSerialisationError, comparandValue, originalValue));
-         }
-      }
+      public override event SerialisationErrorHandler OnToolSerialisationError;
 
 
       #region member variables
@@ -60,35 +37,12 @@ namespace Welretix.UI
       protected IDrawer Drawer { get; set; }
 
       #region events
-      private ModifierSelectionChanged _OnSelectionChanged;
-      public event ModifierSelectionChanged OnSelectionChanged
-      {
-         add
-         {
-            ModifierSelectionChanged originalValue, comparandValue;
-            do
-            {
-               originalValue = _OnSelectionChanged;
-               comparandValue = (ModifierSelectionChanged)System.Delegate.Combine(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _OnSelectionChanged, comparandValue, originalValue));
-         }
-         remove
-         {
-            ModifierSelectionChanged originalValue, comparandValue;
-            do
-            {
-               originalValue = _OnSelectionChanged;
-               comparandValue = (ModifierSelectionChanged)System.Delegate.Remove(originalValue, value);
-            }
-            while (originalValue != System.Threading.Interlocked.CompareExchange(ref _OnSelectionChanged, comparandValue, originalValue));
-         }
-      }
+      public event ModifierSelectionChanged OnSelectionChanged;
 
       public void SelectionChangedHandler(IModifierBase modifier)
       {
-         if (_OnSelectionChanged != null)
-            _OnSelectionChanged(modifier);
+         if (OnSelectionChanged != null)
+            OnSelectionChanged(modifier);
       }
       #endregion
       #region constructors
@@ -355,14 +309,14 @@ namespace Welretix.UI
       #region subsritpion handlers
       private void HandleSerialisationError(object sender, string propertyName, string value, string errMsg)
       {
-         if (this._OnToolSerialisationError != null)
-            this._OnToolSerialisationError(sender, propertyName, value, errMsg);
+         if (this.OnToolSerialisationError != null)
+            this.OnToolSerialisationError(sender, propertyName, value, errMsg);
       }
 
       protected void RaiseSerialisationError(string propertyName, object propertyValue, string errMsg)
       {
-          if (this._OnToolSerialisationError != null)
-              this._OnToolSerialisationError(this, propertyName, Convert.ToString(propertyValue), errMsg);
+          if (this.OnToolSerialisationError != null)
+              this.OnToolSerialisationError(this, propertyName, Convert.ToString(propertyValue), errMsg);
       }
       #endregion
    }

@@ -578,7 +578,7 @@ namespace Welretix.ElementData
                     numerator = currentNumber;
                     currentNumber = string.Empty;
                 }
-                else if (chr == ' ' && (lastChar != null && lastChar != ' ' && lastChar != null))
+                else if (chr == ' ' && (lastChar != null && lastChar != ' '))
                 {
                     if (currentNumber + ' ' == input.Substring(0, charCount))
                     {

@@ -434,9 +434,9 @@ namespace Welretix
 
 		[System.Xml.Serialization.XmlIgnore]
 		bool m_bFiringUpdateEvent = false;
-        public void IgnoreSetScale(bool p)
+        public void IgnoreSetScale(bool ignore)
         {
-            m_bFiringUpdateEvent = p;
+            m_bFiringUpdateEvent = ignore;
         }
     }
 }

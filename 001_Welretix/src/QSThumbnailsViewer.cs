@@ -17,12 +17,7 @@ namespace Welretix
         double dragStartVisibleTop;
         bool dragging;   // a drag of the frame (the control holds the capture during any click)
 
-    	private PostPaintEventHandler postPaint;
-        public event PostPaintEventHandler OnPostPaint
-        {
-            add { postPaint = (PostPaintEventHandler)System.Delegate.Combine(postPaint, value); }
-            remove { postPaint = (PostPaintEventHandler)System.Delegate.Remove(postPaint, value); }
-        }
+        public event PostPaintEventHandler OnPostPaint;
 
 
 		public QSThumbnailsViewer()
@@ -54,8 +49,8 @@ namespace Welretix
 				}
 			}
 
-            if (postPaint != null)
-                postPaint(e);
+            if (OnPostPaint != null)
+                OnPostPaint(e);
 		}
 
 		public void MarkPageHasData(PaintEventArgs e, int index)

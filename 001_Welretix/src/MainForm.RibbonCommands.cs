@@ -191,18 +191,13 @@ namespace Welretix
             }
 
             // The rectangle's centre in document space stays in the middle of the view.
-            PointF[] centre = { new PointF(area.X + area.Width / 2f, area.Y + area.Height / 2f) };
-            using (Matrix clientToDocument = pagesViewer.DocumentToClientTransform.CreateGdiMatrix())
-            {
-                clientToDocument.Invert();
-                clientToDocument.TransformPoints(centre);
-            }
+            PointF centre = pagesViewer.Client2Page(new PointF(area.X + area.Width / 2f, area.Y + area.Height / 2f));
 
             double zoom = pagesViewer.ZoomFactor * Math.Min(pagesViewer.ClientSize.Width / (double)area.Width,
                 pagesViewer.ClientSize.Height / (double)area.Height);
             pagesViewer.ZoomFactor = zoom;
-            pagesViewer.VisibleLeft = centre[0].X - pagesViewer.VisibleWidth / 2;
-            pagesViewer.VisibleTop = centre[0].Y - pagesViewer.VisibleHeight / 2;
+            pagesViewer.VisibleLeft = centre.X - pagesViewer.VisibleWidth / 2;
+            pagesViewer.VisibleTop = centre.Y - pagesViewer.VisibleHeight / 2;
             pagesViewer.Invalidate(true);
         }
 

@@ -363,17 +363,12 @@ namespace Welretix
             if (!document.HasDocument)
                 return;
 
-            PointF[] points = { new PointF(at.X, at.Y) };
-            using (Matrix clientToDocument = pagesViewer.DocumentToClientTransform.CreateGdiMatrix())
-            {
-                clientToDocument.Invert();
-                clientToDocument.TransformPoints(points);
-            }
+            PointF point = pagesViewer.Client2Page(new PointF(at.X, at.Y));
 
             if (zoomIn)
-                pagesViewer.ZoomIn(points[0].X, points[0].Y);
+                pagesViewer.ZoomIn(point.X, point.Y);
             else
-                pagesViewer.ZoomOut(points[0].X, points[0].Y);
+                pagesViewer.ZoomOut(point.X, point.Y);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace Welretix
             }
 
         }
-        private PointF Client2Page(PointF pointf)
+        internal PointF Client2Page(PointF pointf)
         {
             var points = new[] { pointf };
             using (var mtx = this.DocumentToClientTransform.CreateGdiMatrix())
